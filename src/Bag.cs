@@ -1,0 +1,18 @@
+public class Bag : BaseItem {
+
+    public float capacity
+    {
+        get;
+        set;
+    }
+
+    public override BaseItem Clone(bool wantSame)
+    {
+        return this.Clone();
+    }
+
+    public override void Load()
+    {
+
+    }
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+using UnityEngine.UI;
+using TMPro;
+
+/// <summary>
+/// Empty component, with no fields or behaviour.
+/// </summary>
+public class GUIConversationMinigameManager : MonoBehaviour
+{
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// Adds nothing and behaves exactly like GUINonDeleteArea.
+/// </summary>
+public class GUIPopupAble : GUINonDeleteArea
+{
+}

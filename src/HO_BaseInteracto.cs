@@ -1,0 +1,7 @@
+using System;
+using UnityEngine;
+using System.Runtime.Serialization.Formatters.Binary;
+
+[Serializable]
+public abstract class HO_BaseInteracto : BaseInteracto {
+}

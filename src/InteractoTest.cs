@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class InteractoTest : MonoBehaviour {
+
+	public InteractoTest()
+	{
+	}
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// Declares no members, so instances carry no data.
+/// </summary>
+public class SpecificNotification
+{
+}
