@@ -1,0 +1,10 @@
+// Stand-in for UnityEngine's Canvas and CanvasGroup: settings are kept, nothing is drawn.
+namespace UnityEngine
+{
+    public class Canvas : Behaviour { }
+
+    public class CanvasGroup : Behaviour
+    {
+        public bool blocksRaycasts { get; set; } = true;
+    }
+}

@@ -1,0 +1,133 @@
+// Stand-in for UnityEngine's physics: colliders keep their shapes and bounds, rigidbodies their state; queries hit nothing yet.
+using System;
+
+namespace UnityEngine
+{
+    public enum QueryTriggerInteraction { UseGlobal = 0, Ignore = 1 }
+
+    public class PhysicMaterial : Object { }
+
+    public class Collider : Component
+    {
+        public bool enabled { get; set; } = true;
+        public bool isTrigger { get; set; }
+        public PhysicMaterial material { get; set; }
+
+        // World-space box around the shape (the local box of the shape, moved, turned and scaled by the transform).
+        public Bounds bounds
+        {
+            get
+            {
+                Vector3 c, s;
+                LocalBox(out c, out s);
+                Vector3 min = new Vector3(float.MaxValue, float.MaxValue, float.MaxValue);
+                Vector3 max = new Vector3(float.MinValue, float.MinValue, float.MinValue);
+                for (int i = 0; i < 8; i++)
+                {
+                    Vector3 corner = new Vector3(c.x + ((i & 1) != 0 ? 0.5f : -0.5f) * s.x,
+                                                 c.y + ((i & 2) != 0 ? 0.5f : -0.5f) * s.y,
+                                                 c.z + ((i & 4) != 0 ? 0.5f : -0.5f) * s.z);
+                    Vector3 p = transform.TransformPoint(corner);
+                    min = new Vector3(Math.Min(min.x, p.x), Math.Min(min.y, p.y), Math.Min(min.z, p.z));
+                    max = new Vector3(Math.Max(max.x, p.x), Math.Max(max.y, p.y), Math.Max(max.z, p.z));
+                }
+                return new Bounds((min + max) * 0.5f, max - min);
+            }
+        }
+
+        internal virtual void LocalBox(out Vector3 center, out Vector3 size) { center = Vector3.zero; size = Vector3.one; }
+    }
+
+    public class BoxCollider : Collider
+    {
+        public Vector3 center { get; set; } = Vector3.zero;
+        public Vector3 size { get; set; } = Vector3.one;
+
+        internal override void LocalBox(out Vector3 c, out Vector3 s) { c = center; s = size; }
+    }
+
+    public class SphereCollider : Collider
+    {
+        internal Vector3 center = Vector3.zero;
+        internal float radius = 0.5f;
+
+        internal override void LocalBox(out Vector3 c, out Vector3 s) { c = center; s = Vector3.one * (2f * radius); }
+    }
+
+    public class CapsuleCollider : Collider
+    {
+        internal Vector3 center = Vector3.zero;
+        internal float radius = 0.5f;
+        internal float height = 2f;
+
+        internal override void LocalBox(out Vector3 c, out Vector3 s) { c = center; s = new Vector3(2f * radius, Math.Max(height, 2f * radius), 2f * radius); }
+    }
+
+    // Without mesh data the collider takes the unit box of its object.
+    public class MeshCollider : Collider { }
+
+    public class Rigidbody : Component
+    {
+        internal float mass = 1f;
+
+        public Vector3 velocity { get; set; }
+        public bool isKinematic { get; set; }
+        public Vector3 position { get { return transform.position; } set { transform.position = value; } }
+
+        // A continuous force over one physics step changes the velocity by force / mass * step.
+        public void AddForce(Vector3 force)
+        {
+            if (!isKinematic) velocity = velocity + force * (Time.fixedDeltaTime / mass);
+        }
+    }
+
+    public struct RaycastHit
+    {
+        public Collider collider { get; internal set; }
+        public Vector3 point { get; internal set; }
+        public Transform transform { get { return collider != null ? collider.transform : null; } }
+    }
+
+    public static class Physics
+    {
+        public static Vector3 gravity { get; set; } = new Vector3(0f, -9.81f, 0f);
+
+        public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance = float.PositiveInfinity, int layerMask = -5, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
+        {
+            RaycastHit hit;
+            return Raycast(origin, direction, out hit, maxDistance, layerMask, queryTriggerInteraction);
+        }
+
+        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = -5, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
+        {
+            hitInfo = new RaycastHit();
+            return false;
+        }
+
+        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = -5, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
+        {
+            return Raycast(ray.origin, ray.direction, out hitInfo, maxDistance, layerMask, queryTriggerInteraction);
+        }
+
+        public static RaycastHit[] RaycastAll(Ray ray, float maxDistance = float.PositiveInfinity, int layerMask = -5, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
+        {
+            return new RaycastHit[0];
+        }
+
+        public static int RaycastNonAlloc(Ray ray, RaycastHit[] results, float maxDistance = float.PositiveInfinity, int layerMask = -5, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
+        {
+            return 0;
+        }
+
+        public static bool SphereCast(Ray ray, float radius, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = -5, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
+        {
+            hitInfo = new RaycastHit();
+            return false;
+        }
+
+        public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask = -1, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
+        {
+            return new Collider[0];
+        }
+    }
+}

@@ -1,0 +1,12 @@
+// Stand-in for UnityEngine.UI's Selectable (the interactable flag).
+using UnityEngine.EventSystems;
+
+namespace UnityEngine.UI
+{
+    public class Selectable : UIBehaviour
+    {
+        [SerializeField] bool m_Interactable = true;
+
+        public bool interactable { get { return m_Interactable; } set { m_Interactable = value; } }
+    }
+}
