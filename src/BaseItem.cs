@@ -176,7 +176,7 @@ public abstract class BaseItem : System.ICloneable {
 		}
 	}
 
-	public static void SaveItem(BaseItem it, System.Runtime.Serialization.Formatters.Binary.BinaryFormatter bf,System.IO.FileStream stream, bool wantSaveInfoAboutStealable)
+	public static void SaveItem(BaseItem it, System.Runtime.Serialization.Formatters.Binary.BinaryFormatter bf,System.IO.FileStream stream, bool wantSaveInfoAboutStealable = true)
 	{
         BitWriter bwm = ItemDatabase.autosaveBW;
 
@@ -225,7 +225,7 @@ public abstract class BaseItem : System.ICloneable {
 		}
 	}
 
-	public static BaseItem LoadItem(System.Runtime.Serialization.Formatters.Binary.BinaryFormatter bf,System.IO.FileStream stream, float version, bool wantInfoAboutItem)
+	public static BaseItem LoadItem(System.Runtime.Serialization.Formatters.Binary.BinaryFormatter bf,System.IO.FileStream stream, float version, bool wantInfoAboutItem = true)
 	{
 		if(wantInfoAboutItem)
 		{

@@ -413,7 +413,7 @@ public abstract class BaseLocker : BaseInteracto
             this.GUI_ActualizeSlots();
         }
     }
-    public bool UnlockSlot(uint index, bool indexValidated)
+    public bool UnlockSlot(uint index, bool indexValidated = false)
     {
         if (!indexValidated)
         {

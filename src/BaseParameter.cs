@@ -46,7 +46,7 @@ public abstract class BaseParameter : System.ICloneable
     public float boostValue;
 
     public abstract string GetString();
-    public abstract void ChangeBaseValue(float _val, bool isForNotification);
+    public abstract void ChangeBaseValue(float _val, bool isForNotification = false);
     public abstract void ChangeBoostValue(float _val, bool isForNotification);
     public abstract BaseParameter Clone();
 

@@ -14,6 +14,8 @@ public class Character : MonoBehaviour {
   public enum TypeOfRepository {
     Stash,
     Inventory,
+    // The hideout's stash; the same value as Stash, since the source is sent in one bit.
+    HideoutStash = Stash,
   }
 
   public Dictionary<BaseParameter.Type, float> permanentParameterChanges = new Dictionary<BaseParameter.Type, float>();
@@ -167,7 +169,7 @@ public class Character : MonoBehaviour {
           return -10000;
       }
     }
-    public void ChangeNum(string key, int value, bool isForNotif) {
+    public void ChangeNum(string key, int value, bool isForNotif = false) {
       if (!PossibleKeys.Contains(key.ToUpper())) {
         Debug.LogError("num s klicem " + key + " neni implementovan v unity");
         return;
@@ -2972,7 +2974,7 @@ public class Character : MonoBehaviour {
     BoolGlobalCondition["EarlyAccess"] = true;
   }
 
-  public static void ChangeGlobalCondition(string _type, bool value, bool _isForNotif) {
+  public static void ChangeGlobalCondition(string _type, bool value, bool _isForNotif = false) {
     if (!BoolGlobalCondition.ContainsKey(_type)) {
       CheatConsole.Log("seznam globalních boolu neobsahuje klic:" + _type);
       return;

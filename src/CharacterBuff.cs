@@ -89,7 +89,7 @@ public class CharacterBuff : ICloneable
 
 
 
-	public static void AddEffect(CharacterBuffEffect newEffect, bool wantNotifacte, bool wantChangeParameter, Hideout ho = null){
+	public static void AddEffect(CharacterBuffEffect newEffect, bool wantNotifacte = true, bool wantChangeParameter = true, Hideout ho = null){
 		// Null, level-0 and NOTHING effects are dropped before any lookup, notification or list
 		// change.
 		if (newEffect == null || newEffect.buffLvl == CharacterBuff.Level.lvl0 || newEffect.myBuffType == CharacterBuff.BuffType.NOTHING)

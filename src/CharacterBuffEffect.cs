@@ -24,7 +24,7 @@ public class CharacterBuffEffect {
 	public float actualTime;
 	public bool isAddictive;
 
-	public CharacterBuffEffect(CharacterBuff.BuffType _myBuffType, SourceType _mySourceType, CharacterBuff.Level _buffLvlNormal, CharacterBuff.Level _buffLvlAddicted,string _otherInformation, bool _isAddictive){
+	public CharacterBuffEffect(CharacterBuff.BuffType _myBuffType, SourceType _mySourceType, CharacterBuff.Level _buffLvlNormal, CharacterBuff.Level _buffLvlAddicted = CharacterBuff.Level.lvl0, string _otherInformation = "", bool _isAddictive = false){
 		isAddictive = _isAddictive;
 		if (isAddictive) {
 			buffLvl = _buffLvlAddicted;

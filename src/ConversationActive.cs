@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
-using MiniGame;
+using static MiniGame;
 using System.Linq;
 
 [System.SerializableAttribute]
@@ -27,7 +27,7 @@ public class ConversationActive
 	[System.NonSerializedAttribute]
 	public ITalkable myNPC;
 
-	public ConversationActive(ITalkable npc, HoboNPCData hoboData){
+	public ConversationActive(ITalkable npc, HoboNPCData hoboData = null){
 		this.myNPC = npc;
 		this.myConversationTree = ConversationManager.GetConversation(npc.Archetype());
 		this.lastShopSeed = Character.GetDefaultShopSeed(npc.Archetype());

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System;
 using System.Xml.Serialization;
 
-using ExtensionMethods;
 
 public class ConversationManager : MonoBehaviour
 {

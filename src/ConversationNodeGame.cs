@@ -1,4 +1,4 @@
-using MiniGame;
+using static MiniGame;
 public class ConversationNodeGame : ConversationNodeOption
 {
 	public int difficulty; //uchovává obtížnost levelu ve smyslu parnamteru

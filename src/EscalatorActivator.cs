@@ -33,7 +33,7 @@ public class EscalatorActivator : MonoBehaviour
         {
             NPCBehaviourLegacy behaviour = other.gameObject.GetComponentInParent<NPCBehaviourLegacy>();
             // Only NPCs whose mode comes before Robbing are put on the escalator.
-            if (behaviour != null && other.gameObject.GetComponentInParent<NPCEscalator>() == null && behaviour.mode < NPCBehaviourLegacy.Mode.Robbing)
+            if (behaviour != null && other.gameObject.GetComponentInParent<NPCEscalator>() == null && behaviour.mode < NPCBehaviourLegacy.Modes.Robbing)
             {
                 // The Root collider is stretched to 5.2 on z while riding, and OnTriggerExit sets
                 // it back to 4.

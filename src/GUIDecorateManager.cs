@@ -98,9 +98,9 @@ public class GUIDecorateManager : BaseGUIManager
                         }
 
                         // A piece can be acted on only when it is not moving. A restplace also
-                        // needs its rest found with status None. Anything else counts as nothing
+                        // needs its rest found with status Free. Anything else counts as nothing
                         // in focus.
-                        if (interior != null && !interior.isMoving && ((interior.myUseType == HideoutInteriorModel.UseType.None) || (interior.myUseType == HideoutInteriorModel.UseType.Restplace && rest != null && rest.GetRestStatus() == Rest.RestStatus.None)))
+                        if (interior != null && !interior.isMoving && ((interior.myUseType == HideoutInteriorModel.UseType.Nothing) || (interior.myUseType == HideoutInteriorModel.UseType.Restplace && rest != null && rest.GetRestStatus() == NetSyncManagerRest.RestStatus.Free)))
                         {
                             HUDInteractiveIcon.SetType(HUDInteractiveIcon.IconType.HideoutRelocateRemoveComponent, KeyManager.Instance.RaycastManag.target, "DecorateInteractRelocate", "DecorateInteractRemove", "DecorateInteractInspect");
                             // Remove is checked before relocate and inspect, so only one action

@@ -296,6 +296,14 @@ public class GUIDecorateScrollTable : GUISheetBaseAreaWithItems, IPointerExitHan
     public override void OnDrag(Slot _slot)
     {
     }
+
+    /// <summary>
+    /// Slots here are not dragged, so the table is no drop target.
+    /// </summary>
+    public override GUISheetDropableArea.Type GetDropableType()
+    {
+        return GUISheetDropableArea.Type.NOTHING;
+    }
     
     public void RemoveSlotByIndex(int index)
     {

@@ -106,7 +106,7 @@ public class GUIDraretroRentierManager : BaseGUIManager {
     }
 
     private void StringsManager_LanguageChanged() {
-        if(MainManager.config.language == LanguageCodeISO639.Czech) {
+        if(MainManager.config.language == StringsManager.Language.Czech) {
             background.sprite = czBackground;
         }
         else {
@@ -189,7 +189,7 @@ public class GUIDraretroRentierManager : BaseGUIManager {
 
     public void SetTicket() {
         this.Init();
-        if(MainManager.config.language == LanguageCodeISO639.Czech) {
+        if(MainManager.config.language == StringsManager.Language.Czech) {
             yournum.text = "Vaše čísla";
             winnum.text = "Výherní čísla";
         }
@@ -198,7 +198,7 @@ public class GUIDraretroRentierManager : BaseGUIManager {
             winnum.text = "Winning numbers";
         }
 
-        if(MainManager.config.language == LanguageCodeISO639.Czech) {
+        if(MainManager.config.language == StringsManager.Language.Czech) {
             yournum.text = "Vaše čísla";
             winnum.text = "Výherní čísla";
         }

@@ -35,7 +35,7 @@ public class GUIDraretroRentierScratchArea : MonoBehaviour, IPointerEnterHandler
         if(image == null || czechSprite == null || enSprite == null) {
             return;
         }
-        if(MainManager.config.language == LanguageCodeISO639.Czech) {
+        if(MainManager.config.language == StringsManager.Language.Czech) {
             image.sprite = czechSprite;
         }
         else {

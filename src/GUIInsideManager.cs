@@ -4,7 +4,6 @@ using UnityEngine.UI;
 using TMPro;
 using System.Collections;
 using System.Collections.Generic;
-using Game.Database;
 
 public class GUIInsideManager : BaseGUIManager {
     public Dictionary<NPCAttributes.Archetype, Sprite> heads;

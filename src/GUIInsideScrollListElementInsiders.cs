@@ -3,7 +3,6 @@ using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using TMPro;
 using System.Collections;
-using Game.Database;
 
 public class GUIInsideScrollListElementInsiders : GUISheetBaseScrollListElementOnEnter {
     public TextMeshProUGUI titleTxt;

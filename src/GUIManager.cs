@@ -538,7 +538,7 @@ public class GUIManager : MonoBehaviour
     /// its tree reloaded from the NPC archetype each time, and an NPC with none gets a new one. The
     /// camera focuses on the head bone only outdoors and never for temp NPCs.
     /// </summary>
-    public static void CreateGUIConversation(ITalkable npc, bool isInside, bool isTempNPC)
+    public static void CreateGUIConversation(ITalkable npc, bool isInside = false, bool isTempNPC = false)
     {
         if (!isGUIConversationActive)
         {
@@ -1176,7 +1176,7 @@ public class GUIManager : MonoBehaviour
     /// hidden while it is open and shown again only if the player has a hideout.
     /// </summary>
     public static BaseGUIManager lastGUIManager_UpgradeInterior;
-    public static void CreateGUIUpgradeInterior(HideoutInterior _inter, uint slotIndex, Hideout ho)
+    public static void CreateGUIUpgradeInterior(HideoutInterior _inter, uint slotIndex, Hideout ho = null)
     {
         if (!isGUIUpgradeInteriorActive)
         {

@@ -58,7 +58,7 @@ public class GUIMapManager : MonoBehaviour
 
 	private void StringsManager_LanguageChanged()
 	{
-		if (MainManager.config.language == StringsManager.Languages.Czech)
+		if (MainManager.config.language == StringsManager.Language.Czech)
 		{
 			this.image_MapForTransl.sprite = this.spr_ImgMapCS;
 		}

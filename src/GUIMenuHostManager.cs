@@ -213,7 +213,7 @@ public class GUIMenuHostManager : BaseGUIMenuManager
 			}
 			DirectoryInfo directoryInfo = new DirectoryInfo(SaveLoadManager.charactersPath);
 			// Also removes backup files named with "_b#" and their .md5 companions.
-			IOrderedEnumerable<FileInfo> orderedEnumerable = from @file in directoryInfo.GetFiles(text + "_b#?", SearchOption.TopDirectoryOnly)
+			IOrderedEnumerable<FileInfo> orderedEnumerable = from @file in directoryInfo.GetFiles(Path.GetFileName(text) + "_b#?", SearchOption.TopDirectoryOnly)
 				orderby @file.LastWriteTime descending
 				select @file;
 			foreach (FileInfo fileInfo in orderedEnumerable)

@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 
 using Game;
-using Game.Gui;
-using Game.Logging;
 using UnityEngine;
 using UnityEngine.UI;
 using TMPro;

@@ -30,7 +30,7 @@ public class GUIRubBinManager : BaseGUIManager
 			case MiniGame.Result.bad:
 			case MiniGame.Result.neutral:
 			case MiniGame.Result.BACK:
-				Character.UseShrapnel(GUIManager.GUIRubBin.slots[(int)NetSyncManagerLocker.minigameSlotIndex], _isInspect: true);
+				Character.UseShrapnel(GUIManager.GUIRubBin.slots[(int)NetSyncManagerLocker.minigameSlotIndex], isBig: true);
 				NetSyncManagerLocker.Instance.Action_WantCancelSteal();
 				break;
 			case MiniGame.Result.good:
@@ -195,12 +195,12 @@ public class GUIRubBinManager : BaseGUIManager
 
 	public void OnClickHelp_Escape_CloseLockerFalse()
 	{
-		NetSyncManagerLocker.Instance.Action_WantCloseLocker(_isWin: false, _isClose: false);
+		NetSyncManagerLocker.Instance.Action_WantCloseLocker(isPermanent: false, lockLocker: false);
 	}
 
 	public void OnClickHelp_Escape_CloseLockerTrue()
 	{
-		NetSyncManagerLocker.Instance.Action_WantCloseLocker(_isWin: true, _isClose: false);
+		NetSyncManagerLocker.Instance.Action_WantCloseLocker(isPermanent: true, lockLocker: false);
 	}
 
 	private void ActualizeOtherPositions()
@@ -516,7 +516,7 @@ public class GUIRubBinManager : BaseGUIManager
 	public override void PermanentCloseGUI()
 	{
 		// Closing goes through the network request instead of closing the GUI directly.
-		NetSyncManagerLocker.Instance.Action_WantCloseLocker(_isWin: true, _isClose: false);
+		NetSyncManagerLocker.Instance.Action_WantCloseLocker(isPermanent: true, lockLocker: false);
 	}
 
 	public void ConfirmFromServer()

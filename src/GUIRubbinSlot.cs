@@ -186,7 +186,7 @@ public class GUIRubbinSlot : MonoBehaviour
 			anim.SetTrigger("AnimFoundShrapnel");
 			if (isLocalPlayer)
 			{
-				Character.UseShrapnel(this, _isInspect: false);
+				Character.UseShrapnel(this, isBig: false);
 			}
 		}
 	}

@@ -80,7 +80,7 @@ public class GUIScrollbar : MonoBehaviour, IPointerEnterHandler, IPointerExitHan
     /// <summary>
     /// When every row fits, the bar hides and the grid returns to the top.
     /// </summary>
-    public void Actualize(int _countRows, int _actIndex, RectTransform[] _heightOfElements = null) {
+    public void Actualize(int _countRows, int _actIndex = 0, RectTransform[] _heightOfElements = null) {
         if(!isInit) {
             Debug.LogError("ERRORIS: neni initializovany scrollBar: " + this.name + " a zavolal se acutalize.");
         }

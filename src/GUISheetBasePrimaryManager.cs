@@ -31,6 +31,7 @@ public abstract class GUISheetBasePrimaryManager : MonoBehaviour
 		Crafting,
 		Stash,
 		Shop,
-		Hideout
+		Hideout,
+		Items
 	}
 }

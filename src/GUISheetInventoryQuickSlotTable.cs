@@ -251,7 +251,7 @@ public class GUISheetInventoryQuickSlotTable : GUISheetBaseAreaWithItems {
 		if (!DDManager.inDrag) {
 			return;
 		}
-		if (DDManager.sourceArea.GetDropableType() == GUISheetDropableArea.Type.InventoryItem) {
+		if (DDManager.sourceArea.GetDropableType() == GUISheetDropableArea.Type.Inventory) {
 			QuickSlot.Type _oldType;
 			int _oldIndex;
 			SlotInventory _sourceSlotInventory = (SlotInventory)DDManager.sourceSlot;

@@ -380,7 +380,7 @@ public abstract class GUISheetScrollItemTable : GUISheetBaseAreaWithItems, IPoin
 			CheckFilterOnSlot(i);
 		}
 	}
-	public bool Filter(GUISheet.FilterType _fType, bool isFilterBecauseOfRemoveSlot) {
+	public bool Filter(GUISheet.FilterType _fType, bool isFilterBecauseOfRemoveSlot = false) {
 		OnlyFilter(_fType);
 
 		// Placeholders stay visible for every cell past the filtered count, so real and fake cells

@@ -26,7 +26,7 @@ public class GUISheetScrollItemTableStash : GUISheetScrollItemTable
     }
     public override void AddItem(BaseItem _item)
     {
-        NetSyncManagerHideout.Instance.Action_Stash_AddItem(_item, addCollisionOfLanguages: false, deleteOriginalItem: false, DDManager.sourceSlot.id);
+        NetSyncManagerHideout.Instance.Action_Stash_AddItem(_item, wasUsedForBuilding: false, deleteItemFromInventory: false, DDManager.sourceSlot.id);
     }
     public override bool DeleteItem(uint _slotID, int _countItem)
     {
@@ -57,7 +57,7 @@ public class GUISheetScrollItemTableStash : GUISheetScrollItemTable
             GUIManager.GUISheet.stashArea.gameObject.SetActive(true);
             if (GUIManager.GUISheet.stashArea.selectedSlot != null)
             {
-                GUIManager.GUISheet.stashArea.selectedSlot.SetSelected(active: false);
+                GUIManager.GUISheet.stashArea.selectedSlot.SetSelected(_IsSelected: false);
             }
         }
         GUISheetItemDetail.Hide();
@@ -157,13 +157,13 @@ public class GUISheetScrollItemTableStash : GUISheetScrollItemTable
                     GUIManager.GUIDecorate.itemTable.ActualizeStashItems(HideoutStash.ChangeAction.Add, hideout, (HideoutInterior)item);
                 }
                 CreateSlot(item, (uint)index, hideout.hideoutID);
-                hideout.stash.RecountAllLockSlots(index, fromRemove: false);
+                hideout.stash.RecountAllLockSlots(index, becauseOfRemove: false);
                 ActualizeLockStatusOfSlots(hideout);
                 Filter(myFType);
                 break;
             case HideoutStash.ChangeAction.Add:
                 CreateSlot(item, (uint)index, hideout.hideoutID);
-                hideout.stash.RecountAllLockSlots(index, fromRemove: false);
+                hideout.stash.RecountAllLockSlots(index, becauseOfRemove: false);
                 ActualizeLockStatusOfSlots(hideout);
                 Filter(myFType);
                 break;
@@ -181,10 +181,10 @@ public class GUISheetScrollItemTableStash : GUISheetScrollItemTable
                     GUISheetItemDetail.Show(null);
                 }
                 RemoveSlot(index);
-                hideout.stash.RecountAllLockSlots(index, fromRemove: true);
+                hideout.stash.RecountAllLockSlots(index, becauseOfRemove: true);
                 ActualizeLockStatusOfSlots(hideout);
                 // The filter is rebuilt so the removed slot drops out of the visible list.
-                Filter(myFType, _forceReload: true);
+                Filter(myFType, isFilterBecauseOfRemoveSlot: true);
                 break;
             case HideoutStash.ChangeAction.Update:
                 allSlots[index].item = hideout.stash.content[index];
@@ -225,11 +225,11 @@ public class GUISheetScrollItemTableStash : GUISheetScrollItemTable
         if (myAvailableItemTypes.Contains(allSlots[_indexSlot].item.type) && allSlots[_indexSlot].hideoutID == Character.myHideout.hideoutID)
         {
             slots.Add(allSlots[_indexSlot]);
-            allSlots[_indexSlot].SetActive(_status: true);
+            allSlots[_indexSlot].SetActive(active: true);
         }
         else
         {
-            allSlots[_indexSlot].SetActive(_status: false);
+            allSlots[_indexSlot].SetActive(active: false);
         }
     }
     public override Slot GetAllSlots(int index)
@@ -266,7 +266,7 @@ public class GUISheetScrollItemTableStash : GUISheetScrollItemTable
     {
         Transform transform = UnityEngine.Object.Instantiate(slotPrefab);
         SlotStash component = transform.GetComponent<SlotStash>();
-        component.Initialize(_item, _indexPosition, this, GUIManager.GUISheet.inventoryArea, isDraggable: true, SpriteDatabase.SlotActive, SpriteDatabase.SpriteSelectedSlot, true);
+        component.Initialize(_item, _indexPosition, this, GUIManager.GUISheet.inventoryArea, _isDragable: true, SpriteDatabase.SlotActive, SpriteDatabase.SpriteSelectedSlot, true);
         component.hideoutID = _hideoutID;
         transform.SetParent(elementGrid.transform);
         // The sibling order follows the list position, so the grid shows the stash order.

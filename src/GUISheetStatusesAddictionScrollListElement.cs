@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// Row for one addiction, listed only while its phase is not Off.
+/// Row for one addiction, listed only while its phase is not Nothing.
 /// </summary>
 public class GUISheetStatusesAddictionScrollListElement : GUISheetBaseScrollListElementOnClick
 {
@@ -27,7 +27,7 @@ public class GUISheetStatusesAddictionScrollListElement : GUISheetBaseScrollList
     /// </summary>
     public bool Actualize()
     {
-        if (myAddiction.actualPhase == CharacterAddiction.Phase.Off)
+        if (myAddiction.actualPhase == CharacterAddiction.Phase.Nothing)
         {
             base.gameObject.SetActive(value: false);
             return false;

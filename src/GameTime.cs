@@ -332,7 +332,7 @@ public class GameTime : MonoBehaviour
     //--------------------------------------------------------------------------
     //   OpeningHours
     //--------------------------------------------------------------------------
-    public static bool IsOpened(ref Vector2 openingHours, bool defaultStaus)
+    public static bool IsOpened(ref Vector2 openingHours, bool defaultStaus = true)
     {
         // x and y are raw hours, not displayed ones. Equal values return the default. When x > y
         // the window wraps, and open means outside [y, x]. Bounds are inclusive on whole hours.

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
+using Steamworks;
 
 public class HO_RestDataSetter : HO_BaseDataSetter
 {

@@ -1,4 +1,3 @@
-using Game.Logging;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -13,7 +13,8 @@ public class HideoutBehaviour
 		Nothing,
 		Boost,
 		Regenerate,
-		Stash
+		Stash,
+		Lightenment
 	}
 
 	/// <summary>

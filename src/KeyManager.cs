@@ -243,7 +243,7 @@ public class KeyManager : MonoBehaviour {
 				if (GetButtonDown(TypeAction.StartDecorate, string.Empty, null)) {
 					GUIManager.CreateGUIDecorate();
 				}
-				if (Character.hideoutMode == HideoutIdentity.HideoutMode.Creative && !GUIManager.isGUIHideoutBehaviourActive) {
+				if (Character.hideoutMode == Hideout.Mode.Normal && !GUIManager.isGUIHideoutBehaviourActive) {
 					HUDMainManager.Instance.goDecorateHelp_AddBehaviour.SetActive(true);
 					if (GetButtonDown(TypeAction.GUISheetSlotPressX)) {
 						NetSyncManagerHideout.Instance.Action_WantBehaviours();
@@ -254,7 +254,7 @@ public class KeyManager : MonoBehaviour {
 				}
 			}
 
-			if (Character.hideoutMode == HideoutIdentity.HideoutMode.Creative && !GUIManager.isHUDHideActive && !GUIManager.isGUIConversationActive && !ChatManager.IsActive) {
+			if (Character.hideoutMode == Hideout.Mode.Normal && !GUIManager.isHUDHideActive && !GUIManager.isGUIConversationActive && !ChatManager.IsActive) {
 				
 				if (InputManager.GetAxis("Inventory", PlayerID.One) == 1f || InputManager.GetButtonDown("Inventory", PlayerID.One)) {
 					GUIManager.CreateGUISheet(GUISheetBasePrimaryManager.Category.Inv);
@@ -291,10 +291,10 @@ public class KeyManager : MonoBehaviour {
 									ResponseManager.instance.StartResponse(npc.GetAnimator ().GetBoneTransform (HumanBodyBones.Head));
 								} else {
 									GUIManager.StartConvOnPlayer(npc, false);
-									ConversationManager.RejectAndBreak _msg = AIManagerServer.instance.StartConversation(script, SteamP2PManager.activeManager.LocalPlayer);
+									ConversationState _msg = AIManagerServer.instance.StartConversation(script, SteamP2PManager.activeManager.LocalPlayer);
 									// On rejection the player controller leaves GUI mode again,
 									// because no conversation window is opened.
-									if (_msg == ConversationManager.RejectAndBreak.NONE) {
+									if (_msg == ConversationState.ready) {
 										GUIManager.fpsScript.LookAt(npc);
 										GUIManager.CreateGUIConversation(npc, false, false);
 									} else {

@@ -5,7 +5,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System;
 using Game.Audio;
-using Game.DataHandling;
 
 /// <summary>
 /// Timing mini-game: the pointer sweeps a bar of 41 graded segments, and the segment under it when
@@ -152,7 +151,7 @@ public class MiniGame : MonoBehaviour
     /// mask (clamped to 1..10). Clearing isInit makes the next Update re-measure the field and
     /// restart the pointer.
     /// </summary>
-    public void startMiniGame(int fieldDifficulty, int _pointerDifficulty, MiniGame.OnMiniGameResultListener _onMiniGameResultListener, string description, GameType _gameType, bool wantNeutral)
+    public void startMiniGame(int fieldDifficulty, int _pointerDifficulty, MiniGame.OnMiniGameResultListener _onMiniGameResultListener, string description, GameType _gameType, bool wantNeutral = false)
 	{
 		this.gameObject.SetActive(true);
         gameType = _gameType; LastActiveMinigame = this;

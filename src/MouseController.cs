@@ -41,7 +41,7 @@ public class MouseController : MonoBehaviour
             {
                 //Interaktivita urcuje, kde se muze mys viditelna pohybovat
                 if ( GUIMenuManager.isActive ||
-                    GUIManager.isGUIActive && !GUIManager.isGUIRubBinActive && !GUIManager.isGUILockActive && !GUIManager.isGUIForcemActive && (!GUIManager.isGUIClosetActive || (GUIManager.isGUIClosetActive && GUIManager.GUICloset.actualPhase == GUICloset.Phase.NotIn)) ||
+                    GUIManager.isGUIActive && !GUIManager.isGUIRubBinActive && !GUIManager.isGUILockActive && !GUIManager.isGUIForcemActive && (!GUIManager.isGUIClosetActive || (GUIManager.isGUIClosetActive && GUIManager.GUICloset.actualPhase == GUIClosetManager.ClosetPhase.Choosing)) ||
                     !Steamworks.SteamGameManager.Instance.InTheGame() || 
                     Character.hideoutMode == Hideout.Mode.GUIChoosing || 
                     Character.hideoutMode == Hideout.Mode.NeutralDecorating && GUIManager.isGUIUpgradeInteriorActive )

@@ -27,7 +27,7 @@ public class NPCBehaviourLowerLOA : NPCBehaviour
 	private IEnumerator SlowUpdate()
 	{
 		yield return new WaitForSeconds(updateTime);
-		modes[attributes.mode]();
+		modes[(int)attributes.mode]();
 		previousTime = Time.timeSinceLevelLoad;
 		StartCoroutine(SlowUpdate());
 	}

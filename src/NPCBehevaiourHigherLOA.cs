@@ -24,7 +24,7 @@ public class NPCBehevaiourHigherLOA : NPCBehaviour
 	{
 		//UPDATE PATH
 		DebugTools();
-		modes[attributes.mode]();
+		modes[(int)attributes.mode]();
 		// Arrival means within 2 units; the new path is loaded only if reachedTarget returns true.
 		if (Vector3.Distance(Destination, transform.position) < targetReachedDistance)
 			if (attributes.reachedTarget())

@@ -180,7 +180,7 @@ public class NPCClientSynchronizer
     {
         for (int i = 0; i < msg.npcSpawnCount; i++)
         {
-            uint slot = msg.npcSpawn[i].slotIndex;
+            uint slot = (uint)msg.npcSpawn[i].slotIndex;
             if (slot >= npcs.Length)
                 continue;
 

@@ -93,8 +93,8 @@ public class NetSyncManagerItem : MonoBehaviour
             var NetWriter = SteamP2PManager.activeManager.NetWriter;
             BitWriter bw = SteamP2PManager.activeManager.AsyncBw;
             NetWriter.StartMessage((short)SteamP2PMessageType.NonLocalPlayerFlashlightToNonServerClients);
-            bw.Write(player.netId);
             bw.WriteBits(BITCOUNT_FORTYPE, ItemType.Flashlight);
+            bw.Write(player.netId);
             bw.Write(isOn);
             bw.WriteBits(11, battery);
             bw.WriteBits(11, timestamp);

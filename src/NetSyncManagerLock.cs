@@ -80,7 +80,7 @@ public class NetSyncManagerLock : MonoBehaviour {
         }
     }
 
-    public void Action_CancelUnlocking(bool isPermanent)
+    public void Action_CancelUnlocking(bool isPermanent = false)
     {
         var __lock = myLock;
         if (__lock == null) return;

@@ -562,7 +562,7 @@ public class NetSyncManagerLocker : MonoBehaviour
         player.data.myLockerIndex = newIndex;
     }
 
-    public void Action_WantCloseLocker(bool isPermanent, bool lockLocker)
+    public void Action_WantCloseLocker(bool isPermanent = false, bool lockLocker = false)
     {
         if (myLocker == null)
             return;

@@ -1,5 +1,4 @@
 using System;
-using Game.Logging;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -36,7 +36,7 @@ public class POICluster : MonoBehaviour {
         this.globalIndex = index;
         // The limit is stored squared to match sqrMagnitude distances: 110 becomes 12100.
         maxDistanceMagnitude = maxClusterDistance * maxClusterDistance;
-		placesOfInterest = new Dictionary<PlaceOfInterest.PlaceType, List<PlaceOfInterest>>();
+		this.placesOfInterest = new Dictionary<PlaceOfInterest.PlaceType, List<PlaceOfInterest>>();
         // This local shadows the field, hence the "this." below. Each list is created with one
         // element, so no list is ever empty.
         PlaceOfInterest[] placesOfInterest = GetComponentsInChildren<PlaceOfInterest>();

@@ -12,7 +12,7 @@ public class ParameterNormal : BaseParameter {
 		boostValue = _boostValue;
 	}
 
-	public override void ChangeBaseValue (float _val, bool isForNotification)
+	public override void ChangeBaseValue (float _val, bool isForNotification = false)
 	{
 		baseValue += _val;
 		if (isForNotification == true) {

@@ -49,11 +49,11 @@ public class RestplaceNormal : BaseInteracto, IInteractoFromSetter
     {
         if (isFromHO())
         {
-            return actualStatus == NetSyncManagerRest.RestStatus.free && isAvailable;
+            return actualStatus == NetSyncManagerRest.RestStatus.Free && isAvailable;
         }
         else
         {
-            if (actualStatus == NetSyncManagerRest.RestStatus.free)
+            if (actualStatus == NetSyncManagerRest.RestStatus.Free)
             {
                 return GameTime.IsOpened(ref openingHours, true);
             }
@@ -264,7 +264,7 @@ public class RestplaceNormal : BaseInteracto, IInteractoFromSetter
             count = 1;
         }
         else
-        if (GetRestStatus() == NetSyncManagerRest.RestStatus.free)
+        if (GetRestStatus() == NetSyncManagerRest.RestStatus.Free)
         {
             count = 0;
         }

@@ -69,7 +69,7 @@ public static class SaveLoadManager
             if (characterPath != string.Empty)
             {
                 DirectoryInfo backupFolder = new DirectoryInfo(charactersPath);
-                var files = from file in backupFolder.GetFiles(characterPath + "_b#?", SearchOption.AllDirectories) orderby file.LastWriteTime descending select file;
+                var files = from file in backupFolder.GetFiles(Path.GetFileName(characterPath) + "_b#?", SearchOption.AllDirectories) orderby file.LastWriteTime descending select file;
                 if (files.Count() < maxPlayerBackups)
                     InternalCharacterSave(characterPath + "_b#" + files.Count());
                 else
@@ -80,7 +80,7 @@ public static class SaveLoadManager
             {
                 DirectoryInfo backupFolder = new DirectoryInfo(Directory.GetParent(worldPath).FullName);
                 string temp = worldPath.Replace(".save", string.Empty);
-                var files = from file in backupFolder.GetFiles(temp + "_b#?", SearchOption.AllDirectories) orderby file.LastWriteTime descending select file;
+                var files = from file in backupFolder.GetFiles(Path.GetFileName(temp) + "_b#?", SearchOption.AllDirectories) orderby file.LastWriteTime descending select file;
                 if (files.Count() < maxWorldBackups)
                     InternalSaveWorld(worldPath, temp + "_b#" + files.Count());
                 else
@@ -121,7 +121,7 @@ public static class SaveLoadManager
             if (!success || Character.Recipes.Count == 0)
             {
                 DirectoryInfo backupFolder = new DirectoryInfo(charactersPath);
-                var files = from file in backupFolder.GetFiles(characterPath + "_b#?", SearchOption.AllDirectories) orderby file.LastWriteTime descending select file;
+                var files = from file in backupFolder.GetFiles(Path.GetFileName(characterPath) + "_b#?", SearchOption.AllDirectories) orderby file.LastWriteTime descending select file;
 
                 bool recentFound = false;
                 foreach(FileInfo file in files)
@@ -232,7 +232,7 @@ public static class SaveLoadManager
         {
             DirectoryInfo backupFolder = new DirectoryInfo(Directory.GetParent(worldPath).FullName);
             string temp = worldPath.Replace(".save", string.Empty);
-            var files = from file in backupFolder.GetFiles(temp + "_b#?", SearchOption.AllDirectories) orderby file.LastWriteTime descending select file;
+            var files = from file in backupFolder.GetFiles(Path.GetFileName(temp) + "_b#?", SearchOption.AllDirectories) orderby file.LastWriteTime descending select file;
             foreach(FileInfo file in files)
             {
                 if (InternalLoadWorld(file, true))

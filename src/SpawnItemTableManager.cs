@@ -1,5 +1,4 @@
 using UnityEngine;
-using CharacterExtentions;
 using System.Collections.Generic;
 
 

@@ -195,6 +195,25 @@ namespace Steamworks
             return Read(steamIDLobby, l => { string v; return l.data.TryGetValue(pchKey, out v) ? v : ""; }, "");
         }
 
+        public static int GetLobbyDataCount(CSteamID steamIDLobby)
+        {
+            return Read(steamIDLobby, l => l.data.Count, 0);
+        }
+
+        /// <summary>The key and value at that index (in the order they were first set), cut to the buffer sizes.</summary>
+        public static bool GetLobbyDataByIndex(CSteamID steamIDLobby, int iLobbyData, out string pchKey, int cchKeyBufferSize, out string pchValue, int cchValueBufferSize)
+        {
+            KeyValuePair<string, string> entry = Read(steamIDLobby, l =>
+            {
+                int i = 0;
+                foreach (var d in l.data) if (i++ == iLobbyData) return d;
+                return new KeyValuePair<string, string>();
+            }, new KeyValuePair<string, string>());
+            pchKey = entry.Key == null ? "" : entry.Key.Length < cchKeyBufferSize ? entry.Key : entry.Key.Substring(0, Math.Max(cchKeyBufferSize - 1, 0));
+            pchValue = entry.Value == null ? "" : entry.Value.Length < cchValueBufferSize ? entry.Value : entry.Value.Substring(0, Math.Max(cchValueBufferSize - 1, 0));
+            return entry.Key != null;
+        }
+
         public static bool SetLobbyData(CSteamID steamIDLobby, string pchKey, string pchValue)
         {
             return Update(steamIDLobby, l => { l.data[pchKey] = pchValue ?? ""; return true; });

@@ -30,6 +30,11 @@ namespace Game.Audio
             database.sounds[hash].PlayAudio(source);
         }
 
+        public bool HasSound(int hash)
+        {
+            return database.sounds.ContainsKey(hash);
+        }
+
         public void PlayRepeatableSound(int hash, AudioSource source)
         {
             if (source != null)

@@ -112,8 +112,9 @@ namespace UnityEngine
         {
             if (destroyed) return;
             foreach (Transform child in transform.Cast<Transform>().ToList()) child.gameObject.DestroyNow();
-            foreach (Component c in Components.ToList()) if (!c.destroyed) PlayerLoop.ComponentDestroyed(c);
             transform.SetParent(null, false);
+            // The Transform (first) goes last: the others still need it while they are destroyed.
+            foreach (Component c in Enumerable.Reverse(Components.ToList())) if (!c.destroyed) PlayerLoop.ComponentDestroyed(c);
             base.DestroyNow();
             All.Remove(this);
         }

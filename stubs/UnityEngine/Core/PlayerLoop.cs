@@ -49,6 +49,7 @@ namespace UnityEngine
             var b = c as MonoBehaviour;
             if (b == null) return;
             behaviours.Add(b);
+            SceneFields.Fill(b);
             if (Live(b)) Wake(b);
         }
 
@@ -112,6 +113,7 @@ namespace UnityEngine
             foreach (MonoBehaviour b in Runnable())
                 if (started.Add(b)) Send(b, "Start");
             foreach (MonoBehaviour b in Runnable()) Send(b, "FixedUpdate");
+            Physics.Step();
             foreach (MonoBehaviour b in Runnable()) Send(b, "Update");
             foreach (MonoBehaviour b in behaviours.Where(x => Live(x)).ToList())
             {
@@ -125,6 +127,7 @@ namespace UnityEngine
                 }
             }
             foreach (MonoBehaviour b in Runnable()) Send(b, "LateUpdate");
+            CullingGroup.UpdateAll();
             foreach (MonoBehaviour b in behaviours.Where(x => Live(x)).ToList())
                 foreach (Coroutine c in b.Coroutines.ToArray()) if (c.Ready(true)) c.Step();
             foreach (var due in pendingDestroy.Where(p => p.Value <= Time.time).ToList())

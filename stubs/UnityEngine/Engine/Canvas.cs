@@ -6,5 +6,6 @@ namespace UnityEngine
     public class CanvasGroup : Behaviour
     {
         public bool blocksRaycasts { get; set; } = true;
+        public float alpha { get; set; } = 1f;
     }
 }

@@ -17,7 +17,6 @@ namespace UnityEngine
         public delegate void StateChanged(CullingGroupEvent sphere);
 
         static readonly List<CullingGroup> live = new List<CullingGroup>();
-        static CullingGroupRunner runner;
 
         BoundingSphere[] spheres = new BoundingSphere[0];
         int count;
@@ -30,16 +29,7 @@ namespace UnityEngine
         public Camera targetCamera { get; set; }
         public StateChanged onStateChanged { get; set; }
 
-        public CullingGroup()
-        {
-            live.Add(this);
-            if (runner == null)
-            {
-                var go = new GameObject("CullingGroup updater");
-                go.hideFlags = HideFlags.HideAndDontSave;
-                runner = go.AddComponent<CullingGroupRunner>();
-            }
-        }
+        public CullingGroup() { live.Add(this); }
 
         public void Dispose() { live.Remove(this); onStateChanged = null; targetCamera = null; }
 
@@ -91,12 +81,7 @@ namespace UnityEngine
             }
         }
 
+        // Run by the player loop once per frame, after the scripts' LateUpdate.
         internal static void UpdateAll() { foreach (CullingGroup g in live.ToArray()) if (live.Contains(g)) g.Update(); }
-    }
-
-    // Runs the culling groups once per frame, after the scripts' own updates.
-    internal class CullingGroupRunner : MonoBehaviour
-    {
-        void LateUpdate() { CullingGroup.UpdateAll(); }
     }
 }

@@ -1,5 +1,7 @@
-// Stand-in for UnityEngine's physics: colliders keep their shapes and bounds, rigidbodies their state; queries hit nothing yet.
+// Stand-in for UnityEngine's physics: colliders keep their shapes and bounds; rays, sphere casts and overlaps test those bounds; triggers report overlaps.
 using System;
+using System.Collections.Generic;
+using System.Linq;
 
 namespace UnityEngine
 {
@@ -85,12 +87,56 @@ namespace UnityEngine
     {
         public Collider collider { get; internal set; }
         public Vector3 point { get; internal set; }
+        public float distance { get; internal set; }
         public Transform transform { get { return collider != null ? collider.transform : null; } }
     }
 
     public static class Physics
     {
         public static Vector3 gravity { get; set; } = new Vector3(0f, -9.81f, 0f);
+
+        static readonly HashSet<KeyValuePair<Collider, Collider>> touching = new HashSet<KeyValuePair<Collider, Collider>>();
+
+        static IEnumerable<Collider> Colliders(int layerMask, QueryTriggerInteraction triggers)
+        {
+            return Object.FindObjectsOfType<Collider>().Where(c => c.enabled && (layerMask & (1 << c.gameObject.layer)) != 0
+                && !(c.isTrigger && triggers == QueryTriggerInteraction.Ignore));
+        }
+
+        // Slab test of a ray against a collider's world box grown by radius; the distance to where it enters.
+        static bool Hit(Collider c, Vector3 origin, Vector3 dir, float radius, float maxDistance, out float distance)
+        {
+            Bounds b = c.bounds;
+            b.Expand(radius * 2f);
+            float near = 0f, far = maxDistance;
+            distance = 0f;
+            for (int i = 0; i < 3; i++)
+            {
+                if (Math.Abs(dir[i]) < 1e-8f)
+                {
+                    if (origin[i] < b.min[i] || origin[i] > b.max[i]) return false;
+                    continue;
+                }
+                float t1 = (b.min[i] - origin[i]) / dir[i], t2 = (b.max[i] - origin[i]) / dir[i];
+                near = Math.Max(near, Math.Min(t1, t2));
+                far = Math.Min(far, Math.Max(t1, t2));
+                if (near > far) return false;
+            }
+            distance = near;
+            return true;
+        }
+
+        static RaycastHit[] Cast(Vector3 origin, Vector3 direction, float radius, float maxDistance, int layerMask, QueryTriggerInteraction triggers)
+        {
+            Vector3 dir = direction.normalized;
+            var hits = new List<RaycastHit>();
+            foreach (Collider c in Colliders(layerMask, triggers))
+            {
+                float d;
+                if (Hit(c, origin, dir, radius, maxDistance, out d)) hits.Add(new RaycastHit { collider = c, distance = d, point = origin + dir * d });
+            }
+            return hits.OrderBy(h => h.distance).ToArray();
+        }
 
         public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance = float.PositiveInfinity, int layerMask = -5, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
         {
@@ -100,8 +146,9 @@ namespace UnityEngine
 
         public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = -5, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
         {
-            hitInfo = new RaycastHit();
-            return false;
+            RaycastHit[] hits = Cast(origin, direction, 0f, maxDistance, layerMask, queryTriggerInteraction);
+            hitInfo = hits.FirstOrDefault();
+            return hits.Length > 0;
         }
 
         public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = -5, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
@@ -111,23 +158,48 @@ namespace UnityEngine
 
         public static RaycastHit[] RaycastAll(Ray ray, float maxDistance = float.PositiveInfinity, int layerMask = -5, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
         {
-            return new RaycastHit[0];
+            return Cast(ray.origin, ray.direction, 0f, maxDistance, layerMask, queryTriggerInteraction);
         }
 
         public static int RaycastNonAlloc(Ray ray, RaycastHit[] results, float maxDistance = float.PositiveInfinity, int layerMask = -5, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
         {
-            return 0;
+            RaycastHit[] hits = Cast(ray.origin, ray.direction, 0f, maxDistance, layerMask, queryTriggerInteraction);
+            int n = Math.Min(hits.Length, results.Length);
+            Array.Copy(hits, results, n);
+            return n;
         }
 
         public static bool SphereCast(Ray ray, float radius, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = -5, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
         {
-            hitInfo = new RaycastHit();
-            return false;
+            RaycastHit[] hits = Cast(ray.origin, ray.direction, radius, maxDistance, layerMask, queryTriggerInteraction);
+            hitInfo = hits.FirstOrDefault();
+            return hits.Length > 0;
         }
 
         public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask = -1, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
         {
-            return new Collider[0];
+            return Colliders(layerMask, queryTriggerInteraction).Where(c => (c.bounds.ClosestPoint(position) - position).sqrMagnitude <= radius * radius).ToArray();
+        }
+
+        // Run by the player loop after FixedUpdate: OnTriggerEnter and OnTriggerExit when a trigger starts or stops overlapping another collider.
+        internal static void Step()
+        {
+            Collider[] all = Object.FindObjectsOfType<Collider>().Where(c => c.enabled).ToArray();
+            var now = new HashSet<KeyValuePair<Collider, Collider>>();
+            for (int i = 0; i < all.Length; i++)
+                for (int j = i + 1; j < all.Length; j++)
+                    if ((all[i].isTrigger || all[j].isTrigger) && all[i].gameObject != all[j].gameObject && all[i].bounds.Intersects(all[j].bounds))
+                        now.Add(new KeyValuePair<Collider, Collider>(all[i], all[j]));
+            foreach (var pair in now.Where(p => !touching.Contains(p)).ToList()) Tell(pair, "OnTriggerEnter");
+            foreach (var pair in touching.Where(p => !now.Contains(p)).ToList()) Tell(pair, "OnTriggerExit");
+            touching.Clear();
+            touching.UnionWith(now);
+        }
+
+        static void Tell(KeyValuePair<Collider, Collider> pair, string message)
+        {
+            if (pair.Key) foreach (MonoBehaviour b in pair.Key.GetComponents<MonoBehaviour>()) if (b.isActiveAndEnabled && pair.Value) PlayerLoop.Send(b, message, pair.Value);
+            if (pair.Value) foreach (MonoBehaviour b in pair.Value.GetComponents<MonoBehaviour>()) if (b.isActiveAndEnabled && pair.Key) PlayerLoop.Send(b, message, pair.Key);
         }
     }
 }

@@ -33,6 +33,34 @@ namespace UnityEngine
             return lo.x <= ohi.x && hi.x >= olo.x && lo.y <= ohi.y && hi.y >= olo.y && lo.z <= ohi.z && hi.z >= olo.z;
         }
 
+        // True when the ray starts inside the box or enters it ahead of its origin (slab test).
+        public bool IntersectRay(Ray ray)
+        {
+            Vector3 lo = min, hi = max, o = ray.origin, d = ray.direction;
+            float near = 0f, far = float.PositiveInfinity;
+            for (int i = 0; i < 3; i++)
+            {
+                if (Math.Abs(d[i]) < 1e-8f)
+                {
+                    if (o[i] < lo[i] || o[i] > hi[i]) return false;
+                    continue;
+                }
+                float t1 = (lo[i] - o[i]) / d[i], t2 = (hi[i] - o[i]) / d[i];
+                near = Math.Max(near, Math.Min(t1, t2));
+                far = Math.Min(far, Math.Max(t1, t2));
+                if (near > far) return false;
+            }
+            return true;
+        }
+
+        public void Expand(float amount) { extents += new Vector3(amount, amount, amount) * 0.5f; }
+
+        public Vector3 ClosestPoint(Vector3 point)
+        {
+            Vector3 lo = min, hi = max;
+            return new Vector3(Math.Clamp(point.x, lo.x, hi.x), Math.Clamp(point.y, lo.y, hi.y), Math.Clamp(point.z, lo.z, hi.z));
+        }
+
         public void Encapsulate(Vector3 point)
         {
             Vector3 lo = min, hi = max;

@@ -1,0 +1,7 @@
+namespace BehaviorDesigner.Runtime
+{
+	[System.Serializable]
+	public class SharedArchetype : SharedVariable<NPCAttributes.Archetype>
+	{
+	}
+}

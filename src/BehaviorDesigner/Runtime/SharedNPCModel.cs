@@ -1,0 +1,7 @@
+namespace BehaviorDesigner.Runtime
+{
+	[System.Serializable]
+	public class SharedNPCModel : SharedVariable<NPCModel>
+	{
+	}
+}
