@@ -1,0 +1,114 @@
+// The start: does the engine player's part and no more. It creates the objects of the game's one
+// scene, runs the frame loop, passes the user's input in (one action a line on standard input) and
+// prints what the screen shows.
+using System;
+using System.Linq;
+using System.Reflection;
+using Steamworks;
+using TMPro;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
+public static class Program
+{
+    public static int Main()
+    {
+        Application.quitting += () => quit = true;
+        Scene.Build();
+        PlayerLoop.RunFrame();
+        string line;
+        while (!quit && (line = System.Console.ReadLine()) != null)
+        {
+            line = line.Trim();
+            if (line.Length == 0 || line.StartsWith("#")) continue;
+            System.Console.WriteLine("> " + line);
+            Do(line);
+        }
+        Application.Quit();
+        return 0;
+    }
+
+    static bool quit;
+
+    public static void Frames(int n)
+    {
+        for (int i = 0; i < n && !quit; i++) PlayerLoop.RunFrame();
+    }
+
+    static void Do(string line)
+    {
+        string[] words = line.Split(new[] { ' ' }, 3);
+        string verb = words[0], arg = words.Length > 1 ? words[1] : "", rest = words.Length > 2 ? words[2] : "";
+        switch (verb)
+        {
+            case "key":
+                var key = (KeyCode)Enum.Parse(typeof(KeyCode), arg, true);
+                Input.SetKey(key, true);
+                Frames(1);
+                Input.SetKey(key, false);
+                break;
+            case "press":
+                TeamUtility.IO.InputManager.SetButton(arg, true);
+                Frames(1);
+                TeamUtility.IO.InputManager.SetButton(arg, false);
+                break;
+            case "axis":
+                TeamUtility.IO.InputManager.SetAxis(arg, float.Parse(rest, System.Globalization.CultureInfo.InvariantCulture));
+                break;
+            case "click":
+                GameObject target = Find(arg);
+                if (target == null) System.Console.WriteLine("no active object named " + arg);
+                else if (!EventSystem.Click(target)) System.Console.WriteLine("nothing on " + arg + " takes a click");
+                break;
+            case "type":
+                GameObject field = Find(arg);
+                TMP_InputField input = field == null ? null : field.GetComponentInChildren<TMP_InputField>();
+                if (input == null) { System.Console.WriteLine("no input field named " + arg); break; }
+                input.ActivateInputField();
+                input.text = rest;
+                input.onEndEdit.Invoke(rest);
+                break;
+            case "look":
+                GameObject thing = Find(arg);
+                Camera camera = Camera.main;
+                if (thing == null || camera == null) { System.Console.WriteLine("nothing to look at named " + arg); break; }
+                camera.transform.LookAt(thing.transform);
+                break;
+            case "wait":
+                Frames(int.Parse(arg));
+                return;
+            case "screen":
+                PrintScreen();
+                return;
+            default:
+                System.Console.WriteLine("unknown action: " + verb);
+                return;
+        }
+        Frames(1);
+    }
+
+    // An active object by name, or by path from a root ("GUIMenuManager/mainManager/buttonStart").
+    static GameObject Find(string name)
+    {
+        GameObject found = GameObject.Find(name);
+        if (found != null) return found;
+        return UnityEngine.Object.FindObjectsOfType<Transform>().Select(t => t.gameObject)
+            .FirstOrDefault(g => g.name.Equals(name, StringComparison.OrdinalIgnoreCase));
+    }
+
+    // Each active window (an object whose own texts show) with its visible texts.
+    static void PrintScreen()
+    {
+        System.Console.WriteLine("== screen, frame " + Time.frameCount + " ==");
+        foreach (GameObject root in UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.parent == null).Select(t => t.gameObject))
+            foreach (Transform window in root.transform)
+            {
+                var texts = window.GetComponentsInChildren<TMP_Text>().Where(t => t.enabled && !string.IsNullOrEmpty(t.text)).Select(t => t.name + ": " + t.text)
+                    .Concat(window.GetComponentsInChildren<Text>().Where(t => t.enabled && !string.IsNullOrEmpty(t.text)).Select(t => t.name + ": " + t.text)).ToList();
+                if (texts.Count == 0) continue;
+                System.Console.WriteLine("[" + root.name + "/" + window.name + "]");
+                foreach (string text in texts) System.Console.WriteLine("  " + text.Replace("\n", " | "));
+            }
+    }
+}

@@ -1,0 +1,38 @@
+// Stand-in for UnityEngine.EventSystems' EventSystem: delivers the host's pointer clicks to the handlers of a named object, as the input module does.
+namespace UnityEngine.EventSystems
+{
+    public class EventSystem : UIBehaviour
+    {
+        /// <summary>
+        /// A left click on target: enter, down, up, click and exit, each to the first object up the
+        /// hierarchy from target that handles it. False when nothing handles the click.
+        /// </summary>
+        public static bool Click(GameObject target)
+        {
+            var data = new PointerEventData { button = PointerEventData.InputButton.Left };
+            Execute<IPointerEnterHandler>(target, h => h.OnPointerEnter(data));
+            Execute<IPointerDownHandler>(target, h => h.OnPointerDown(data));
+            Execute<IPointerUpHandler>(target, h => h.OnPointerUp(data));
+            bool clicked = Execute<IPointerClickHandler>(target, h => h.OnPointerClick(data));
+            Execute<IPointerExitHandler>(target, h => h.OnPointerExit(data));
+            return clicked;
+        }
+
+        static bool Execute<T>(GameObject target, System.Action<T> send) where T : class
+        {
+            for (Transform t = target.transform; t != null; t = t.parent)
+            {
+                bool handled = false;
+                foreach (T handler in t.GetComponents<T>())
+                {
+                    var behaviour = handler as Behaviour;
+                    if (behaviour != null && !behaviour.isActiveAndEnabled) continue;
+                    send(handler);
+                    handled = true;
+                }
+                if (handled) return true;
+            }
+            return false;
+        }
+    }
+}
