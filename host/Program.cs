@@ -97,7 +97,7 @@ public static class Program
             .FirstOrDefault(g => g.name.Equals(name, StringComparison.OrdinalIgnoreCase));
     }
 
-    // Each active window (an object whose own texts show) with its visible texts.
+    // Each active window (a child of a scene root) with its visible texts and the objects that take a click.
     static void PrintScreen()
     {
         System.Console.WriteLine("== screen, frame " + Time.frameCount + " ==");
@@ -106,9 +106,11 @@ public static class Program
             {
                 var texts = window.GetComponentsInChildren<TMP_Text>().Where(t => t.enabled && !string.IsNullOrEmpty(t.text)).Select(t => t.name + ": " + t.text)
                     .Concat(window.GetComponentsInChildren<Text>().Where(t => t.enabled && !string.IsNullOrEmpty(t.text)).Select(t => t.name + ": " + t.text)).ToList();
-                if (texts.Count == 0) continue;
+                var buttons = window.GetComponentsInChildren<IPointerClickHandler>().OfType<Component>().Select(c => c.name).Distinct().ToList();
+                if (texts.Count == 0 && buttons.Count == 0) continue;
                 System.Console.WriteLine("[" + root.name + "/" + window.name + "]");
                 foreach (string text in texts) System.Console.WriteLine("  " + text.Replace("\n", " | "));
+                if (buttons.Count > 0) System.Console.WriteLine("  buttons: " + string.Join(", ", buttons));
             }
     }
 }

@@ -81,7 +81,11 @@ namespace UnityEngine
             while (!Done)
             {
                 IEnumerator top = stack.Peek();
-                if (!top.MoveNext())
+                bool more;
+                // As in the engine, an exception ends the coroutine and is logged.
+                try { more = top.MoveNext(); }
+                catch (Exception e) { Debug.LogException(e); Stop(); return; }
+                if (!more)
                 {
                     stack.Pop();
                     if (stack.Count == 0) { Stop(); return; }

@@ -27,7 +27,9 @@ namespace UnityEngine.EventSystems
                 {
                     var behaviour = handler as Behaviour;
                     if (behaviour != null && !behaviour.isActiveAndEnabled) continue;
-                    send(handler);
+                    // As in the engine, a handler's exception is logged and the event goes on.
+                    try { send(handler); }
+                    catch (System.Exception e) { Debug.LogException(e); }
                     handled = true;
                 }
                 if (handled) return true;
