@@ -81,6 +81,7 @@ namespace Steamworks
             if (isLocal)
             {
                 controller = GetComponent<PlayerController>();
+                GUIManager.fpsScript = controller;
             }
             else
             {
