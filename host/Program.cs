@@ -36,7 +36,7 @@ public static class Program
         for (int i = 0; i < n && !quit; i++) PlayerLoop.RunFrame();
     }
 
-    static void Do(string line)
+    public static void Do(string line)
     {
         string[] words = line.Split(new[] { ' ' }, 3);
         string verb = words[0], arg = words.Length > 1 ? words[1] : "", rest = words.Length > 2 ? words[2] : "";

@@ -15,21 +15,18 @@ namespace UnityEngine
         /// <summary>Raised by Quit, so that the host can end its loop.</summary>
         public static event Action quitting;
 
-        static string dataPath_;
-
         /// <summary>The project's Assets folder, as in the editor; UNITY_DATA_PATH points it elsewhere.</summary>
         public static string dataPath
         {
             get
             {
-                if (dataPath_ != null) return dataPath_;
                 string env = Environment.GetEnvironmentVariable("UNITY_DATA_PATH");
-                if (!string.IsNullOrEmpty(env)) return dataPath_ = Path.GetFullPath(env);
+                if (!string.IsNullOrEmpty(env)) return Path.GetFullPath(env);
                 foreach (string start in new[] { Directory.GetCurrentDirectory(), AppContext.BaseDirectory })
                     for (var dir = new DirectoryInfo(start); dir != null; dir = dir.Parent)
                         if (Directory.Exists(Path.Combine(dir.FullName, "Assets")) && Directory.Exists(Path.Combine(dir.FullName, "src")))
-                            return dataPath_ = Path.Combine(dir.FullName, "Assets");
-                return dataPath_ = Path.Combine(Directory.GetCurrentDirectory(), "Assets");
+                            return Path.Combine(dir.FullName, "Assets");
+                return Path.Combine(Directory.GetCurrentDirectory(), "Assets");
             }
         }
         public static string persistentDataPath { get { return dataPath; } }

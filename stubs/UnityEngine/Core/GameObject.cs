@@ -112,9 +112,11 @@ namespace UnityEngine
         {
             if (destroyed) return;
             foreach (Transform child in transform.Cast<Transform>().ToList()) child.gameObject.DestroyNow();
+            // The components go in place, last first; the Transform stays to the end, and leaves its
+            // parent only once nothing on the object can wake any more.
+            foreach (Component c in Enumerable.Reverse(Components.Skip(1).ToList())) if (!c.destroyed) PlayerLoop.ComponentDestroyed(c);
             transform.SetParent(null, false);
-            // The Transform (first) goes last: the others still need it while they are destroyed.
-            foreach (Component c in Enumerable.Reverse(Components.ToList())) if (!c.destroyed) PlayerLoop.ComponentDestroyed(c);
+            transform.destroyed = true;
             base.DestroyNow();
             All.Remove(this);
         }

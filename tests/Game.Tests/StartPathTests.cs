@@ -1,0 +1,73 @@
+using System;
+using System.IO;
+using System.Linq;
+using Steamworks;
+using UnityEngine;
+using Xunit;
+
+// The start path through the host's own scene: main menu, host a new world, the city, back to the
+// menu, and resuming the world just made.
+public class StartPathTests
+{
+    [Fact]
+    public void HostANewWorldEnterTheCityLeaveAndResumeIt()
+    {
+        string assets = Path.Combine(Path.GetTempPath(), "startpath-" + Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(assets);
+        string resources = Path.Combine(Application.dataPath, "Resources");
+        foreach (string file in Directory.GetFiles(resources, "*", SearchOption.AllDirectories))
+        {
+            string copy = Path.Combine(assets, "Resources", Path.GetRelativePath(resources, file));
+            Directory.CreateDirectory(Path.GetDirectoryName(copy));
+            File.Copy(file, copy);
+        }
+        Environment.SetEnvironmentVariable("UNITY_DATA_PATH", assets);
+        string worldsPath = SaveLoadManager.worldsPath, charactersPath = SaveLoadManager.charactersPath;
+        SaveLoadManager.worldsPath = assets + "/Save/Worlds/"; // set when the class is first used
+        SaveLoadManager.charactersPath = assets + "/Save/Characters/";
+        try
+        {
+            Scene.Build();
+            Program.Frames(1);
+            Assert.True(GUIMenuManager.Instance.mainManager.gameObject.activeSelf);
+
+            Program.Do("click ButtonStartGame");
+            Program.Do("click ButtonHost");
+            Program.Do("wait 5");
+            Program.Do("click Creategame");
+            Program.Do("wait 30");
+            string world = Directory.GetFiles(Path.Combine(assets, "Save", "Worlds"), "*.save", SearchOption.AllDirectories).Single();
+            Assert.True(SteamGameManager.Instance.InTheGame());
+            Assert.False(GUIMenuManager.isActive);
+            Assert.Contains(UnityEngine.Object.FindObjectsOfType<TMPro.TMP_Text>(), t => t.name == "cashText" && t.text == "20");
+            int minutes = GameTime.gameMinutes;
+            Program.Do("wait 60");
+            Assert.True(GameTime.gameMinutes > minutes);
+
+            Program.Do("key Escape");
+            Program.Do("click QuitToMenu");
+            Assert.False(SteamGameManager.Instance.InTheGame());
+            Assert.True(GUIMenuManager.Instance.mainManager.gameObject.activeSelf);
+
+            Program.Do("click ButtonStartGame");
+            Program.Do("click ButtonHost");
+            Program.Do("wait 5");
+            LobbyWorld slot = GUIMenuManager.Instance.hostManager.worlds[0];
+            Assert.Equal(world, slot.file.FullName);
+            Program.Do("click Creategame");
+            Program.Do("wait 30");
+            Assert.True(SteamGameManager.Instance.InTheGame());
+            Assert.Single(Directory.GetFiles(Path.Combine(assets, "Save", "Worlds"), "*.save", SearchOption.AllDirectories));
+        }
+        finally
+        {
+            if (SteamP2PManager.activeManager != null) SteamGameManager.Instance.Leave();
+            foreach (Transform root in UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.parent == null).ToList())
+                UnityEngine.Object.DestroyImmediate(root.gameObject);
+            Environment.SetEnvironmentVariable("UNITY_DATA_PATH", null);
+            SaveLoadManager.worldsPath = worldsPath;
+            SaveLoadManager.charactersPath = charactersPath;
+            Directory.Delete(assets, true);
+        }
+    }
+}
