@@ -61,6 +61,11 @@ public static class Program
                 if (target == null) System.Console.WriteLine("no active object named " + arg);
                 else if (!EventSystem.Click(target)) System.Console.WriteLine("nothing on " + arg + " takes a click");
                 break;
+            case "drag":
+                GameObject from = Find(arg), to = Find(rest);
+                if (from == null || to == null) System.Console.WriteLine("no active objects named " + arg + " and " + rest);
+                else EventSystem.Drag(from, to);
+                break;
             case "type":
                 GameObject field = Find(arg);
                 TMP_InputField input = field == null ? null : field.GetComponentInChildren<TMP_InputField>();

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.EventSystems' EventSystem: delivers the host's pointer clicks to the handlers of a named object, as the input module does.
+// Stand-in for UnityEngine.EventSystems' EventSystem: delivers the host's pointer clicks and drags to the handlers of named objects, as the input module does.
 namespace UnityEngine.EventSystems
 {
     public class EventSystem : UIBehaviour
@@ -16,6 +16,23 @@ namespace UnityEngine.EventSystems
             bool clicked = Execute<IPointerClickHandler>(target, h => h.OnPointerClick(data));
             Execute<IPointerExitHandler>(target, h => h.OnPointerExit(data));
             return clicked;
+        }
+
+        /// <summary>
+        /// A left-button drag from one object onto another: down, begin drag and drag on from; on
+        /// release, up on from, drop on to, end drag on from, as the input module orders them.
+        /// </summary>
+        public static void Drag(GameObject from, GameObject to)
+        {
+            var data = new PointerEventData { button = PointerEventData.InputButton.Left };
+            Execute<IPointerDownHandler>(from, h => h.OnPointerDown(data));
+            Execute<IBeginDragHandler>(from, h => h.OnBeginDrag(data));
+            Execute<IDragHandler>(from, h => h.OnDrag(data));
+            Execute<IPointerExitHandler>(from, h => h.OnPointerExit(data));
+            Execute<IPointerEnterHandler>(to, h => h.OnPointerEnter(data));
+            Execute<IPointerUpHandler>(from, h => h.OnPointerUp(data));
+            Execute<IDropHandler>(to, h => h.OnDrop(data));
+            Execute<IEndDragHandler>(from, h => h.OnEndDrag(data));
         }
 
         static bool Execute<T>(GameObject target, System.Action<T> send) where T : class
