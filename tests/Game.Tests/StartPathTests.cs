@@ -7,13 +7,14 @@ using Xunit;
 
 // The start path through the host's own scene: main menu, host a new world, the city, back to the
 // menu, and resuming the world just made.
-public class StartPathTests
+public class StartPathTests : IDisposable
 {
-    [Fact]
-    public void HostANewWorldEnterTheCityLeaveAndResumeIt()
+    readonly string assets = Path.Combine(Path.GetTempPath(), "startpath-" + Guid.NewGuid().ToString("N"));
+    readonly string worldsPath = SaveLoadManager.worldsPath, charactersPath = SaveLoadManager.charactersPath;
+
+    // A fresh Assets folder with the project's data, where the game writes its options and saves.
+    public StartPathTests()
     {
-        string assets = Path.Combine(Path.GetTempPath(), "startpath-" + Guid.NewGuid().ToString("N"));
-        Directory.CreateDirectory(assets);
         string resources = Path.Combine(Application.dataPath, "Resources");
         foreach (string file in Directory.GetFiles(resources, "*", SearchOption.AllDirectories))
         {
@@ -22,52 +23,78 @@ public class StartPathTests
             File.Copy(file, copy);
         }
         Environment.SetEnvironmentVariable("UNITY_DATA_PATH", assets);
-        string worldsPath = SaveLoadManager.worldsPath, charactersPath = SaveLoadManager.charactersPath;
         SaveLoadManager.worldsPath = assets + "/Save/Worlds/"; // set when the class is first used
         SaveLoadManager.charactersPath = assets + "/Save/Characters/";
-        try
-        {
-            Scene.Build();
-            Program.Frames(1);
-            Assert.True(GUIMenuManager.Instance.mainManager.gameObject.activeSelf);
+    }
 
-            Program.Do("click ButtonStartGame");
-            Program.Do("click ButtonHost");
-            Program.Do("wait 5");
-            Program.Do("click Creategame");
-            Program.Do("wait 30");
-            string world = Directory.GetFiles(Path.Combine(assets, "Save", "Worlds"), "*.save", SearchOption.AllDirectories).Single();
-            Assert.True(SteamGameManager.Instance.InTheGame());
-            Assert.False(GUIMenuManager.isActive);
-            Assert.Contains(UnityEngine.Object.FindObjectsOfType<TMPro.TMP_Text>(), t => t.name == "cashText" && t.text == "20");
-            int minutes = GameTime.gameMinutes;
-            Program.Do("wait 60");
-            Assert.True(GameTime.gameMinutes > minutes);
+    public void Dispose()
+    {
+        if (SteamP2PManager.activeManager != null) SteamGameManager.Instance.Leave();
+        DestroyScene();
+        Environment.SetEnvironmentVariable("UNITY_DATA_PATH", null);
+        SaveLoadManager.worldsPath = worldsPath;
+        SaveLoadManager.charactersPath = charactersPath;
+        Directory.Delete(assets, true);
+    }
 
-            Program.Do("key Escape");
-            Program.Do("click QuitToMenu");
-            Assert.False(SteamGameManager.Instance.InTheGame());
-            Assert.True(GUIMenuManager.Instance.mainManager.gameObject.activeSelf);
+    static void DestroyScene()
+    {
+        foreach (Transform root in UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.parent == null).ToList())
+            UnityEngine.Object.DestroyImmediate(root.gameObject);
+    }
 
-            Program.Do("click ButtonStartGame");
-            Program.Do("click ButtonHost");
-            Program.Do("wait 5");
-            LobbyWorld slot = GUIMenuManager.Instance.hostManager.worlds[0];
-            Assert.Equal(world, slot.file.FullName);
-            Program.Do("click Creategame");
-            Program.Do("wait 30");
-            Assert.True(SteamGameManager.Instance.InTheGame());
-            Assert.Single(Directory.GetFiles(Path.Combine(assets, "Save", "Worlds"), "*.save", SearchOption.AllDirectories));
-        }
-        finally
-        {
-            if (SteamP2PManager.activeManager != null) SteamGameManager.Instance.Leave();
-            foreach (Transform root in UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.parent == null).ToList())
-                UnityEngine.Object.DestroyImmediate(root.gameObject);
-            Environment.SetEnvironmentVariable("UNITY_DATA_PATH", null);
-            SaveLoadManager.worldsPath = worldsPath;
-            SaveLoadManager.charactersPath = charactersPath;
-            Directory.Delete(assets, true);
-        }
+    [Fact]
+    public void HostANewWorldEnterTheCityLeaveAndResumeIt()
+    {
+        Scene.Build();
+        Program.Frames(1);
+        Assert.True(GUIMenuManager.Instance.mainManager.gameObject.activeSelf);
+
+        Program.Do("click ButtonStartGame");
+        Program.Do("click ButtonHost");
+        Program.Do("wait 5");
+        Program.Do("click Creategame");
+        Program.Do("wait 30");
+        string world = Directory.GetFiles(Path.Combine(assets, "Save", "Worlds"), "*.save", SearchOption.AllDirectories).Single();
+        Assert.True(SteamGameManager.Instance.InTheGame());
+        Assert.False(GUIMenuManager.isActive);
+        Assert.Contains(UnityEngine.Object.FindObjectsOfType<TMPro.TMP_Text>(), t => t.name == "cashText" && t.text == "20");
+        int minutes = GameTime.gameMinutes;
+        Program.Do("wait 60");
+        Assert.True(GameTime.gameMinutes > minutes);
+
+        Program.Do("key Escape");
+        Program.Do("click QuitToMenu");
+        Assert.False(SteamGameManager.Instance.InTheGame());
+        Assert.True(GUIMenuManager.Instance.mainManager.gameObject.activeSelf);
+
+        Program.Do("click ButtonStartGame");
+        Program.Do("click ButtonHost");
+        Program.Do("wait 5");
+        LobbyWorld slot = GUIMenuManager.Instance.hostManager.worlds[0];
+        Assert.Equal(world, slot.file.FullName);
+        Program.Do("click Creategame");
+        Program.Do("wait 30");
+        Assert.True(SteamGameManager.Instance.InTheGame());
+        Assert.Single(Directory.GetFiles(Path.Combine(assets, "Save", "Worlds"), "*.save", SearchOption.AllDirectories));
+    }
+
+    [Fact]
+    public void OptionChangedInTheMenuIsWrittenAndReadAtTheNextStart()
+    {
+        Scene.Build();
+        Program.Frames(1);
+        Assert.Equal(MainManager.TemperatureType.Celsius, MainManager.config.temperatureType);
+        Program.Do("click ButtonOptions");
+        Program.Do("click ChangeTemperature(1)");
+        Program.Do("click ButtonBack");
+        Assert.Contains("\"temperatureType\": 0", File.ReadAllText(Path.Combine(assets, "Config", "options.txt")));
+
+        DestroyScene();
+        MainManager.config = null;
+        Scene.Build();
+        Program.Frames(1);
+        Assert.Equal(MainManager.TemperatureType.Fahrenheit, MainManager.config.temperatureType);
+        Assert.True(GUIMenuManager.Instance.mainManager.gameObject.activeSelf);
     }
 }
