@@ -59,6 +59,8 @@ public class StartPathTests : IDisposable
         Assert.True(SteamGameManager.Instance.InTheGame());
         Assert.False(GUIMenuManager.isActive);
         Assert.Contains(UnityEngine.Object.FindObjectsOfType<TMPro.TMP_Text>(), t => t.name == "cashText" && t.text == "20");
+        Assert.True(GUIManager.Instance.hudParts.gameObject.activeSelf); // the character's city setup ran to its end
+        Character.Instance.cash = 77; // saved on leaving; the menu's default character has 20
         int minutes = GameTime.gameMinutes;
         Program.Do("wait 60");
         Assert.True(GameTime.gameMinutes > minutes);
@@ -76,6 +78,8 @@ public class StartPathTests : IDisposable
         Program.Do("click Creategame");
         Program.Do("wait 30");
         Assert.True(SteamGameManager.Instance.InTheGame());
+        Assert.True(GUIManager.Instance.hudParts.gameObject.activeSelf);
+        Assert.Equal(77, Character.Instance.cash);
         Assert.Single(Directory.GetFiles(Path.Combine(assets, "Save", "Worlds"), "*.save", SearchOption.AllDirectories));
     }
 
