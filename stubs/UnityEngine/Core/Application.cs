@@ -21,14 +21,19 @@ namespace UnityEngine
             get
             {
                 string env = Environment.GetEnvironmentVariable("UNITY_DATA_PATH");
-                if (!string.IsNullOrEmpty(env)) return Path.GetFullPath(env);
-                foreach (string start in new[] { Directory.GetCurrentDirectory(), AppContext.BaseDirectory })
-                    for (var dir = new DirectoryInfo(start); dir != null; dir = dir.Parent)
-                        if (Directory.Exists(Path.Combine(dir.FullName, "Assets")) && Directory.Exists(Path.Combine(dir.FullName, "src")))
-                            return Path.Combine(dir.FullName, "Assets");
-                return Path.Combine(Directory.GetCurrentDirectory(), "Assets");
+                return string.IsNullOrEmpty(env) ? projectAssets.Value : Path.GetFullPath(env);
             }
         }
+
+        // The project's own Assets folder, looked for once: up from the working folder or the program's.
+        static readonly Lazy<string> projectAssets = new Lazy<string>(() =>
+        {
+            foreach (string start in new[] { Directory.GetCurrentDirectory(), AppContext.BaseDirectory })
+                for (var dir = new DirectoryInfo(start); dir != null; dir = dir.Parent)
+                    if (Directory.Exists(Path.Combine(dir.FullName, "Assets")) && Directory.Exists(Path.Combine(dir.FullName, "src")))
+                        return Path.Combine(dir.FullName, "Assets");
+            return Path.Combine(Directory.GetCurrentDirectory(), "Assets");
+        });
         public static string persistentDataPath { get { return dataPath; } }
         public static bool isPlaying { get { return true; } }
         public static SystemLanguage systemLanguage { get { return SystemLanguage.English; } }
