@@ -56,7 +56,6 @@ namespace UnityEngine
 
     public static class Time
     {
-        static readonly Stopwatch clock = Stopwatch.StartNew();
         /// <summary>Length of one frame of the stand-in's loop, in seconds.</summary>
         public static float frameLength = 1f / 30f;
 
@@ -68,7 +67,8 @@ namespace UnityEngine
         public static float fixedDeltaTime { get; set; } = 0.02f;
         public static float timeScale { get; set; } = 1f;
         public static int frameCount { get; private set; }
-        public static float realtimeSinceStartup { get { return (float)clock.Elapsed.TotalSeconds; } }
+        // Real time follows the frame clock, so that a run goes the same however fast the machine is.
+        public static float realtimeSinceStartup { get { return unscaledTime; } }
 
         internal static void Advance()
         {

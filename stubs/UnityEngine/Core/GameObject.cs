@@ -30,7 +30,16 @@ namespace UnityEngine
         public bool activeSelf { get { return activeSelfValue; } }
         public bool activeInHierarchy
         {
-            get { return !destroyed && activeSelfValue && (transform.parent == null || transform.parent.gameObject.activeInHierarchy); }
+            get { return !destroyed && !isAsset && activeSelfValue && (transform.parent == null || transform.parent.gameObject.activeInHierarchy); }
+        }
+
+        // A prefab is an asset: out of the scene, it never wakes; its copies are active as it is.
+        bool isAsset;
+        internal void MakeAsset()
+        {
+            isAsset = true;
+            activeSelfValue = true;
+            foreach (GameObject go in GetComponentsInChildren<Transform>(true).Select(t => t.gameObject)) All.Remove(go);
         }
 
         public void SetActive(bool value)

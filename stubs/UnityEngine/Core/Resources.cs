@@ -46,6 +46,16 @@ namespace UnityEngine
 
     public static class Resources
     {
+        static readonly System.Collections.Generic.Dictionary<string, GameObject> prefabs = new System.Collections.Generic.Dictionary<string, GameObject>();
+
+        /// <summary>The host's part: the object becomes a prefab (an asset), found by Load under the path if one is given.</summary>
+        public static GameObject AddPrefab(GameObject prefab, string path = null)
+        {
+            prefab.MakeAsset();
+            if (path != null) prefabs[path] = prefab;
+            return prefab;
+        }
+
         static string Root { get { return Path.Combine(Application.dataPath, "Resources"); } }
 
         static string FindFile(string path)
@@ -69,6 +79,9 @@ namespace UnityEngine
         public static T Load<T>(string path) where T : Object { return (T)Load(path, typeof(T)); }
         public static Object Load(string path, Type systemTypeInstance)
         {
+            GameObject prefab;
+            if (prefabs.TryGetValue(path, out prefab))
+                return systemTypeInstance.IsAssignableFrom(typeof(GameObject)) ? prefab : prefab.GetComponent(systemTypeInstance);
             string file = FindFile(path);
             if (file != null && (systemTypeInstance == typeof(Object) || systemTypeInstance == typeof(TextAsset)))
                 return new TextAsset(File.ReadAllBytes(file)) { name = Path.GetFileNameWithoutExtension(file) };

@@ -44,7 +44,7 @@ namespace UnityEngine
             {
                 if (!IsEngine(type))
                 {
-                    Component existing = InScene(type);
+                    Component existing = Shared(type);
                     if (existing != null) return existing;
                 }
                 GameObject child = NewChild(name, owner);
@@ -79,9 +79,16 @@ namespace UnityEngine
             return go;
         }
 
-        static Component InScene(Type type)
+        // A type that the scene holds once is shared: a manager on a root object, or a singleton (a class
+        // with a static field or property of its own type). Any other field gets an object of its own.
+        static Component Shared(Type type)
         {
-            return GameObject.All.SelectMany(g => g.Components).FirstOrDefault(c => !c.destroyed && type.IsInstanceOfType(c));
+            bool singleton = false;
+            for (Type t = type; t != null && t != typeof(MonoBehaviour) && !singleton; t = t.BaseType)
+                singleton = t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly).Any(f => f.FieldType == t)
+                    || t.GetProperties(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly).Any(p => p.PropertyType == t);
+            return GameObject.All.SelectMany(g => g.Components)
+                .FirstOrDefault(c => !c.destroyed && type.IsInstanceOfType(c) && (singleton || c.transform.parent == null));
         }
     }
 }

@@ -44,8 +44,10 @@ namespace UnityEngine
     {
         public static float lodBias { get; set; } = 1f;
         public static int vSyncCount { get; set; } = 1;
-        // The quality levels only change how the picture is drawn.
-        public static void SetQualityLevel(int index, bool applyExpensiveChanges) { }
+        // The quality levels only change how the picture is drawn: the level set is kept.
+        static int level;
+        public static void SetQualityLevel(int index, bool applyExpensiveChanges) { level = index; }
+        public static int GetQualityLevel() { return level; }
     }
 
     public static class RenderSettings

@@ -104,12 +104,14 @@ namespace UnityEngine
         }
 
         // Slab test of a ray against a collider's world box grown by radius; the distance to where it enters.
+        // A ray that starts inside the box misses it, as the engine's does.
         static bool Hit(Collider c, Vector3 origin, Vector3 dir, float radius, float maxDistance, out float distance)
         {
             Bounds b = c.bounds;
             b.Expand(radius * 2f);
             float near = 0f, far = maxDistance;
             distance = 0f;
+            if (b.Contains(origin)) return false;
             for (int i = 0; i < 3; i++)
             {
                 if (Math.Abs(dir[i]) < 1e-8f)
