@@ -172,7 +172,10 @@ public class GUIManager : MonoBehaviour
 
 		GUIManager.Instance = this;
         if (interactoGlobalManag != null)
+        {
+            interactoGlobalManag.OnReset();
             interactoGlobalManag.OnAwake();
+        }
 		else
 			Debug.LogError("nebyl nalezen InteractoGLobalManager!!");
 

@@ -82,6 +82,11 @@ namespace Steamworks
             {
                 controller = GetComponent<PlayerController>();
                 GUIManager.fpsScript = controller;
+                if (controller != null)
+                {
+                    // The interact culling group and ray look through this player's camera.
+                    GUIManager.SetCamera(controller.GetMainCameraTransform().GetComponent<Camera>());
+                }
             }
             else
             {
