@@ -11,12 +11,10 @@ namespace AI
 
     public static class ProportionValue
     {
-        static double sum = 0;
         static Random random = new Random();
 
         public static ProportionValue<T> Create<T>( double proportion, T value)
         {
-            sum += proportion;
             return new ProportionValue<T>
             {
                 Proportion = proportion,
@@ -27,11 +25,12 @@ namespace AI
         /// <summary>
         /// Walks the items, taking each share off one draw in [0,1). Example: shares 0.2 and 0.8
         /// with draw 0.5. The first fails, leaving 0.3, which is below 0.8, so the second is
-        /// chosen. Shares are divided by the total of every proportion passed to Create.
+        /// chosen. Shares are divided by the total of the collection's proportions.
         /// </summary>
         public static T ChooseByRandom<T>(this IEnumerable<ProportionValue<T>> collection)
         {
-            double rnd = random.NextDouble();
+            double rnd = random.NextDouble(), sum = 0;
+            foreach (ProportionValue<T> item in collection) sum += item.Proportion;
             foreach (ProportionValue<T> item in collection)
             {
                 double dp = item.Proportion / sum;
