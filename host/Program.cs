@@ -2,6 +2,7 @@
 // scene, runs the frame loop, passes the user's input in (one action a line on standard input) and
 // prints what the screen shows.
 using System;
+using System.Globalization;
 using System.Linq;
 using System.Reflection;
 using Steamworks;
@@ -63,16 +64,43 @@ public static class Program
                 break;
             case "drag":
                 GameObject from = Find(arg), to = Find(rest);
-                if (from == null || to == null) System.Console.WriteLine("no active objects named " + arg + " and " + rest);
-                else EventSystem.Drag(from, to);
+                if (from == null || to == null) { System.Console.WriteLine("no active objects named " + arg + " and " + rest); break; }
+                foreach (string step in new[] { "mouse " + arg, "hold 0", "mouse " + rest, "release 0" }) Do(step);
+                return;
+            case "mouse":
+                float x, y;
+                if (float.TryParse(arg, NumberStyles.Float, CultureInfo.InvariantCulture, out x) && float.TryParse(rest, NumberStyles.Float, CultureInfo.InvariantCulture, out y))
+                {
+                    Input.SetMousePosition(new Vector3(x, y, 0f));
+                    EventSystem.MovePointer(null);
+                    break;
+                }
+                GameObject onto = Find((arg + " " + rest).Trim());
+                if (onto == null) { System.Console.WriteLine("no active object named " + (arg + " " + rest).Trim()); break; }
+                Input.SetMousePosition(onto.transform.position);
+                EventSystem.MovePointer(onto);
+                break;
+            case "hold":
+            case "release":
+                int button = int.Parse(arg);
+                Input.SetMouseButton(button, verb == "hold");
+                if (button == 0 && verb == "hold") EventSystem.PressPointer();
+                else if (button == 0) EventSystem.ReleasePointer();
+                break;
+            case "slide":
+                GameObject bar = Find(arg);
+                Slider slider = bar == null ? null : bar.GetComponentInChildren<Slider>();
+                if (slider == null) { System.Console.WriteLine("no slider named " + arg); break; }
+                if (!slider.interactable) { System.Console.WriteLine("the slider " + arg + " is not interactable"); break; }
+                slider.value = float.Parse(rest, CultureInfo.InvariantCulture);
                 break;
             case "type":
                 GameObject field = Find(arg);
                 TMP_InputField input = field == null ? null : field.GetComponentInChildren<TMP_InputField>();
                 if (input == null) { System.Console.WriteLine("no input field named " + arg); break; }
-                input.ActivateInputField();
-                input.text = rest;
-                input.onEndEdit.Invoke(rest);
+                if (!input.isFocused) input.ActivateInputField();
+                if (!input.isFocused) { System.Console.WriteLine("the input field " + arg + " takes no text"); break; }
+                foreach (char c in rest) input.TypeCharacter(c);
                 break;
             case "look":
                 GameObject thing = Find(arg);

@@ -1,4 +1,4 @@
-// Stand-in for TeamUtility's InputManager: named buttons and axes read from a table that the host sets.
+// Stand-in for TeamUtility's InputManager: named buttons and axes read from a table that the host sets; the mouse axes also follow the pointer's moves.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -40,7 +40,8 @@ namespace TeamUtility.IO
     /// the next frame that runs (as UnityEngine.Input does), and a press and release between two frames
     /// still gives one down. Nothing fed means nothing pressed and every axis at 0. Keys and the mouse
     /// come from UnityEngine.Input. GetAxis scales the fed value by the axis sensitivity of player
-    /// One's configuration ("KeyboardAndMouse"); GetAxisRaw does not.
+    /// One's configuration ("KeyboardAndMouse"); GetAxisRaw does not. "Mouse X" and "Mouse Y" add the
+    /// pointer's move of this frame (UnityEngine.Input), as player One's mouse axes.
     /// </summary>
     public class InputManager : MonoBehaviour
     {
@@ -93,7 +94,10 @@ namespace TeamUtility.IO
             lock (sync)
             {
                 Configuration(PlayerOneConfiguration).Get(name);
-                return axisValues.TryGetValue(name, out value) ? value : 0f;
+                if (!axisValues.TryGetValue(name, out value)) value = 0f;
+                if (name == "Mouse X") value += Input.MouseDelta.x;
+                else if (name == "Mouse Y") value += Input.MouseDelta.y;
+                return value;
             }
         }
 

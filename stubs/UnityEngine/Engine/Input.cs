@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine's Input and KeyCode: key, mouse button and pointer state kept in tables that the host sets.
+// Stand-in for UnityEngine's Input and KeyCode: key, mouse button and pointer state kept in tables that the host sets; the pointer's move of a frame gives the mouse axes.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -18,7 +18,13 @@ namespace UnityEngine
         static readonly Dictionary<KeyCode, int> downFrame = new Dictionary<KeyCode, int>();
         static readonly Dictionary<KeyCode, int> upFrame = new Dictionary<KeyCode, int>();
 
+        static Vector3 moved;
+        static int movedFrame = int.MinValue;
+
         public static Vector3 mousePosition { get; private set; }
+
+        // The pointer's move during this frame (what the engine's "Mouse X" and "Mouse Y" axes read).
+        internal static Vector3 MouseDelta { get { lock (held) return movedFrame == Time.frameCount ? moved : Vector3.zero; } }
 
         public static bool GetKey(KeyCode key) { lock (held) return held.Contains(key); }
         public static bool GetKeyDown(KeyCode key) { return InThisFrame(downFrame, key); }
@@ -46,6 +52,16 @@ namespace UnityEngine
 
         public static void SetMouseButton(int button, bool pressed) { SetKey(KeyCode.Mouse0 + button, pressed); }
 
-        public static void SetMousePosition(Vector3 position) { mousePosition = position; }
+        // The moves between two frames add up to the move of the next frame.
+        public static void SetMousePosition(Vector3 position)
+        {
+            lock (held)
+            {
+                if (movedFrame != Time.frameCount + 1) moved = Vector3.zero;
+                moved += position - mousePosition;
+                movedFrame = Time.frameCount + 1;
+                mousePosition = position;
+            }
+        }
     }
 }

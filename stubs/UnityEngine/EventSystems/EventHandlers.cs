@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.EventSystems' pointer, drag and drop handler interfaces.
+// Stand-in for UnityEngine.EventSystems' pointer, drag, drop and deselect handler interfaces.
 namespace UnityEngine.EventSystems
 {
     public interface IEventSystemHandler { }
@@ -12,4 +12,5 @@ namespace UnityEngine.EventSystems
     public interface IDragHandler : IEventSystemHandler { void OnDrag(PointerEventData eventData); }
     public interface IEndDragHandler : IEventSystemHandler { void OnEndDrag(PointerEventData eventData); }
     public interface IDropHandler : IEventSystemHandler { void OnDrop(PointerEventData eventData); }
+    public interface IDeselectHandler : IEventSystemHandler { void OnDeselect(BaseEventData eventData); }
 }
