@@ -7,42 +7,8 @@ using Xunit;
 
 // The start path through the host's own scene: main menu, host a new world, the city, back to the
 // menu, and resuming the world just made.
-public class StartPathTests : IDisposable
+public class StartPathTests : SceneTest
 {
-    readonly string assets = Path.Combine(Path.GetTempPath(), "startpath-" + Guid.NewGuid().ToString("N"));
-    readonly string worldsPath = SaveLoadManager.worldsPath, charactersPath = SaveLoadManager.charactersPath;
-
-    // A fresh Assets folder with the project's data, where the game writes its options and saves.
-    public StartPathTests()
-    {
-        string resources = Path.Combine(Application.dataPath, "Resources");
-        foreach (string file in Directory.GetFiles(resources, "*", SearchOption.AllDirectories))
-        {
-            string copy = Path.Combine(assets, "Resources", Path.GetRelativePath(resources, file));
-            Directory.CreateDirectory(Path.GetDirectoryName(copy));
-            File.Copy(file, copy);
-        }
-        Environment.SetEnvironmentVariable("UNITY_DATA_PATH", assets);
-        SaveLoadManager.worldsPath = assets + "/Save/Worlds/"; // set when the class is first used
-        SaveLoadManager.charactersPath = assets + "/Save/Characters/";
-    }
-
-    public void Dispose()
-    {
-        if (SteamP2PManager.activeManager != null) SteamGameManager.Instance.Leave();
-        DestroyScene();
-        Environment.SetEnvironmentVariable("UNITY_DATA_PATH", null);
-        SaveLoadManager.worldsPath = worldsPath;
-        SaveLoadManager.charactersPath = charactersPath;
-        Directory.Delete(assets, true);
-    }
-
-    static void DestroyScene()
-    {
-        foreach (Transform root in UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.parent == null).ToList())
-            UnityEngine.Object.DestroyImmediate(root.gameObject);
-    }
-
     [Fact]
     public void HostANewWorldEnterTheCityLeaveAndResumeIt()
     {
