@@ -130,19 +130,22 @@ public static class Program
             .FirstOrDefault(g => g.name.Equals(name, StringComparison.OrdinalIgnoreCase));
     }
 
-    // Each active window (a child of a scene root) with its visible texts and the objects that take a click.
+    // The cursor, then each active window (a child of a scene root) with its visible texts, its bars' fill
+    // and the objects that take a click.
     static void PrintScreen()
     {
-        System.Console.WriteLine("== screen, frame " + Time.frameCount + " ==");
+        System.Console.WriteLine("== screen, frame " + Time.frameCount + ", cursor " + (Cursor.visible ? "shown" : "hidden") + " (" + Cursor.lockState + ") ==");
         foreach (GameObject root in UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.parent == null).Select(t => t.gameObject))
             foreach (Transform window in root.transform)
             {
                 var texts = window.GetComponentsInChildren<TMP_Text>().Where(t => t.enabled && !string.IsNullOrEmpty(t.text)).Select(t => t.name + ": " + t.text)
                     .Concat(window.GetComponentsInChildren<Text>().Where(t => t.enabled && !string.IsNullOrEmpty(t.text)).Select(t => t.name + ": " + t.text)).ToList();
+                var bars = window.GetComponentsInChildren<ImageSlider>().Select(b => b.name + " " + b.fillAmount.ToString("0.00", CultureInfo.InvariantCulture)).ToList();
                 var buttons = window.GetComponentsInChildren<IPointerClickHandler>().OfType<Component>().Select(c => c.name).Distinct().ToList();
-                if (texts.Count == 0 && buttons.Count == 0) continue;
+                if (texts.Count == 0 && bars.Count == 0 && buttons.Count == 0) continue;
                 System.Console.WriteLine("[" + root.name + "/" + window.name + "]");
                 foreach (string text in texts) System.Console.WriteLine("  " + text.Replace("\n", " | "));
+                if (bars.Count > 0) System.Console.WriteLine("  bars: " + string.Join(", ", bars));
                 if (buttons.Count > 0) System.Console.WriteLine("  buttons: " + string.Join(", ", buttons));
             }
     }

@@ -261,6 +261,11 @@ namespace Steamworks
             all[owner] = player;
             peers = all;
             player.gameObject.SetActive(true);
+            if (isLocal && player.Controller != null)
+            {
+                // The options of the local player's own view (motion blur, the supersampling's minimum) reach it.
+                MainManager.ChangedOptions();
+            }
             return player;
         }
 

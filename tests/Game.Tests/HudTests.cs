@@ -1,0 +1,63 @@
+using System.IO;
+using System.Linq;
+using Steamworks;
+using TeamUtility.IO;
+using UnityEngine;
+using Xunit;
+
+// The HUD in the city of the host's own scene: the help bar, the bars, the cursor with a window, the options in play.
+public class HudTests : SceneTest
+{
+    public HudTests()
+    {
+        EnterCity(60);
+    }
+
+    [Fact]
+    public void ClickingTheHelpBarsCancelEntryClosesTheSheet()
+    {
+        Program.Do("press Inventory");
+        Program.Do("wait 1");
+        HUDHelpElement cancel = Object.FindObjectsOfType<HUDHelpElement>().First(h => h.txtAfterAction.text == " Input_Cancel_close");
+        Program.Do("click " + cancel.name);
+        Program.Do("wait 2");
+        Assert.False(GUIManager.isGUISheetActive);
+    }
+
+    [Fact]
+    public void TheStaminaBarDrainsWhileRunning()
+    {
+        Program.Do("axis Vertical 1");
+        Program.Do("axis Run 1");
+        Program.Do("wait 60");
+        float stamina = HUDMainManager.Instance.imgStamina.fillAmount;
+        Assert.True(stamina < 1f);
+        Assert.Equal(Character.Instance.stamina.GetValue() / 100f, stamina, 2);
+    }
+
+    [Fact]
+    public void TheCursorShowsWithAWindowAndHidesAfter()
+    {
+        Program.Do("mouse 1 0");
+        Assert.False(Cursor.visible);
+        Program.Do("press Inventory");
+        Program.Do("wait 1");
+        Assert.True(Cursor.visible);
+        Program.Do("press Cancel");
+        Program.Do("wait 2");
+        Assert.False(Cursor.visible);
+    }
+
+    [Fact]
+    public void AnOptionChangedInTheCityIsWrittenAndApplied()
+    {
+        var ssaa = SteamP2PManager.activeManager.LocalPlayer.GetComponentInChildren<MadGoat_SSAA.MadGoatSSAA>();
+        Assert.Equal(0.8f, ssaa.minMultiplier); // the saved option reached the player at its spawn
+        foreach (string line in new[] { "key Escape", "click Options", "slide slider_MAR 60", "slide slider_MouseSensitivity 100" }) Program.Do(line);
+        string options = File.ReadAllText(Path.Combine(assets, "Config", "options.txt"));
+        Assert.Contains("\"minimalAdaptRes\": 60", options);
+        Assert.Contains("\"mouseSensitivity\": 100", options);
+        Assert.Equal(0.6f, ssaa.minMultiplier);
+        Assert.Equal(0.15f, InputManager.GetAxisConfiguration("KeyboardAndMouse", "Mouse X").sensitivity, 4);
+    }
+}
