@@ -137,7 +137,7 @@ public static class Program
         foreach (GameObject root in UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.parent == null).Select(t => t.gameObject))
             foreach (Transform window in root.transform)
             {
-                var texts = window.GetComponentsInChildren<TMP_Text>().Where(t => t.enabled && !string.IsNullOrEmpty(t.text)).Select(t => t.name + ": " + t.text)
+                var texts = window.GetComponentsInChildren<TMP_Text>().Where(t => t.enabled && t.color.a > 0f && !string.IsNullOrEmpty(t.text)).Select(t => t.name + ": " + t.text)
                     .Concat(window.GetComponentsInChildren<Text>().Where(t => t.enabled && !string.IsNullOrEmpty(t.text)).Select(t => t.name + ": " + t.text)).ToList();
                 var buttons = window.GetComponentsInChildren<IPointerClickHandler>().OfType<Component>().Select(c => c.name).Distinct().ToList();
                 if (texts.Count == 0 && buttons.Count == 0) continue;

@@ -8,7 +8,7 @@ public class GUISheetPrimStatusesScrollList : GUISheetBaseScrollList
 {
     public GUISheetBaseSecondaryManager manager;
 
-    public GUISheetStatusesPrimScrollListElement[] elementsStatuses;
+    public GUISheetBaseScrollListElementOnClick[] elementsStatuses;
 
     public GUISheetStatusesAddictionScrollListElement[] elementsAddiction;
 
@@ -38,7 +38,7 @@ public class GUISheetPrimStatusesScrollList : GUISheetBaseScrollList
         // are often hidden.
         if (elementsStatuses == null || elementsStatuses.Length == 0)
         {
-            elementsStatuses = GetComponentsInChildren<GUISheetStatusesPrimScrollListElement>(includeInactive: true);
+            elementsStatuses = GetComponentsInChildren<GUISheetBaseScrollListElementOnClick>(includeInactive: true);
         }
         if (elementsAddiction == null || elementsAddiction.Length == 0)
         {
