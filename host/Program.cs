@@ -114,6 +114,9 @@ public static class Program
             case "screen":
                 PrintScreen();
                 return;
+            case "where":
+                PrintWhere();
+                return;
             default:
                 System.Console.WriteLine("unknown action: " + verb);
                 return;
@@ -128,6 +131,17 @@ public static class Program
         if (found != null) return found;
         return UnityEngine.Object.FindObjectsOfType<Transform>().Select(t => t.gameObject)
             .FirstOrDefault(g => g.name.Equals(name, StringComparison.OrdinalIgnoreCase));
+    }
+
+    // The local player's position and the fill of each bar on screen (the HUD's health, stamina...).
+    static void PrintWhere()
+    {
+        var player = UnityEngine.Object.FindObjectOfType<PlayerController>();
+        Vector3 at = player == null ? Vector3.zero : player.transform.position;
+        Func<float, double> cm = v => Math.Round(v, 2) + 0.0; // to the centimetre, -0 as 0
+        System.Console.WriteLine(player == null ? "no player" : string.Format(CultureInfo.InvariantCulture, "player at ({0:F2}, {1:F2}, {2:F2})", cm(at.x), cm(at.y), cm(at.z)));
+        foreach (ImageSlider bar in UnityEngine.Object.FindObjectsOfType<ImageSlider>().Where(b => b.enabled))
+            System.Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "  {0}: {1:F3}", bar.name, bar.fillAmount));
     }
 
     // Each active window (a child of a scene root) with its visible texts and the objects that take a click.

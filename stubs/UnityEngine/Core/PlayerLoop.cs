@@ -106,7 +106,7 @@ namespace UnityEngine
             pendingDestroy.Add(new KeyValuePair<Object, float>(obj, Time.time + delay));
         }
 
-        /// <summary>Runs one frame: Start, FixedUpdate, Update, coroutines and Invoke, LateUpdate, end-of-frame coroutines, then the destroys that are due.</summary>
+        /// <summary>Runs one frame: Start, FixedUpdate, physics, Update, coroutines and Invoke, animation, LateUpdate, end-of-frame coroutines, then the destroys that are due.</summary>
         public static void RunFrame()
         {
             Time.Advance();
@@ -126,6 +126,7 @@ namespace UnityEngine
                     Send(b, i.Method);
                 }
             }
+            Animator.UpdateAll();
             foreach (MonoBehaviour b in Runnable()) Send(b, "LateUpdate");
             CullingGroup.UpdateAll();
             foreach (MonoBehaviour b in behaviours.Where(x => Live(x)).ToList())

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine's Animator, its value types and the legacy Animation (parameters and layer weights kept, no animation played).
+// Stand-in for UnityEngine's Animator, its value types and the legacy Animation (parameters and layer weights kept, no animation played; the locomotion's root motion given).
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -43,8 +43,40 @@ namespace UnityEngine
         readonly Dictionary<int, float> layerWeights = new Dictionary<int, float>();
         readonly Dictionary<HumanBodyBones, Transform> bones = new Dictionary<HumanBodyBones, Transform>();
 
-        // No root motion is played, so the avatar never moves by itself.
-        public Vector3 deltaPosition { get { return Vector3.zero; } }
+        static readonly List<Animator> all = new List<Animator>();
+        static readonly int vertical = StringToHash("Vertical"), horizontal = StringToHash("Horizontal");
+
+        public Animator() { all.Add(this); }
+
+        // The root motion of the last animation update.
+        public Vector3 deltaPosition { get; private set; }
+
+        // The walk and run clips are art that is not here; their root motion is what the locomotion
+        // parameters ask for: Vertical (forward) and Horizontal (right), 1 a walk at 1.5 m/s and 2 a run
+        // at 4 m/s, along the object's facing.
+        Vector3 LocomotionVelocity()
+        {
+            var move = new Vector3(GetFloat(horizontal), 0f, GetFloat(vertical));
+            float amount = move.magnitude;
+            if (amount < 1e-4f) return Vector3.zero;
+            float metres = amount <= 1f ? 1.5f * amount : 1.5f + 2.5f * (amount - 1f);
+            return transform.rotation * (move / amount * metres);
+        }
+
+        // The animation update, run by the player loop after Update: each active animator's root motion
+        // for the frame, which the behaviours on its object that declare OnAnimatorMove apply by script
+        // (the engine calls them instead of moving the object itself).
+        internal static void UpdateAll()
+        {
+            all.RemoveAll(a => a.destroyed);
+            foreach (Animator a in all.ToArray())
+            {
+                if (!a.isActiveAndEnabled) continue;
+                a.deltaPosition = a.LocomotionVelocity() * Time.deltaTime;
+                foreach (MonoBehaviour b in a.GetComponents<MonoBehaviour>())
+                    if (b.isActiveAndEnabled) PlayerLoop.Send(b, "OnAnimatorMove");
+            }
+        }
 
         // CRC-32 of the name, so the same name always gives the same id.
         public static int StringToHash(string name)

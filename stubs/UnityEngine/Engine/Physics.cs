@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine's physics: colliders keep their shapes and bounds; rays, sphere casts and overlaps test those bounds; triggers report overlaps.
+// Stand-in for UnityEngine's physics: colliders keep their shapes and bounds; rays, sphere casts and overlaps test those bounds; triggers report overlaps; a rigidbody moves by its velocity under gravity and stops on colliders below it.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -56,11 +56,12 @@ namespace UnityEngine
         internal override void LocalBox(out Vector3 c, out Vector3 s) { c = center; s = Vector3.one * (2f * radius); }
     }
 
+    // The shape is serialized, so that a copy of a prefab keeps it.
     public class CapsuleCollider : Collider
     {
-        internal Vector3 center = Vector3.zero;
-        internal float radius = 0.5f;
-        internal float height = 2f;
+        [SerializeField] internal Vector3 center = Vector3.zero;
+        [SerializeField] internal float radius = 0.5f;
+        [SerializeField] internal float height = 2f;
 
         internal override void LocalBox(out Vector3 c, out Vector3 s) { c = center; s = new Vector3(2f * radius, Math.Max(height, 2f * radius), 2f * radius); }
     }
@@ -71,15 +72,42 @@ namespace UnityEngine
     public class Rigidbody : Component
     {
         internal float mass = 1f;
+        internal static readonly List<Rigidbody> all = new List<Rigidbody>();
+
+        public Rigidbody() { all.Add(this); }
 
         public Vector3 velocity { get; set; }
         public bool isKinematic { get; set; }
         public Vector3 position { get { return transform.position; } set { transform.position = value; } }
 
-        // A continuous force over one physics step changes the velocity by force / mass * step.
+        // A continuous force over one physics step (the stand-in runs one a frame) changes the velocity by force / mass * step.
         public void AddForce(Vector3 force)
         {
-            if (!isKinematic) velocity = velocity + force * (Time.fixedDeltaTime / mass);
+            if (!isKinematic) velocity = velocity + force * (Time.deltaTime / mass);
+        }
+
+        // One physics step: gravity, then the move by the velocity. A fall stops where the lowest of the
+        // body's own solid colliders meets the top of a solid collider under it (one that was below
+        // it before the step); nothing stops a sideways move.
+        internal void Step(float step, Collider[] solids)
+        {
+            velocity = velocity + Physics.gravity * step;
+            Vector3 move = velocity * step;
+            Collider[] own = GetComponentsInChildren<Collider>().Where(c => c.enabled && !c.isTrigger).ToArray();
+            Bounds[] shapes = own.Length > 0 ? own.Select(c => c.bounds).ToArray() : new[] { new Bounds(position, Vector3.zero) };
+            float bottom = shapes.Min(b => b.min.y);
+            float minX = shapes.Min(b => b.min.x) + move.x, maxX = shapes.Max(b => b.max.x) + move.x;
+            float minZ = shapes.Min(b => b.min.z) + move.z, maxZ = shapes.Max(b => b.max.z) + move.z;
+            if (move.y < 0f)
+                foreach (Collider c in solids)
+                {
+                    Bounds b = c.bounds;
+                    if (own.Contains(c) || b.max.y > bottom + 1e-3f || b.max.y < bottom + move.y) continue;
+                    if (maxX < b.min.x || minX > b.max.x || maxZ < b.min.z || minZ > b.max.z) continue;
+                    move.y = b.max.y - bottom;
+                    velocity = new Vector3(velocity.x, 0f, velocity.z);
+                }
+            position = position + move;
         }
     }
 
@@ -183,10 +211,14 @@ namespace UnityEngine
             return Colliders(layerMask, queryTriggerInteraction).Where(c => (c.bounds.ClosestPoint(position) - position).sqrMagnitude <= radius * radius).ToArray();
         }
 
-        // Run by the player loop after FixedUpdate: OnTriggerEnter and OnTriggerExit when a trigger starts or stops overlapping another collider.
+        // Run by the player loop after FixedUpdate: the rigidbodies' moves, then OnTriggerEnter and OnTriggerExit when a trigger starts or stops overlapping another collider.
         internal static void Step()
         {
             Collider[] all = Object.FindObjectsOfType<Collider>().Where(c => c.enabled).ToArray();
+            Rigidbody.all.RemoveAll(r => r.destroyed);
+            Collider[] solids = all.Where(c => !c.isTrigger).ToArray();
+            foreach (Rigidbody body in Rigidbody.all.ToArray())
+                if (!body.isKinematic && body.gameObject.activeInHierarchy) body.Step(Time.deltaTime, solids);
             var now = new HashSet<KeyValuePair<Collider, Collider>>();
             for (int i = 0; i < all.Length; i++)
                 for (int j = i + 1; j < all.Length; j++)
