@@ -5,7 +5,7 @@ using TeamUtility.IO;
 using UnityEngine;
 using Xunit;
 
-// The HUD in the city of the host's own scene: the help bar, the bars, the cursor with a window, the options in play.
+// The HUD in the city of the host's own scene: the help bar, the cursor with a window, the options in play (its bars: MovementTests).
 public class HudTests : SceneTest
 {
     public HudTests()
@@ -22,17 +22,6 @@ public class HudTests : SceneTest
         Program.Do("click " + cancel.name);
         Program.Do("wait 2");
         Assert.False(GUIManager.isGUISheetActive);
-    }
-
-    [Fact]
-    public void TheStaminaBarDrainsWhileRunning()
-    {
-        Program.Do("axis Vertical 1");
-        Program.Do("axis Run 1");
-        Program.Do("wait 60");
-        float stamina = HUDMainManager.Instance.imgStamina.fillAmount;
-        Assert.True(stamina < 1f);
-        Assert.Equal(Character.Instance.stamina.GetValue() / 100f, stamina, 2);
     }
 
     [Fact]
