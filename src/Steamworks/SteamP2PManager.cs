@@ -65,6 +65,8 @@ namespace Steamworks
         Thread thread;
         volatile bool running;
         float nextTick;
+        /// <summary>Set while the network thread has the last tick's work still to do.</summary>
+        protected volatile bool tickPending;
         float nextMemberCheck;
 
         public SteamNetworkPlayer LocalPlayer { get { return localPlayer; } }
@@ -196,13 +198,16 @@ namespace Steamworks
         /// </summary>
         public void OnUpdate()
         {
+            // Read before the queue runs, so that what the last tick queued for the main thread is done
+            // before the next tick begins.
+            bool lastTickDone = !tickPending;
             RunQueue(SyncOperationsQueue, syncBatch);
             if (activeManager != this)
             {
                 return;
             }
             float time = Time.time;
-            if (time >= nextTick)
+            if (time >= nextTick && lastTickDone)
             {
                 nextTick = time + TickInterval;
                 Tick();

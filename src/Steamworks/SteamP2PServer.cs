@@ -166,9 +166,10 @@ namespace Steamworks
             uint gameMinutes = (uint)GameTime.gameMinutes;
             uint gameSeconds = (uint)GameTime.gameSeconds;
             uint weather = UniStormWeatherSystem_C.instance != null ? (uint)UniStormWeatherSystem_C.instance.weatherForecaster : 0u;
+            tickPending = true;
             lock (AsyncOperationsQueue)
             {
-                AsyncOperationsQueue.Enqueue(() => SendSnapshots(time, gameMinutes, gameSeconds, weather, syncNPC));
+                AsyncOperationsQueue.Enqueue(() => { try { SendSnapshots(time, gameMinutes, gameSeconds, weather, syncNPC); } finally { tickPending = false; } });
             }
         }
 
