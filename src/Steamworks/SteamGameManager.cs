@@ -250,12 +250,13 @@ namespace Steamworks
             {
                 timestamp = DateTime.UtcNow;
             }
-            SaveLoadManager.LoadCharacter(UserId, SteamMatchmaking.GetLobbyData(lobbyId, "worldName"), timestamp);
-            scene = 1;
+            // The menu closes first: a character loaded dead opens the death screen (Character.Load).
             if (GUIMenuManager.Instance != null)
             {
                 GUIMenuManager.Instance.OnEnterGame();
             }
+            SaveLoadManager.LoadCharacter(UserId, SteamMatchmaking.GetLobbyData(lobbyId, "worldName"), timestamp);
+            scene = 1;
             if (OnSceneEntered != null)
             {
                 OnSceneEntered(1);

@@ -167,9 +167,8 @@ public class AudioTests : IDisposable
         BleedBehavior.autoFadeOut = true;
         BleedBehavior.BloodAmount = 0.5f;
 
-        float start = Time.time;
-        Frames(15);
-        Assert.Equal(0.5f - 0.2f * (Time.time - start), BleedBehavior.BloodAmount, 4);
+        Frames(15); // half a second (the frame clock's time, summed over long runs, is too coarse to subtract)
+        Assert.Equal(0.5f - 0.2f * 15 * Time.frameLength, BleedBehavior.BloodAmount, 4);
         Assert.Equal(BleedBehavior.BloodAmount, image.color.a, 4);
 
         Frames(90);

@@ -85,7 +85,7 @@ namespace UnityEngine
             var b = c as MonoBehaviour;
             if (b == null || !Live(b)) return;
             if (b.enabledValue) Wake(b);
-            else Disable(b);
+            else Send(b, "OnDisable"); // as in the engine, a disabled behaviour's coroutines go on
         }
 
         internal static void ComponentDestroyed(Component c)

@@ -40,10 +40,14 @@ namespace UnityEngine
         internal virtual void LocalBox(out Vector3 center, out Vector3 size) { center = Vector3.zero; size = Vector3.one; }
     }
 
+    // The shape is serialized, so that a copy of a prefab keeps it.
     public class BoxCollider : Collider
     {
-        public Vector3 center { get; set; } = Vector3.zero;
-        public Vector3 size { get; set; } = Vector3.one;
+        [SerializeField] Vector3 m_Center = Vector3.zero;
+        [SerializeField] Vector3 m_Size = Vector3.one;
+
+        public Vector3 center { get { return m_Center; } set { m_Center = value; } }
+        public Vector3 size { get { return m_Size; } set { m_Size = value; } }
 
         internal override void LocalBox(out Vector3 c, out Vector3 s) { c = center; s = size; }
     }
