@@ -136,14 +136,16 @@ namespace UnityEngine
         }
 
         // Slab test of a ray against a collider's world box grown by radius; the distance to where it enters.
-        // A ray that starts inside the box misses it, as the engine's does.
+        // A ray that starts inside the box misses it, as the engine's does; one that starts on its face
+        // (a body resting on the ground, whose skin the engine keeps just above it) hits it there.
         static bool Hit(Collider c, Vector3 origin, Vector3 dir, float radius, float maxDistance, out float distance)
         {
             Bounds b = c.bounds;
             b.Expand(radius * 2f);
             float near = 0f, far = maxDistance;
             distance = 0f;
-            if (b.Contains(origin)) return false;
+            Vector3 lo = b.min, hi = b.max;
+            if (origin.x > lo.x && origin.x < hi.x && origin.y > lo.y && origin.y < hi.y && origin.z > lo.z && origin.z < hi.z) return false;
             for (int i = 0; i < 3; i++)
             {
                 if (Math.Abs(dir[i]) < 1e-8f)
