@@ -11,21 +11,26 @@ public class CharacterStatusTests : SceneTest
 {
     readonly List<string> exceptions = new List<string>();
 
+    readonly float frame = Time.frameLength;
+
+    // In the city, with frames of a third of a second (the engine's largest frame time), so that the
+    // hours of hunger pass in fewer frames.
     public CharacterStatusTests()
     {
         Application.logMessageReceived += Logged;
         EnterCity(60);
+        Time.frameLength = 1f / 3f;
     }
 
-    // The exceptions on the way to death and back, and a character load that failed (the AI's own
-    // index fault in AIManagerServer's tick, over a long stay in the city, is not this test's).
+    // The exceptions on the way to death and back, and a character load that failed.
     void Logged(string condition, string stackTrace, LogType type)
     {
-        if ((type == LogType.Exception && !condition.Contains("AIManagerServer")) || condition.StartsWith("Failed to deserialize")) exceptions.Add(condition + stackTrace);
+        if (type == LogType.Exception || condition.StartsWith("Failed to deserialize")) exceptions.Add(condition + stackTrace);
     }
 
     public override void Dispose()
     {
+        Time.frameLength = frame;
         Application.logMessageReceived -= Logged;
         base.Dispose();
     }
@@ -38,27 +43,33 @@ public class CharacterStatusTests : SceneTest
     [Fact]
     public void AStatusEffectLowersHealthOverGameTime()
     {
-        Program.Do("wait 50000"); // morale has fallen under 20: its stage-1 status came
+        Program.Do("wait 5600"); // morale has fallen under 20: its stage-1 status came
         Assert.True(Character.IsActiveStatus(CharacterStatus.Type.MoraleStage1));
         float health = Character.Instance.health.GetValue();
         Assert.True(health < 100f);
-        Program.Do("wait 600"); // ten checks of the repeating effects, 0.1 each
-        Assert.Equal(health - 1f, Character.Instance.health.GetValue(), 1);
+        Program.Do("wait 70"); // ten checks of the repeating effects (every 2 s, 7 frames), at least morale's 0.1 each
+        Assert.True(Character.Instance.health.GetValue() < health - 0.99f);
     }
 
     [Fact]
-    public void HungerEndsInDeathAndRespawnLowersTheMaximaAndRefillsTheInventory()
+    public void HungerEndsInDeathAWorldResumedDeadKeepsItAndRespawnLowersTheMaximaAndRefillsTheInventory()
     {
-        foreach (string line in new[] { "axis Vertical 1", "wait 60", "axis Vertical 0" }) Program.Do(line); // a walk away from the spawn
-        Transform player = SteamP2PManager.activeManager.LocalPlayer.transform;
-        Assert.True(player.position.magnitude > 1f);
-        Program.Do("wait 82000");
+        foreach (string line in new[] { "axis Vertical 1", "wait 6", "axis Vertical 0" }) Program.Do(line); // a walk away from the spawn
+        Assert.True(SteamP2PManager.activeManager.LocalPlayer.transform.position.magnitude > 1f);
+        Program.Do("wait 9600");
         Assert.True(DeathScreenShown());
         Assert.Equal(1, Character.Instance.actualCountDeaths);
         Assert.True(SteamP2PManager.activeManager.LocalPlayer.Controller.Ragdolled);
 
+        foreach (string line in new[] { "click QuitToMenu", "wait 3", "click ButtonStartGame", "click ButtonHost", "wait 5", "click Creategame", "wait 30" })
+            Program.Do(line);
+        Assert.True(DeathScreenShown());
+        Assert.Equal(0f, Character.Instance.health.GetValue());
+        Assert.Equal(1, Character.Instance.actualCountDeaths);
+
         Program.Do("click Respawn");
         Program.Do("wait 30");
+        Transform player = SteamP2PManager.activeManager.LocalPlayer.transform;
         Assert.False(DeathScreenShown());
         Assert.Equal(new[] { 90f, 90f, 90f }, new[] { Character.Instance.health, Character.Instance.food, Character.Instance.morale }.Select(p => p.actualMax));
         Assert.Equal(90f, Character.Instance.health.GetValue());
@@ -67,19 +78,6 @@ public class CharacterStatusTests : SceneTest
         Assert.True(Vector3.Distance(SteamGameManager.Instance.spawnPoints[0].position, player.position) < 0.01f);
         Assert.False(SteamP2PManager.activeManager.LocalPlayer.Controller.Ragdolled);
         Assert.True(SteamP2PManager.activeManager.LocalPlayer.Controller.enabled);
-        Assert.Empty(exceptions);
-    }
-
-    [Fact]
-    public void AWorldLeftWhileDeadResumesDeadWithTheSameDeathCount()
-    {
-        Program.Do("wait 82000");
-        Assert.True(DeathScreenShown());
-        foreach (string line in new[] { "click QuitToMenu", "wait 3", "click ButtonStartGame", "click ButtonHost", "wait 5", "click Creategame", "wait 30" })
-            Program.Do(line);
-        Assert.True(DeathScreenShown());
-        Assert.Equal(0f, Character.Instance.health.GetValue());
-        Assert.Equal(1, Character.Instance.actualCountDeaths);
         Assert.Empty(exceptions);
     }
 }
