@@ -5,7 +5,7 @@ using TeamUtility.IO;
 using UnityEngine;
 using Xunit;
 
-// The HUD in the city of the host's own scene: the help bar, the cursor with a window, the options in play (its bars: MovementTests).
+// The HUD in the city of the host's own scene: the help bar, F10, the cursor with a window, the options in play (its bars: MovementTests).
 public class HudTests : SceneTest
 {
     public HudTests()
@@ -20,6 +20,15 @@ public class HudTests : SceneTest
         Program.Do("wait 1");
         HUDHelpElement cancel = Object.FindObjectsOfType<HUDHelpElement>().First(h => h.txtAfterAction.text == " Input_Cancel_close");
         Program.Do("click " + cancel.name);
+        Program.Do("wait 2");
+        Assert.False(GUIManager.isGUISheetActive);
+    }
+
+    [Fact]
+    public void F10ClosesEveryWindow()
+    {
+        Program.Do("press Inventory");
+        Program.Do("key F10");
         Program.Do("wait 2");
         Assert.False(GUIManager.isGUISheetActive);
     }
