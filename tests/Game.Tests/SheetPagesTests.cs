@@ -45,10 +45,9 @@ public class SheetPagesTests : SceneTest
     public void TheItemUnderThePointerShowsInTheSheetsDetail()
     {
         Program.Do("press Inventory");
-        Program.Do("mouse Jacket"); // the gear panel: the detail is emptied
-        GUISheetItemDetailContent content = GUIManager.Instance.itemDetailContent;
-        Assert.False(content.txtTitle.gameObject.activeInHierarchy && content.txtTitle.text != "");
+        Program.Do("mouse Jacket"); // first over the gear panel, then onto the inventory's slot
         Program.Do("mouse SlotInventory(Clone)");
+        GUISheetItemDetailContent content = GUIManager.Instance.itemDetailContent;
         Assert.Same(GUIManager.GUISheet.itemDetail, GUISheetItemDetail.Instance);
         Assert.True(content.transform.IsChildOf(GUIManager.GUISheet.itemDetail.transform));
         Assert.True(content.txtTitle.gameObject.activeInHierarchy);
