@@ -34,4 +34,17 @@ public class InventoryItemsTests : SceneTest
         Assert.Equal(100, Character.GetParameter(BaseParameter.Type.Morale).GetValue());
         Assert.Equal(uses + 1, Character.Instance.GetAddiciton(CharacterAddiction.TypeAddiction.Alcohol).actualUses);
     }
+
+    // I6: 80 sticks (0.2 each) weigh 16.0, over the capacity: the sheet shows it in red.
+    [Fact]
+    public void OverweightShowsInTheSheet()
+    {
+        EnterCity(60);
+        Character.AddItemToInventory(ItemDatabase.GetItem(214, 80));
+        foreach (string line in new[] { "press Inventory", "wait 5" }) Program.Do(line);
+        var text = UnityEngine.Object.FindObjectOfType<GUISheetScrollItemTableInventory>().txtCapacityValue;
+        Assert.True(Character.Instance.isOverWeighted);
+        Assert.Equal("16.0 / " + Character.Instance.capacity.GetValue().ToString("#0.0"), text.text);
+        Assert.Equal(SpriteDatabase.ColorParameterRed, text.color);
+    }
 }
