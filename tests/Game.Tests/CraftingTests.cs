@@ -1,0 +1,42 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+// Crafting in the city of the host's own scene: the default recipes and the minigame.
+public class CraftingTests : SceneTest
+{
+    public CraftingTests()
+    {
+        EnterCity(60);
+    }
+
+    [Fact]
+    public void TheDefaultRecipesAreKnownInTheCity()
+    {
+        Assert.Contains(Character.Recipes, r => r.id == 3);
+        Program.Do("press Inventory");
+        Program.Do("click CategoryCrafting");
+        Assert.Equal("Recipe_3_title", GUIManager.GUISheet.craftingManager.txtTitle.text);
+    }
+
+    // The pointer stops at a different bar for each wait: a bad result spends nothing, a good one spends a pin for a torch.
+    [Fact]
+    public void AGoodResultSpendsThePinAndGivesTheTorch()
+    {
+        Program.Do("press Inventory");
+        Program.Do("click CategoryCrafting");
+        // Escape asks; yes ends the game as bad.
+        foreach (string line in new[] { "press GUISheetSlotPressA", "wait 2", "press GUIConversationCancel" }) Program.Do(line);
+        Assert.True(GUIManager.GUIDialog.gameObject.activeSelf);
+        foreach (string line in new[] { "press GUIDialogConfirm", "wait 30" }) Program.Do(line);
+        Assert.False(GUIManager.GUIMinigame.gameObject.activeSelf);
+        for (int wait = 1; wait < 40 && Character.HasItem(50) == 0; wait++)
+        {
+            Assert.Equal(2, Character.HasItem(208));
+            foreach (string line in new[] { "press GUISheetSlotPressA", "wait " + wait, "press GUIConversationStopMinigame", "wait 30" }) Program.Do(line);
+            Assert.False(GUIManager.GUIMinigame.gameObject.activeSelf);
+        }
+        Assert.Equal(1, Character.HasItem(50));
+        Assert.Equal(1, Character.HasItem(208));
+    }
+}
