@@ -93,8 +93,8 @@ public class GUIDraretroRentierManager : BaseGUIManager {
     public void Load() {
         StringsManager.LanguageChanged += StringsManager_LanguageChanged;
         StringsManager_LanguageChanged();
-        guiTicketFields = guiTicketFieldsGrid.gameObject.GetComponentsInChildren<GUIDraretroRentierTicketField>();
-        mainGUITicketFields = guiMainTicketFieldsGrid.gameObject.GetComponentsInChildren<GUIDraretroRentierTicketField>();
+        guiTicketFields = guiTicketFieldsGrid.gameObject.GetComponentsInChildren<GUIDraretroRentierTicketField>(true);
+        mainGUITicketFields = guiMainTicketFieldsGrid.gameObject.GetComponentsInChildren<GUIDraretroRentierTicketField>(true);
         CardManagerMain.Progress.OnProgress += EraseProgressField_OnProgress;
         CardManagerField.Progress.OnProgress += EraseProgressField_OnProgress;
         progressBar.minValue = 0;

@@ -39,4 +39,14 @@ public class CraftingTests : SceneTest
         Assert.Equal(1, Character.HasItem(50));
         Assert.Equal(1, Character.HasItem(208));
     }
+
+    // Using the scratch ticket opens the card with its 15 numbers and 3 winning numbers (scratching them stays open).
+    [Fact]
+    public void UsingTheScratchTicketOpensTheCardWithItsFields()
+    {
+        foreach (string line in new[] { "press Inventory", "click SlotInventory(Clone)", "press GUISheetSlotPressA", "wait 2" }) Program.Do(line);
+        Assert.Equal(0, Character.HasItem(300));
+        Assert.True(GUIManager.GUIDraretroRentier.gameObject.activeSelf);
+        Assert.Equal(18, GUIManager.GUIDraretroRentier.GetComponentsInChildren<GUIDraretroRentierTicketField>().Count(f => f.txtNumber.text != ""));
+    }
 }
