@@ -127,6 +127,11 @@ public static class Program
     // An active object by name, or by path from a root ("GUIMenuManager/mainManager/buttonStart").
     static GameObject Find(string name)
     {
+        // NAME#N: the N-th (from 0) of the siblings of that name, in their order (an item table's slots).
+        int hash = name.LastIndexOf('#'), n;
+        if (hash > 0 && int.TryParse(name.Substring(hash + 1), out n))
+            return UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.name == name.Substring(0, hash))
+                .OrderBy(t => t.GetSiblingIndex()).Select(t => t.gameObject).ElementAtOrDefault(n);
         GameObject found = GameObject.Find(name);
         if (found != null) return found;
         return UnityEngine.Object.FindObjectsOfType<Transform>().Select(t => t.gameObject)

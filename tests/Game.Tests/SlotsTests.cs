@@ -1,18 +1,45 @@
 using System.Linq;
 using Xunit;
 
+// The inventory sheet's gear and quick slots, with the player's default inventory: the hat 296 worn,
+// the item 300 and the pins 208 in the inventory (slot #0 is the first item of the inventory table).
 public class SlotsTests : SceneTest
 {
-    // I3: a click on the hat's gear slot takes the hat off into the inventory.
+    // I3: a click on the hat's gear slot takes the hat off; dragging it back onto the slot wears it again.
     [Fact]
-    public void ClickOnGearSlotUnequips()
+    public void GearSlotUnequipsAndEquips()
     {
         EnterCity(60);
-        Program.Do("press Inventory");
-        Program.Do("wait 2");
-        Program.Do("click Hat");
-        Program.Do("wait 10");
+        float warm = Character.GetParameter(BaseParameter.Type.WarmResistance).GetValue();
+        foreach (string line in new[] { "press Inventory", "wait 2", "click Hat", "wait 10" }) Program.Do(line);
         Assert.Null(Character.Instance.hat);
         Assert.Contains(Character.Inventory, i => i.id == 296);
+        Assert.True(Character.GetParameter(BaseParameter.Type.WarmResistance).GetValue() < warm);
+        foreach (string line in new[] { "drag SlotInventory(Clone)#0 Hat", "wait 10" }) Program.Do(line);
+        Assert.Equal(296u, Character.Instance.hat.id);
+        Assert.Equal(warm, Character.GetParameter(BaseParameter.Type.WarmResistance).GetValue());
+    }
+
+    // I4: dragging an item onto a quick slot assigns it; Y on the item removes it.
+    [Fact]
+    public void DragOntoQuickSlotAndRemove()
+    {
+        EnterCity(60);
+        foreach (string line in new[] { "press Inventory", "wait 2", "drag SlotInventory(Clone)#0 quickSlot_Consumable0", "wait 10" }) Program.Do(line);
+        Assert.Equal(300u, Character.Instance.quickSlot_Consumable[0].mySlot.item.id);
+        foreach (string line in new[] { "mouse SlotInventory(Clone)#0", "press GUISheetSlotPressY", "wait 10" }) Program.Do(line);
+        Assert.DoesNotContain(Character.Inventory, i => i.id == 300);
+        Assert.Null(Character.Instance.quickSlot_Consumable[0].mySlot);
+    }
+
+    // I5: X on an item, then a quick slot, assigns it; in the city QuickSlot4 uses it.
+    [Fact]
+    public void ChooseQuickSlotThenUse()
+    {
+        EnterCity(60);
+        foreach (string line in new[] { "press Inventory", "wait 2", "mouse SlotInventory(Clone)#0", "wait 2", "press GUISheetSlotPressX", "wait 10", "click quickSlot_Consumable1", "wait 10" }) Program.Do(line);
+        Assert.Equal(300u, Character.Instance.quickSlot_Consumable[1].mySlot.item.id);
+        foreach (string line in new[] { "press Inventory", "wait 10", "press QuickSlot4", "wait 10" }) Program.Do(line);
+        Assert.DoesNotContain(Character.Inventory, i => i.id == 300);
     }
 }
