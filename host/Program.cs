@@ -142,9 +142,10 @@ public static class Program
     static void PrintWhere()
     {
         var player = UnityEngine.Object.FindObjectOfType<PlayerController>();
-        Vector3 at = player == null ? Vector3.zero : player.transform.position;
+        if (player == null) { System.Console.WriteLine("no player"); return; }
+        Vector3 at = player.transform.position;
         Func<float, double> cm = v => Math.Round(v, 2) + 0.0; // to the centimetre, -0 as 0
-        System.Console.WriteLine(player == null ? "no player" : string.Format(CultureInfo.InvariantCulture, "player at ({0:F2}, {1:F2}, {2:F2})", cm(at.x), cm(at.y), cm(at.z)));
+        System.Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "player at ({0:F2}, {1:F2}, {2:F2})", cm(at.x), cm(at.y), cm(at.z)));
     }
 
     // The cursor, then each active window (a child of a scene root) with its visible texts, its bars' fill
