@@ -85,6 +85,8 @@ public class ScratchCardManager : MonoBehaviour
         readonly ScratchCardManager manager;
         readonly bool[] scratched = new bool[COLUMNS * ROWS];
         int countScratched;
+        Vector2 lastPoint;
+        bool hasLastPoint;
 
         public ScratchCard(ScratchCardManager _manager)
         {
@@ -92,23 +94,37 @@ public class ScratchCardManager : MonoBehaviour
         }
 
         /// <summary>
-        /// Called every frame by the owner of the card.
+        /// Called every frame by the owner of the card. The brush scratches along the pointer's way
+        /// since the last frame, so that a stroke leaves no gaps.
         /// </summary>
         public void OnUpdate()
         {
-            if (manager.MainCamera == null || !manager.gameObject.activeInHierarchy || !Input.GetKey(KeyCode.Mouse0))
-            {
-                return;
-            }
             Vector2 point;
-            if (!manager.ScreenToCard(Input.mousePosition, out point))
+            if (manager.MainCamera == null || !manager.gameObject.activeInHierarchy || !Input.GetKey(KeyCode.Mouse0) || !manager.ScreenToCard(Input.mousePosition, out point))
             {
+                hasLastPoint = false;
                 return;
             }
+            Vector2 from = hasLastPoint ? lastPoint : point;
+            int steps = Mathf.Max(1, Mathf.CeilToInt((point - from).magnitude * COLUMNS));
+            int before = countScratched;
+            for (int i = 1; i <= steps; i++)
+            {
+                ScratchAt(from + (point - from) * ((float)i / steps));
+            }
+            lastPoint = point;
+            hasLastPoint = true;
+            if (countScratched != before)
+            {
+                manager.Progress.SetProgress(GetScratchedPart());
+            }
+        }
+
+        void ScratchAt(Vector2 point)
+        {
             int radius = Mathf.Max(0, Mathf.RoundToInt(manager.brushRadius * COLUMNS));
             int centerX = Mathf.Min(COLUMNS - 1, (int)(point.x * COLUMNS));
             int centerY = Mathf.Min(ROWS - 1, (int)(point.y * ROWS));
-            int before = countScratched;
             for (int y = Mathf.Max(0, centerY - radius); y <= Mathf.Min(ROWS - 1, centerY + radius); y++)
             {
                 for (int x = Mathf.Max(0, centerX - radius); x <= Mathf.Min(COLUMNS - 1, centerX + radius); x++)
@@ -121,10 +137,6 @@ public class ScratchCardManager : MonoBehaviour
                         countScratched++;
                     }
                 }
-            }
-            if (countScratched != before)
-            {
-                manager.Progress.SetProgress(GetScratchedPart());
             }
         }
 

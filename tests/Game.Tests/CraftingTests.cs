@@ -40,7 +40,7 @@ public class CraftingTests : SceneTest
         Assert.Equal(1, Character.HasItem(208));
     }
 
-    // Using the scratch ticket opens the card with its 15 numbers and 3 winning numbers (scratching them stays open).
+    // Using the scratch ticket opens the card with its 15 numbers and 3 winning numbers.
     [Fact]
     public void UsingTheScratchTicketOpensTheCardWithItsFields()
     {

@@ -1,0 +1,28 @@
+using Xunit;
+
+// The scratch card in the city of the host's own scene.
+public class ScratchCardTests : SceneTest
+{
+    public ScratchCardTests()
+    {
+        EnterCity(60);
+    }
+
+    // Cancel is ignored until strokes over the card scratch both layers past 0.9; then it gives what the ticket drew (its prize, else the used ticket) and closes.
+    [Fact]
+    public void ScratchingTheCardPaysOutOnCancel()
+    {
+        foreach (string line in new[] { "press Inventory", "click SlotInventory(Clone)", "press GUISheetSlotPressA", "wait 2", "press Cancel" }) Program.Do(line);
+        GUIDraretroRentierManager card = GUIManager.GUIDraretroRentier;
+        Assert.True(card.gameObject.activeSelf);
+        foreach (string line in new[] { "mouse -48 -48", "hold 0" }) Program.Do(line);
+        for (int y = -48; y <= 48; y += 16)
+            foreach (int x in y % 32 == 0 ? new[] { -48, 48 } : new[] { 48, -48 }) Program.Do("mouse " + x + " " + y);
+        Program.Do("release 0");
+        Assert.Equal(GUIDraretroRentierManager.StatusTicket.EndScratch, card.actualStatusTicket);
+        uint paid = card.winnerTicket == null ? GUIDraretroRentierManager.USED_TICKET_ID : card.winnerTicket.id;
+        Program.Do("press Cancel");
+        Assert.Equal(1, Character.HasItem(paid));
+        Assert.False(card.gameObject.activeSelf);
+    }
+}
