@@ -42,7 +42,7 @@ public class GUIClosetManager : MonoBehaviour
 	/// once here and again on each change.
 	/// </summary>
 	public void Load() {
-		allSlots = new List<SlotCloset>(layoutGrid.gameObject.GetComponentsInChildren<SlotCloset>());
+		allSlots = new List<SlotCloset>(layoutGrid.gameObject.GetComponentsInChildren<SlotCloset>(true));
 
 		
 
