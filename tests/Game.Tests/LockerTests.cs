@@ -68,4 +68,65 @@ public class LockerTests : SceneTest
         Assert.True(GUIManager.isGUIRubBinActive);
         Assert.NotNull(bin.ItemsPosition[picked]);
     }
+
+    // W3: the closet shows its 8 items; take all moves the key 220 (not stealable) into the inventory and leaves the
+    // stealable goods; stealing one is a minigame (a bad result closes the closet, which opens again), a good one takes it.
+    [Fact]
+    public void TakeAllLeavesTheStealableGoodsAndAGoodStealTakesOne()
+    {
+        NetSyncManagerLocker.rnd = new System.Random(1); // the closet's content: keys and stealable goods
+        WalkTo(100);
+        Do("press Interact", "wait 2");
+        Assert.True(GUIManager.isGUICofferActive);
+        Coffer coffer = NetSyncManagerLocker.myCoffer;
+        Assert.Equal(8, GUIManager.GUICloset.allSlots.Count(s => s.gameObject.activeSelf));
+        Do("press GUISheetSlotPressX", "wait 5");
+        Assert.True(Character.HasItem(220) > 0);
+        Assert.All(coffer.ItemsPosition.Where(i => i != null), i => Assert.True(i.isStealable));
+        int index = System.Array.FindIndex(coffer.ItemsPosition, i => i != null);
+        uint id = coffer.ItemsPosition[index].id;
+        int had = Character.HasItem(id);
+        for (int wait = 1; wait < 40 && coffer.ItemsPosition[index] != null; wait++)
+        {
+            if (!GUIManager.isGUICofferActive) Do("press Interact", "wait 2");
+            Do("mouse closetSlot" + index, "press GUISheetSlotPressA", "wait 5");
+            Assert.Equal(GUIClosetManager.ClosetPhase.Stealing, GUIManager.GUICloset.actualPhase);
+            Do("wait " + wait, "press GUIConversationStopMinigame", "wait 30");
+        }
+        Assert.Null(coffer.ItemsPosition[index]);
+        Assert.Equal(had + 1, Character.HasItem(id));
+    }
+
+    // W5: the coffer 1 takes no lockpick and stays shut without its key; with the key 220 from the closet it opens.
+    // The locked bin starts the lock: a wrong direction spends a pin and starts over, the right ones open the bin.
+    [Fact]
+    public void AKeyOpensItsCofferAndTheLockOpensWithThePinsLeft()
+    {
+        NetSyncManagerLocker.rnd = new System.Random(1); // the closet holds keys
+        WalkTo(160);
+        Do("press Interact", "wait 2");
+        Assert.False(GUIManager.isGUICofferActive);
+        Do("axis Horizontal -1", "wait 60", "axis Horizontal 0", "wait 10", "press Interact", "wait 2", "press GUISheetSlotPressX", "wait 5", "press Cancel", "wait 5");
+        Assert.True(Character.HasItem(220) > 0);
+        Do("axis Horizontal 1", "wait 60", "axis Horizontal 0", "wait 10", "press Interact", "wait 2");
+        Assert.True(GUIManager.isGUICofferActive);
+        Assert.Equal(1u, NetSyncManagerLocker.myCoffer.lockerID);
+        Do("press Cancel", "wait 5", "axis Horizontal -1", "wait 30", "axis Horizontal 0", "wait 10", "press Interact", "wait 2");
+        Assert.True(GUIManager.isGUILockActive);
+        int[] combination = NetSyncManagerLock.Instance.myLock.combination;
+        Assert.Equal(3, combination.Length);
+        // A positive axis tries direction 0, a negative one direction 1.
+        Step("RubbinChooseHorizontal0", combination[0] == 0 ? -1 : 1);
+        Do("wait 40");
+        Assert.Equal(1, Character.GetCountPins());
+        foreach (int direction in combination)
+        {
+            Step("RubbinChooseHorizontal0", direction == 0 ? 1 : -1);
+            Do("wait 20");
+        }
+        Assert.False(GUIManager.isGUILockActive);
+        Assert.True(GUIManager.isGUIRubBinActive);
+        Assert.Equal(4u, NetSyncManagerLocker.myRubbin.lockerID);
+        Assert.Equal(1, Character.GetCountPins());
+    }
 }
