@@ -106,7 +106,20 @@ public static class Program
                 GameObject thing = Find(arg);
                 Camera camera = Camera.main;
                 if (thing == null || camera == null) { System.Console.WriteLine("nothing to look at named " + arg); break; }
-                camera.transform.LookAt(thing.transform);
+                // As a user turns: mouse moves (Mouse X turns, Mouse Y tilts), each frame most of the way left, for up to 30 frames.
+                for (int i = 0; i < 30; i++)
+                {
+                    Vector3 toward = thing.transform.position - camera.transform.position, ahead = camera.transform.forward;
+                    float turn = Mathf.Atan2(toward.x, toward.z) * Mathf.Rad2Deg - Mathf.Atan2(ahead.x, ahead.z) * Mathf.Rad2Deg;
+                    float tilt = (float)(Math.Asin(toward.normalized.y) - Math.Asin(ahead.y)) * Mathf.Rad2Deg;
+                    turn = Mathf.DeltaAngle(0f, turn);
+                    if (Mathf.Abs(turn) < 0.5f && Mathf.Abs(tilt) < 0.5f) break;
+                    TeamUtility.IO.InputManager.SetAxis("Mouse X", turn * 2f);
+                    TeamUtility.IO.InputManager.SetAxis("Mouse Y", tilt * 2f);
+                    Frames(1);
+                }
+                TeamUtility.IO.InputManager.SetAxis("Mouse X", 0f);
+                TeamUtility.IO.InputManager.SetAxis("Mouse Y", 0f);
                 break;
             case "wait":
                 Frames(int.Parse(arg));
