@@ -65,7 +65,8 @@ namespace UnityEngine
 
         // The animation update, run by the player loop after Update: each active animator's root motion
         // for the frame, which the behaviours on its object that declare OnAnimatorMove apply by script
-        // (the engine calls them instead of moving the object itself).
+        // (the engine calls them instead of moving the object itself), then the IK pass of its base layer
+        // (OnAnimatorIK(0)), where they set their look-at and IK goals.
         internal static void UpdateAll()
         {
             all.RemoveAll(a => a.destroyed);
@@ -75,6 +76,8 @@ namespace UnityEngine
                 a.deltaPosition = a.LocomotionVelocity() * Time.deltaTime;
                 foreach (MonoBehaviour b in a.GetComponents<MonoBehaviour>())
                     if (b.isActiveAndEnabled) PlayerLoop.Send(b, "OnAnimatorMove");
+                foreach (MonoBehaviour b in a.GetComponents<MonoBehaviour>())
+                    if (b.isActiveAndEnabled) PlayerLoop.Send(b, "OnAnimatorIK", 0);
             }
         }
 
