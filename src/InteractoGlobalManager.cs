@@ -450,8 +450,9 @@ public class InteractoGlobalManager : MonoBehaviour
 
     public static void RemoveIInteracto(int _interactoIndex)
     {
-        // Reads indexCanvas before RemoveCanvas resets it to -1.
-        Instance.freeCanvases.Add(Instance.allInteractos[_interactoIndex].indexCanvas);
+        // Reads indexCanvas before RemoveCanvas resets it to -1; an object seen only from afar has none.
+        if (Instance.allInteractos[_interactoIndex].indexCanvas != -1)
+            Instance.freeCanvases.Add(Instance.allInteractos[_interactoIndex].indexCanvas);
         Instance.allInteractos[_interactoIndex].RemoveCanvas();
 
         if (Instance.actualInteractoIndex == _interactoIndex)
