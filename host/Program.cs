@@ -149,7 +149,7 @@ public static class Program
     }
 
     // The cursor, then each active window (a child of a scene root) with its visible texts, its bars' fill
-    // and the objects that take a click.
+    // and the objects that take a click, then the texts of the immediate-mode GUI.
     static void PrintScreen()
     {
         System.Console.WriteLine("== screen, frame " + Time.frameCount + ", cursor " + (Cursor.visible ? "shown" : "hidden") + " (" + Cursor.lockState + ") ==");
@@ -166,5 +166,7 @@ public static class Program
                 if (bars.Count > 0) System.Console.WriteLine("  bars: " + string.Join(", ", bars));
                 if (buttons.Count > 0) System.Console.WriteLine("  buttons: " + string.Join(", ", buttons));
             }
+        // What the immediate-mode GUI (OnGUI) showed in the last frame.
+        foreach (string text in GUILayout.shown) System.Console.WriteLine("[OnGUI]\n  " + text.TrimEnd('\n').Replace("\n", " | "));
     }
 }

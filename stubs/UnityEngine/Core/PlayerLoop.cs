@@ -106,7 +106,7 @@ namespace UnityEngine
             pendingDestroy.Add(new KeyValuePair<Object, float>(obj, Time.time + delay));
         }
 
-        /// <summary>Runs one frame: Start, FixedUpdate, physics, Update, coroutines and Invoke, animation, LateUpdate, end-of-frame coroutines, then the destroys that are due.</summary>
+        /// <summary>Runs one frame: Start, FixedUpdate, physics, Update, coroutines and Invoke, animation, LateUpdate, OnGUI, end-of-frame coroutines, then the destroys that are due.</summary>
         public static void RunFrame()
         {
             Time.Advance();
@@ -129,6 +129,8 @@ namespace UnityEngine
             Animator.UpdateAll();
             foreach (MonoBehaviour b in Runnable()) Send(b, "LateUpdate");
             CullingGroup.UpdateAll();
+            GUILayout.shown.Clear();
+            foreach (MonoBehaviour b in Runnable()) Send(b, "OnGUI");
             foreach (MonoBehaviour b in behaviours.Where(x => Live(x)).ToList())
                 foreach (Coroutine c in b.Coroutines.ToArray()) if (c.Ready(true)) c.Step();
             foreach (var due in pendingDestroy.Where(p => p.Value <= Time.time).ToList())

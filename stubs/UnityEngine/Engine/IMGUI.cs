@@ -1,5 +1,6 @@
-// Stand-in for UnityEngine's immediate-mode GUI (GUI, GUILayout, GUIStyle, Event) and Gizmos: nothing is drawn, controls return what they were given.
+// Stand-in for UnityEngine's immediate-mode GUI (GUI, GUILayout, GUIStyle, Event) and Gizmos: nothing is drawn, controls return what they were given; the texts of this frame's labels and text areas are kept for the host's screen.
 using System;
+using System.Collections.Generic;
 
 namespace UnityEngine
 {
@@ -51,9 +52,12 @@ namespace UnityEngine
         public static void FlexibleSpace() { }
         public static Vector2 BeginScrollView(Vector2 scrollPosition, params GUILayoutOption[] options) { return scrollPosition; }
         public static void EndScrollView() { }
-        public static void Label(string text, GUIStyle style, params GUILayoutOption[] options) { }
+        // The texts shown by the last OnGUI pass (the player loop clears it before each pass).
+        public static readonly List<string> shown = new List<string>();
+
+        public static void Label(string text, GUIStyle style, params GUILayoutOption[] options) { shown.Add(text); }
         public static string TextField(string text, GUIStyle style, params GUILayoutOption[] options) { return text; }
-        public static string TextArea(string text, params GUILayoutOption[] options) { return text; }
+        public static string TextArea(string text, params GUILayoutOption[] options) { shown.Add(text); return text; }
     }
 
     public static class Gizmos
