@@ -16,7 +16,7 @@ public class CraftingTests : SceneTest
         Assert.Contains(Character.Recipes, r => r.id == 3);
         Program.Do("press Inventory");
         Program.Do("click CategoryCrafting");
-        Assert.Equal("Recipe_3_title", GUIManager.GUISheet.craftingManager.txtTitle.text);
+        Assert.Equal(StringsManager.GetItemText("Recipe_3_title"), GUIManager.GUISheet.craftingManager.txtTitle.text);
     }
 
     // The pointer stops at a different bar for each wait: a bad result spends nothing, a good one spends a pin for a torch.

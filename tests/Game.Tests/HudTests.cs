@@ -18,7 +18,7 @@ public class HudTests : SceneTest
     {
         Program.Do("press Inventory");
         Program.Do("wait 1");
-        HUDHelpElement cancel = Object.FindObjectsOfType<HUDHelpElement>().First(h => h.txtAfterAction.text == " Input_Cancel_close");
+        HUDHelpElement cancel = Object.FindObjectsOfType<HUDHelpElement>().First(h => h.txtAfterAction.text == " " + StringsManager.Get("Input_Cancel_close"));
         Program.Do("click " + cancel.name);
         Program.Do("wait 2");
         Assert.False(GUIManager.isGUISheetActive);

@@ -23,17 +23,17 @@ public class SheetAndNotificationTests : SceneTest
     {
         Program.Do("press Inventory");
         Assert.True(GUIManager.isGUISheetActive);
-        Assert.Equal("GUISheet_CategoryName_Inv", Shown("nameCategoryTxt"));
+        Assert.Equal(StringsManager.Get("GUISheet_CategoryName_Inv"), Shown("nameCategoryTxt"));
         Program.Do("click CategoryDiary");
         Assert.Equal(GUISheetBasePrimaryManager.Category.Diary, GUIManager.GUISheet.actualManager.GetPrimaryCategory());
-        Assert.Equal("GUISheet_CategoryName_Diary", Shown("nameCategoryTxt"));
+        Assert.Equal(StringsManager.Get("GUISheet_CategoryName_Diary"), Shown("nameCategoryTxt"));
 
         Program.Do("press Cancel");
         Program.Do("wait 2");
         Assert.False(GUIManager.GUISheet.gameObject.activeSelf);
         Program.Do("press Inventory");
         Assert.True(GUIManager.GUISheet.gameObject.activeSelf);
-        Assert.Equal("GUISheet_CategoryName_Inv", Shown("nameCategoryTxt"));
+        Assert.Equal(StringsManager.Get("GUISheet_CategoryName_Inv"), Shown("nameCategoryTxt"));
     }
 
     [Fact]
@@ -42,7 +42,7 @@ public class SheetAndNotificationTests : SceneTest
         Character.Instance.numHolder.ChangeNum("cash", 5, true); // as a bin, a sale or a vending machine pays
         Program.Do("wait 1");
         GUINotification shown = NotificationManager.Instance.myGUINotifications.Single(n => n.gameObject.activeInHierarchy);
-        Assert.Equal("GUINotification_Cash", shown.txtMain.text);
+        Assert.Equal(StringsManager.Get("GUINotification_Cash"), shown.txtMain.text);
         Assert.Contains("5", shown.txtValue.text);
     }
 }

@@ -51,8 +51,8 @@ public class SheetPagesTests : SceneTest
         Assert.Same(GUIManager.GUISheet.itemDetail, GUISheetItemDetail.Instance);
         Assert.True(content.transform.IsChildOf(GUIManager.GUISheet.itemDetail.transform));
         Assert.True(content.txtTitle.gameObject.activeInHierarchy);
-        Assert.Equal("Item_300_title", content.txtTitle.text);
-        Assert.Equal("Item_300_description", content.txtDescription.text);
+        Assert.Equal(StringsManager.GetItemText("Item_300_title"), content.txtTitle.text);
+        Assert.Equal(StringsManager.GetItemText("Item_300_description"), content.txtDescription.text);
         Assert.Equal("0.0", content.txtWeight.text);
         Assert.Equal("2", content.txtPrice.text);
     }

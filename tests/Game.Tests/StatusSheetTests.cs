@@ -27,12 +27,12 @@ public class StatusSheetTests : SceneTest
         Program.Do("press Inventory");
         Program.Do("click CategoryStatuses");
         Assert.IsType<GUISheetStatusesMain>(Page());
-        Assert.Equal(new[] { "Health", "Freshness", "Food", "Morale", "Warm", "Wet" }.Select(p => "GUIParameters_" + p + "_title"), Rows());
+        Assert.Equal(new[] { "Health", "Freshness", "Food", "Morale", "Warm", "Wet" }.Select(p => StringsManager.Get("GUIParameters_" + p + "_title")), Rows());
 
         Program.Do("click secondary3"); // the scroller's next entry
         Program.Do("wait 1");
         Assert.IsType<GUISheetStatusesSecond>(Page());
-        Assert.Equal(new[] { "Smell", "Illness", "Toxicity", "Alcohol", "Greatneed" }.Select(p => "GUIParameters_" + p + "_title"), Rows());
+        Assert.Equal(new[] { "Smell", "Illness", "Toxicity", "Alcohol", "Greatneed" }.Select(p => StringsManager.Get("GUIParameters_" + p + "_title")), Rows());
 
         foreach (string line in new[] { "axis GUIChooseSecondaryCategory 1", "wait 1", "axis GUIChooseSecondaryCategory 0", "wait 1" }) Program.Do(line);
         Assert.IsType<GUISheetStatusesAdiction>(Page());
@@ -42,7 +42,7 @@ public class StatusSheetTests : SceneTest
         Program.Do("click secondary3");
         Program.Do("wait 1");
         Assert.IsType<GUISheetStatusesBuffs>(Page());
-        Assert.Equal(System.Enum.GetNames(typeof(CharacterBuff.BuffType)).Where(b => b != "NOTHING").Select(b => "GUIBuffs_" + b + "_title"), Rows());
+        Assert.Equal(System.Enum.GetNames(typeof(CharacterBuff.BuffType)).Where(b => b != "NOTHING").Select(b => StringsManager.Get("GUIBuffs_" + b + "_title")), Rows());
 
         foreach (string line in new[] { "axis GUIChooseSecondaryCategory 1", "wait 1", "axis GUIChooseSecondaryCategory 0", "wait 1" }) Program.Do(line);
         Assert.IsType<GUISheetStatusesMain>(Page()); // round again to the first page
@@ -67,7 +67,7 @@ public class StatusSheetTests : SceneTest
         Program.Do("press Map");
         Program.Do("press Map");
         TMPro.TMP_Text big = BigNotificationManager.Instance.tmp_Text;
-        Assert.Equal("BigNotif_youMustHaveAMap", big.text);
+        Assert.Equal(StringsManager.Get("BigNotif_youMustHaveAMap"), big.text);
         Assert.Equal(1f, big.color.a);
         Assert.Empty(BigNotificationManager.qeueStrings);
         Program.Do("wait 150");
