@@ -56,7 +56,7 @@ public class LockerTests : SceneTest
                 picked = slot.slotID;
                 Do("press RubbinPickItem", "wait 10");
                 Assert.Null(bin.ItemsPosition[picked]);
-                Assert.Equal("GUINotification_Item_recieved", GUIManager.Instance.notifManager.GetComponentsInChildren<TMPro.TextMeshProUGUI>().First(t => t.name == "txtMain").text);
+                Assert.Equal(StringsManager.Get("GUINotification_Item_recieved"), GUIManager.Instance.notifManager.GetComponentsInChildren<TMPro.TextMeshProUGUI>().First(t => t.name == "txtMain").text);
             }
         }
         Assert.True(picked >= 0);

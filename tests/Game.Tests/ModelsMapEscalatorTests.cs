@@ -44,7 +44,7 @@ public class ModelsMapEscalatorTests : SceneTest
         EnterCity(60);
         Do("press Map");
         Assert.False(GUIManager.isGUIMapActive);
-        Assert.Equal("BigNotif_youMustHaveAMap", Object.FindObjectOfType<BigNotificationManager>().tmp_Text.text);
+        Assert.Equal(StringsManager.Get("BigNotif_youMustHaveAMap"), Object.FindObjectOfType<BigNotificationManager>().tmp_Text.text);
         // With a map (item 338, found or bought elsewhere) in the inventory, Map opens it with the player's point in the middle.
         Character.AddItemToInventory(ItemDatabase.GetItem(338, 1));
         Do("press Map");

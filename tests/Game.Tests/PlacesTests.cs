@@ -42,7 +42,7 @@ public class PlacesTests : SceneTest
     {
         Character.AddItemToInventory(ItemDatabase.GetItem(200, 1));
         Do("look Fireplace", "press Interact", "click CategoryCrafting", "click secondary2", "wait 2");
-        Assert.Equal("Recipe_31_title", GUIManager.GUISheet.craftingManager.txtTitle.text);
+        Assert.Equal(StringsManager.GetItemText("Recipe_31_title"), GUIManager.GUISheet.craftingManager.txtTitle.text);
         for (int wait = 1; wait < 40 && Character.HasItem(203) == 0; wait++)
             Do("press GUISheetSlotPressA", "wait " + wait, "press GUIConversationStopMinigame", "wait 30");
         Assert.Equal(1, Character.HasItem(203));
@@ -76,7 +76,7 @@ public class PlacesTests : SceneTest
         Assert.Equal(new[] { true, false, false }, GUIPoopplaceManager.hasUsedItem);
         Do("press GUISheetSlotPressA", "wait 2");
         Assert.False(Character.Instance.inPoop);
-        Assert.Equal("BigNotif_CantPoop_YouAreAlreadyEmpty", GUIManager.Instance.bigNotifManager.tmp_Text.text);
+        Assert.Equal(StringsManager.Get("BigNotif_CantPoop_YouAreAlreadyEmpty"), GUIManager.Instance.bigNotifManager.tmp_Text.text);
         Do("press Cancel", "wait 2");
         Assert.False(GUIManager.isGUIPoopplaceActive);
         Assert.Equal(NetSyncManagerPoop.PoopStatus.Free, Props_Manager.GetAllPoops()[0].GetPoopStatus());
