@@ -92,6 +92,7 @@ public class GameTime : MonoBehaviour
         lastUpdateTime = Time.time;
         gameMinutes = newGameTime;
         gameSeconds = 0;
+        lastDayPart = -1; // no part yet, so that the first SetPartOfDay tells every listener
 
         if(unistorm != null)
         {

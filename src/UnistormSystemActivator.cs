@@ -8,6 +8,13 @@ public class UnistormSystemActivator : MonoBehaviour
     private void Awake()
     {
         SteamGameManager.Instance.OnSceneEntered += OnSceneEntered;
+        enabled = false;
+    }
+
+    // The weather's wetness, puddles and snow follow UniStorm while in the city.
+    void Update()
+    {
+        LuxDynamicWeather.instance.OnUpdate();
     }
 
     void OnSceneEntered(uint scene)
@@ -24,11 +31,13 @@ public class UnistormSystemActivator : MonoBehaviour
                 LuxDynamicWeather.instance.AccumulatedSnow = 0;
                 LuxDynamicWeather.instance.WaterToSnow = 0;
                 LuxDynamicWeather.instance.OnReset();
+                enabled = false;
                 break;
             case 1:
                 // Effects are bound first so activation uses this player's objects.
                 SetComponents();
                 UniStormWeatherSystem_C.instance.Activate();
+                enabled = true;
                 break;
         }
     }

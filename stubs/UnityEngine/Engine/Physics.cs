@@ -93,13 +93,26 @@ namespace UnityEngine
         // One physics step: gravity, then the move by the velocity. A fall stops where the lowest of the
         // body's own solid colliders meets the top of a solid collider under it (one that was below
         // it before the step); nothing stops a sideways move.
-        internal void Step(float step, Collider[] solids)
+        // A body standing on a collider that moved since the last step moves with it first, as friction carries
+        // it (a jump of more than 5 m in a step is a teleport, which carries nothing).
+        internal void Step(float step, Collider[] solids, Dictionary<Collider, Vector3> moved)
         {
-            velocity = velocity + Physics.gravity * step;
-            Vector3 move = velocity * step;
             Collider[] own = GetComponentsInChildren<Collider>().Where(c => c.enabled && !c.isTrigger).ToArray();
             Bounds[] shapes = own.Length > 0 ? own.Select(c => c.bounds).ToArray() : new[] { new Bounds(position, Vector3.zero) };
             float bottom = shapes.Min(b => b.min.y);
+            foreach (var floor in moved)
+            {
+                Bounds b = floor.Key.bounds;
+                b.center = b.center - floor.Value;
+                if (own.Contains(floor.Key) || Math.Abs(b.max.y - bottom) > 1e-2f) continue;
+                if (shapes.Max(s => s.max.x) < b.min.x || shapes.Min(s => s.min.x) > b.max.x || shapes.Max(s => s.max.z) < b.min.z || shapes.Min(s => s.min.z) > b.max.z) continue;
+                position = position + floor.Value;
+                shapes = shapes.Select(s => new Bounds(s.center + floor.Value, s.size)).ToArray();
+                bottom += floor.Value.y;
+                break;
+            }
+            velocity = velocity + Physics.gravity * step;
+            Vector3 move = velocity * step;
             float minX = shapes.Min(b => b.min.x) + move.x, maxX = shapes.Max(b => b.max.x) + move.x;
             float minZ = shapes.Min(b => b.min.z) + move.z, maxZ = shapes.Max(b => b.max.z) + move.z;
             if (move.y < 0f)
@@ -128,6 +141,7 @@ namespace UnityEngine
         public static Vector3 gravity { get; set; } = new Vector3(0f, -9.81f, 0f);
 
         static readonly HashSet<KeyValuePair<Collider, Collider>> touching = new HashSet<KeyValuePair<Collider, Collider>>();
+        static readonly Dictionary<Collider, Vector3> lastCenters = new Dictionary<Collider, Vector3>();
 
         static IEnumerable<Collider> Colliders(int layerMask, QueryTriggerInteraction triggers)
         {
@@ -223,8 +237,16 @@ namespace UnityEngine
             Collider[] all = Object.FindObjectsOfType<Collider>().Where(c => c.enabled).ToArray();
             Rigidbody.all.RemoveAll(r => r.destroyed);
             Collider[] solids = all.Where(c => !c.isTrigger).ToArray();
+            var moved = new Dictionary<Collider, Vector3>();
+            foreach (Collider c in solids)
+            {
+                Vector3 was, at = c.bounds.center;
+                if (lastCenters.TryGetValue(c, out was) && was != at && (at - was).magnitude <= 5f) moved[c] = at - was;
+            }
             foreach (Rigidbody body in Rigidbody.all.ToArray())
-                if (!body.isKinematic && body.gameObject.activeInHierarchy) body.Step(Time.deltaTime, solids);
+                if (!body.isKinematic && body.gameObject.activeInHierarchy) body.Step(Time.deltaTime, solids, moved);
+            lastCenters.Clear();
+            foreach (Collider c in solids) lastCenters[c] = c.bounds.center;
             var now = new HashSet<KeyValuePair<Collider, Collider>>();
             for (int i = 0; i < all.Length; i++)
                 for (int j = i + 1; j < all.Length; j++)
