@@ -18,10 +18,13 @@ public class WeatherLightsAudioTests : SceneTest
     }
 
     [Fact]
-    public void FirstDaysStormRainsOnTheCharacterAndWetsTheStreet_ThenStops()
+    public void SecondDaysStormRainsOnTheCharacterAndWetsTheStreet_ThenStops()
     {
         Assert.Equal(12, GameSettings.Temperature); // 54 F on the first day
         float dry = Character.Instance.wet.GetValue();
+        At(23, 59);
+        Program.Do("wait 70"); // past 6:00: day 2, colder
+        Assert.Equal(6, GameSettings.Temperature);
         At(8, 0);
         Program.Do("wait 90");
         Assert.Equal("Storm", UniStormWeatherSystem_C.instance.weatherString);
