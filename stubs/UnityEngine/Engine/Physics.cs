@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine's physics: colliders keep their shapes and bounds; rays, sphere casts and overlaps test those bounds; triggers report overlaps; a rigidbody moves by its velocity under gravity and stops on colliders below it.
+// Stand-in for UnityEngine's physics: colliders keep their shapes and bounds; rays, sphere casts and overlaps test those bounds; triggers report overlaps; a rigidbody moves by its velocity under gravity, stops on colliders below it and is carried by one it stands on.
 using System;
 using System.Collections.Generic;
 using System.Linq;
