@@ -1041,7 +1041,6 @@ public class Hideout : MonoBehaviour
          bool e2Distract = (bool)bf.Deserialize(stream);
          bool e3Distract = (bool)bf.Deserialize(stream);
          bool e4Distract = (bool)bf.Deserialize(stream);
-         bool e5Distract = (bool)bf.Deserialize(stream);
       }
 
       ActualizeLoadout();

@@ -12,7 +12,8 @@ namespace UnityEngine
         readonly List<Transform> children = new List<Transform>();
 
         public Vector3 localPosition { get; set; }
-        public Quaternion localRotation { get; set; } = Quaternion.identity;
+        Quaternion localRotationValue = Quaternion.identity;
+        public Quaternion localRotation { get { return localRotationValue; } set { localRotationValue = Quaternion.Normalize(value); } } // the engine keeps it a unit rotation
         public Vector3 localScale { get; set; } = Vector3.one;
 
         public Transform parent { get { return parentValue; } set { SetParent(value); } }

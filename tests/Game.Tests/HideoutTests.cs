@@ -1,0 +1,129 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+// The hideout south of the spawn (id 1): walked into backwards, the player turns round and looks down at its floor.
+public class HideoutTests : SceneTest
+{
+    public HideoutTests()
+    {
+        Input.SetMousePosition(Vector3.zero); // the pointer from where a test before left it
+        EnterCity(60);
+        foreach (string line in new[] { "axis Vertical -1", "axis Run 1", "wait 120", "axis Vertical 0", "axis Run 0", "wait 10", "mouse 470 0", "mouse 470 -130", "wait 2" }) Program.Do(line);
+    }
+
+    // Static state that the next test's scene starts without, as the game does: outside any hideout, no slot shown as selected.
+    public override void Dispose()
+    {
+        base.Dispose();
+        Character.place = Character.Place.Null;
+        Character.myHideout = null;
+        GUISheetSelectableManager.wantShowSelectableSlot = false;
+    }
+
+    static Hideout Hideout { get { return NetSyncManagerHideout.Get(1); } }
+
+    // The cardboard bed (recipe 44, no material) from the hideout recipes, tried until the minigame gives a good result.
+    static void CraftBed()
+    {
+        foreach (string line in new[] { "press Inventory", "wait 2", "click CategoryCrafting", "axis GUIChooseSecondaryCategory 1", "wait 2", "axis GUIChooseSecondaryCategory 0", "wait 2", "axis GUIScrollListVertical0 -1", "axis GUIScrollListVertical0 0", "wait 2" }) Program.Do(line);
+        for (int wait = 1; wait < 40 && Character.HasItem(241) == 0; wait++)
+            foreach (string line in new[] { "press GUISheetSlotPressA", "wait " + wait, "press GUIConversationStopMinigame", "wait 30" }) Program.Do(line);
+        foreach (string line in new[] { "press Cancel", "wait 5" }) Program.Do(line);
+    }
+
+    // Decorate: the table's Usable category, a click on the bed, put down where the player looks; back to the neutral mode.
+    static void BuildBed()
+    {
+        foreach (string line in new[] { "press StartDecorate", "wait 2", "press DecorateHoldToChoose", "wait 3", "axis GUIChooseSecondaryCategory 1", "wait 2", "axis GUIChooseSecondaryCategory 0",
+            "wait 2", "click GUIDecorateScrollTableSlot(Clone)", "wait 5", "press DecorateBuildItem", "wait 3", "press Cancel", "wait 3" }) Program.Do(line);
+    }
+
+    // H1: the door's trigger makes the hideout the character's (first visit noted for the big notification) and the HUD's
+    // behaviour tree shows it; walking out ends it.
+    [Fact]
+    public void EnteringAndLeavingTheHideout()
+    {
+        Assert.Same(Hideout, Character.myHideout);
+        Assert.Equal(Character.Place.Hideout, Character.place);
+        Assert.Contains(1u, MainManager.config.foundedHO);
+        Assert.Same(Hideout, HUDMainManager.Instance.HO_BehaviourTree.myHideout);
+        foreach (string line in new[] { "axis Vertical 1", "axis Run 1", "wait 100", "axis Vertical 0", "axis Run 0", "wait 5" }) Program.Do(line);
+        Assert.Null(Character.myHideout);
+        Assert.False(HUDMainManager.Instance.HO_BehaviourTree.gameObject.activeSelf);
+    }
+
+    // H2: a crafted bed is built (turned by DecorateRotate), relocated and removed back into the inventory.
+    [Fact]
+    public void BuildRotateRelocateAndRemoveABed()
+    {
+        CraftBed();
+        foreach (string line in new[] { "press StartDecorate", "wait 2", "press DecorateHoldToChoose", "wait 3", "axis GUIChooseSecondaryCategory 1", "wait 2", "axis GUIChooseSecondaryCategory 0",
+            "wait 2", "click GUIDecorateScrollTableSlot(Clone)", "wait 5", "axis DecorateRotate 1", "wait 6", "axis DecorateRotate 0", "press DecorateBuildItem", "wait 3", "press Cancel", "wait 3" }) Program.Do(line);
+        HideoutInteriorModel model = Hideout.builtInteriors.Values.Single().GetModel();
+        Assert.Equal(35f, model.RotationY, 2);
+        Vector3 at = model.transform.position;
+        foreach (string line in new[] { "press DecorateInteractRelocate", "wait 3", "mouse 470 -110", "wait 2", "press DecorateBuildItem", "wait 3" }) Program.Do(line);
+        Assert.NotEqual(at, model.transform.position);
+        int beds = Character.HasItem(241);
+        foreach (string line in new[] { "press DecorateInteractRemove", "wait 3" }) Program.Do(line);
+        Assert.Empty(Hideout.builtInteriors);
+        Assert.Equal(beds + 1, Character.HasItem(241));
+    }
+
+    // H3: X in the hideout opens the behaviours; one bed's loadout gives no free behaviour yet.
+    [Fact]
+    public void XOpensTheBehaviours()
+    {
+        foreach (string line in new[] { "press GUISheetSlotPressX", "wait 3" }) Program.Do(line);
+        Assert.True(GUIManager.GUIHideoutBehaviour.gameObject.activeSelf);
+        Assert.False(Hideout.HasFreeBehaviours());
+    }
+
+    // H4: inspecting the built bed opens its upgrade, which spends the recipe's pin for stage 1 (loadout 1 to 3).
+    [Fact]
+    public void InspectAndUpgradeTheBed()
+    {
+        CraftBed();
+        BuildBed();
+        foreach (string line in new[] { "press DecorateInteractInspect", "wait 3" }) Program.Do(line);
+        Assert.True(GUIManager.GUIUpgradeInterior.gameObject.activeSelf);
+        Assert.Equal("2/<color=#389E3D>1</color>    Item_208_title", GUIManager.GUIUpgradeInterior.guiItemRequirements[0].GetComponentInChildren<TMPro.TextMeshProUGUI>().text);
+        foreach (string line in new[] { "press GUISheetSlotPressA", "wait 3", "press GUIDialogConfirm", "wait 3" }) Program.Do(line);
+        Assert.Equal(1, Hideout.builtInteriors.Values.Single().actualStage);
+        Assert.Equal(1, Character.HasItem(208));
+        Assert.Equal(3, Hideout.actualLoadout);
+    }
+
+    // H5: the sheet's Stash category: a click puts the inventory's first item into the stash, a click on it takes it back.
+    [Fact]
+    public void StashAddAndTake()
+    {
+        foreach (string line in new[] { "press Inventory", "wait 2", "click CategoryStash", "wait 2", "click SlotInventory(Clone)#0", "wait 3" }) Program.Do(line);
+        Assert.Equal(300u, Hideout.stash.content.Single().id);
+        Assert.Equal(0, Character.HasItem(300));
+        foreach (string line in new[] { "click SlotStash(Clone)#0", "wait 3", "press Cancel", "wait 3" }) Program.Do(line);
+        Assert.Empty(Hideout.stash.content);
+        Assert.Equal(1, Character.HasItem(300));
+    }
+
+    // H6: quitting to the menu saves the world with the hideout; resuming restores the built bed and the stash, and the
+    // world's later parts (fireplaces, lockers, vending machines) load too.
+    [Fact]
+    public void ResumingRestoresTheHideout()
+    {
+        CraftBed();
+        BuildBed();
+        foreach (string line in new[] { "press Cancel", "wait 3", "press Inventory", "wait 2", "click CategoryStash", "wait 2", "click SlotInventory(Clone)#0", "wait 3", "press Cancel", "wait 3" }) Program.Do(line);
+        Vector3 at = Hideout.builtInteriors.Values.Single().GetModel().transform.position;
+        var errors = new List<string>();
+        Application.LogCallback log = (text, stack, type) => { if (type == LogType.Error) errors.Add(text); };
+        Application.logMessageReceived += log;
+        foreach (string line in new[] { "key Escape", "wait 2", "click QuitToMenu", "wait 3", "click ButtonStartGame", "click ButtonHost", "wait 5", "click Creategame", "wait 30" }) Program.Do(line);
+        Application.logMessageReceived -= log;
+        Assert.Equal(at, Hideout.builtInteriors.Values.Single().GetModel().transform.position);
+        Assert.Equal(300u, Hideout.stash.content.Single().id);
+        Assert.DoesNotContain(errors, e => e.StartsWith("Failed to deserialize"));
+    }
+}
