@@ -618,6 +618,7 @@ public class Hideout : MonoBehaviour
       }
 
 
+      bf.Serialize(stream, false); // as many flags as Load reads
       bf.Serialize(stream, false);
       bf.Serialize(stream, false);
       bf.Serialize(stream, false);
