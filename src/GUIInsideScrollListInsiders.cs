@@ -63,7 +63,7 @@ public class GUIInsideScrollListInsiders : GUISheetBaseScrollList {
     /// Must run before Load, because Load fills rows from defaultElements.
     /// </summary>
     public void Init() {
-        defaultElements = elementGrid.GetComponentsInChildren<GUIInsideScrollListElementInsiders>();
+        defaultElements = elementGrid.GetComponentsInChildren<GUIInsideScrollListElementInsiders>(true);
         for (int i = 0; i < defaultElements.Length; i++) {
             defaultElements[i].SetSelected(false);
         }
