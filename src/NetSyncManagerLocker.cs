@@ -582,24 +582,25 @@ public class NetSyncManagerLocker : MonoBehaviour
                         {
                             myLocker.myLock.actualStatus = Lock.LockStatus.Locked;
                             myLocker.myLock.isGenerated = false;
+                            BaseLocker _lockedLocker = myLocker; // the queued work runs after myLocker is reset
                             lock (SteamP2PManager.activeManager.AsyncOperationsQueue)
                             {
                                 SteamP2PManager.activeManager.AsyncOperationsQueue.Enqueue(() =>
                                 {
-                                    for (int i = 0; i < myLocker.inAreaPlayers.Count; i++)
+                                    for (int i = 0; i < _lockedLocker.inAreaPlayers.Count; i++)
                                     {
-                                        SteamNetworkPlayer p = myLocker.inAreaPlayers[i];
+                                        SteamNetworkPlayer p = _lockedLocker.inAreaPlayers[i];
                                         if (p == _localPlayer)
                                             continue;
-                                        if (myLocker.activePlayers.Contains(p))
+                                        if (_lockedLocker.activePlayers.Contains(p))
                                             continue;
                                         SteamNetworkWriter writer = SteamP2PManager.activeManager.NetWriter;
                                         writer.StartMessage(5);
                                         BitWriter bw = SteamP2PManager.activeManager.AsyncBw;
                                         bw.WriteBits(1, 0);
 
-                                        bw.WriteBits(BITCOUNT_FORID, myLocker.lockerID);
-                                        bw.WriteBits(2, (uint) myLocker.myLock.actualStatus);
+                                        bw.WriteBits(BITCOUNT_FORID, _lockedLocker.lockerID);
+                                        bw.WriteBits(2, (uint) _lockedLocker.myLock.actualStatus);
 
                                         bw.WriteToNetworkWriter(writer);
                                         SteamP2PManager.activeManager.SendWriter(p.ownerId, writer,

@@ -62,8 +62,8 @@ public class ModelsMapEscalatorTests : SceneTest
     public void TheEscalatorCarriesThePlayerUpToItsLanding()
     {
         EnterCity(60);
-        // Two metres north, then left (west) until the escalator's steps take over.
-        Do("axis Vertical 1", "wait 40", "axis Vertical 0", "wait 10", "axis Horizontal -1", "wait 170", "axis Horizontal 0", "wait 10");
+        // Six metres north, then left (west) until the escalator's steps take over.
+        Do("axis Vertical 1", "wait 120", "axis Vertical 0", "wait 10", "axis Horizontal -1", "wait 170", "axis Horizontal 0", "wait 10");
         Transform player = SteamP2PManager.activeManager.LocalPlayer.transform;
         Assert.NotNull(player.GetComponent<PlayerEscalator>());
         Do("wait 40");
