@@ -112,9 +112,9 @@ namespace UnityEngine
             Time.Advance();
             foreach (MonoBehaviour b in Runnable())
                 if (started.Add(b)) Send(b, "Start");
-            foreach (MonoBehaviour b in Runnable()) Send(b, "FixedUpdate");
+            foreach (MonoBehaviour b in Runnable()) if (b.enabledValue && Live(b)) Send(b, "FixedUpdate"); // not if disabled earlier in the frame
             Physics.Step();
-            foreach (MonoBehaviour b in Runnable()) Send(b, "Update");
+            foreach (MonoBehaviour b in Runnable()) if (b.enabledValue && Live(b)) Send(b, "Update");
             foreach (MonoBehaviour b in behaviours.Where(x => Live(x)).ToList())
             {
                 foreach (Coroutine c in b.Coroutines.ToArray()) if (c.Ready(false)) c.Step();
@@ -127,7 +127,7 @@ namespace UnityEngine
                 }
             }
             Animator.UpdateAll();
-            foreach (MonoBehaviour b in Runnable()) Send(b, "LateUpdate");
+            foreach (MonoBehaviour b in Runnable()) if (b.enabledValue && Live(b)) Send(b, "LateUpdate");
             CullingGroup.UpdateAll();
             foreach (MonoBehaviour b in behaviours.Where(x => Live(x)).ToList())
                 foreach (Coroutine c in b.Coroutines.ToArray()) if (c.Ready(true)) c.Step();
