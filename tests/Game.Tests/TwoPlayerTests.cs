@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Text;
 using Steamworks;
 using UnityEngine;
@@ -15,6 +14,15 @@ using Xunit;
 // fed input lines, its screen read back.
 public class TwoPlayerTests : SceneTest
 {
+    // This test process is a user of its own (unless STEAM_USER_ID says otherwise): other test processes
+    // on this machine, as the default user, would rewrite the default user's port file under its feet.
+    [System.Runtime.CompilerServices.ModuleInitializer]
+    internal static void OwnUser()
+    {
+        if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("STEAM_USER_ID")))
+            Environment.SetEnvironmentVariable("STEAM_USER_ID", (76561198100000000UL + (ulong)Environment.ProcessId).ToString());
+    }
+
     static readonly string LobbyDir = Environment.GetEnvironmentVariable("STEAM_LOBBY_DIR") is string dir && dir != "" ? dir : Path.Combine(Path.GetTempPath(), "steam-lobbies");
     readonly List<string> errors = new List<string>(), logs = new List<string>();
     readonly string name = "Anna" + Guid.NewGuid().ToString("N").Substring(0, 8); // the server's: its lobby among any others here
@@ -116,20 +124,13 @@ public class TwoPlayerTests : SceneTest
 
     GUIMenuJoin_LobbyScrollListElement[] Rows() => UnityEngine.Object.FindObjectsOfType<GUIMenuJoin_LobbyScrollListElement>().OrderBy(r => r.transform.GetSiblingIndex()).ToArray();
 
-    // Both processes run frames until done() holds here. This process's user is the default one, whose
-    // port file another test process on this machine may rewrite: it is published again as it goes.
+    // Both processes run frames until done() holds here.
     void Together(Func<bool> done)
     {
         var clock = Stopwatch.StartNew();
         server.Send("wait 20");
-        var socket = (System.Net.Sockets.Socket)typeof(SteamNetworking).GetField("socket", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
-        for (long published = -1000; !done(); )
+        while (!done())
         {
-            if (clock.ElapsedMilliseconds - published > 200)
-            {
-                published = clock.ElapsedMilliseconds;
-                File.WriteAllText(Path.Combine(LobbyDir, "users", SteamUser.GetSteamID() + ".p2p"), ((System.Net.IPEndPoint)socket.LocalEndPoint).Port.ToString());
-            }
             Assert.True(clock.Elapsed.TotalSeconds < 30, "timed out");
             Program.Frames(1);
             if (server.Idle()) server.Send("wait 20");
