@@ -155,6 +155,7 @@ public class ConversationActive
 		// The root sits at the bottom, so final jumps back to it can always find it.
 		ConversationActive.StackCheckpointsPush(this.myConversationTree.firstNode);  //prvni reakci pridej do checkpointu!!!
         this.currentReaction = this.myConversationTree.firstNode;		//inicializuj konverzaci
+		this.currentReaction.showText = ConversationManager.GetText(this.currentReaction.nodeID, this.currentReaction.text);
 		// currentReaction is passed by ref and may be replaced by the reaction its redirect points
 		// to.
 		this.currentOptions = this.GetOptionsFromReaction(ref this.currentReaction,out _, out _);	  //ziskej aktualni volby z prvni reakce
@@ -179,9 +180,11 @@ public class ConversationActive
     /// match is the one left current.
     /// </summary>
     public void SelectResult(MiniGame.Result result){
+		bool answered = false;
 		for (int i=0; i< this.currentNodeGameOption.reactions.Count; i++)
 		{
 			if(this.currentNodeGameOption.reactions[i].MeetsCondition(result)){
+				answered = true;
 				this.currentReaction = this.currentNodeGameOption.reactions[i];
 				if(this.currentReaction.isCheckpoint){		//pokud je nová reakce checkpointem
 					ConversationInfoCheckpoint cok = this.GetInfoCheckpoint(currentReaction.nodeID);
@@ -191,10 +194,10 @@ public class ConversationActive
                         cok = this.AddInfoCheckpoint(currentReaction); 
 					}
 				}
+				this.currentReaction.showText = ConversationManager.GetText(currentReaction.nodeID, currentReaction.showText);
 				this.currentOptions = this.GetOptionsFromReaction(ref this.currentReaction, out var myReward, out var reactionBT);
 				this.hFactor += this.currentReaction.hFactor;
 				this.hFactor += this.currentNodeGameOption.hFactor;
-				this.currentReaction.showText = ConversationManager.GetText(currentReaction.nodeID, currentReaction.showText);
 				// The game option's patience and the reaction's patience are applied together as
 				// one change.
 				this.ChangePatiencePoints(this.currentNodeGameOption.patiencePoints + reactionBT);
@@ -204,6 +207,14 @@ public class ConversationActive
 				GUIManager.GUIConversation.isInAnimation = false;
 				GUIManager.GUIConversation.ShowReaction(0, true);
 			}
+		}
+		// No reaction for this result (a neutral one, say): the leave-only fallback, as SelectOption gives when no route is found.
+		if (!answered)
+		{
+			this.currentReaction = this.NoAvailableReaction(this.currentReaction, this.currentNodeGameOption);
+			this.currentOptions = this.currentReaction.options;
+			GUIManager.GUIConversation.isInAnimation = false;
+			GUIManager.GUIConversation.ShowReaction(0, true);
 		}
 	}
     #endregion

@@ -51,10 +51,11 @@ namespace UnityEngine.AI
             return false;
         }
 
-        // Every point lies on the mesh, so the nearest point is the point itself.
+        // The mesh lies on the colliders' tops: the nearest point is the top below within maxDistance, or the point itself.
         public static bool SamplePosition(Vector3 sourcePosition, out NavMeshHit hit, float maxDistance, int areaMask)
         {
-            hit = new NavMeshHit { position = sourcePosition, mask = WalkableMask };
+            RaycastHit ground;
+            hit = new NavMeshHit { position = Physics.Raycast(sourcePosition, Vector3.down, out ground, maxDistance) ? ground.point : sourcePosition, mask = WalkableMask };
             return true;
         }
     }
