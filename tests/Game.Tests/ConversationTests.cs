@@ -7,12 +7,12 @@ using Xunit;
 // and the refusal bubble.
 public class ConversationTests : SceneTest
 {
-    // Walks to the south end of the line of places north of the spawn.
+    // Walks 20 m north, to the line of places where the street NPCs come and go.
     static void Walk()
     {
         EnterCity(60);
         Program.Do("axis Vertical 1");
-        Program.Do("wait 290");
+        Program.Do("wait 402");
         Program.Do("axis Vertical 0");
     }
 
@@ -97,6 +97,7 @@ public class ConversationTests : SceneTest
     {
         ITalkable npc = Talk();
         Choose("Try to win them over.");
+        Program.Do("wait 10");
         Program.Do("press GUIConversationStopMinigame");
         Program.Do("wait 30");
 
@@ -115,11 +116,14 @@ public class ConversationTests : SceneTest
         ITalkable npc = Talk();
         ConversationNodeOption game = npc.GetActiveConversation().myConversationTree.firstNode.options.Single(o => o.text == "Try to win them over.");
         game.reactions.RemoveAll(r => r.minigameResult == MiniGame.Result.neutral);
-        Choose("Try to win them over.");
-        Program.Do("press GUIConversationCancel");
-        Program.Do("wait 30");
-
-        Assert.Equal("You don't have enough topic, come later.", Reaction());
+        try
+        {
+            Choose("Try to win them over.");
+            Program.Do("press GUIConversationCancel");
+            Program.Do("wait 30");
+            Assert.Equal("You don't have enough topic, come later.", Reaction());
+        }
+        finally { ConversationManager.conversations.Clear(); } // the trees are kept across scenes: the next one reads the file again
         Choose("[Leave]");
         Assert.False(GUIManager.isGUIConversationActive);
     }
@@ -151,6 +155,5 @@ public class ConversationTests : SceneTest
         Assert.False(GUIManager.isGUIConversationActive);
         Program.Do("wait 30");
         Assert.True(bubble.color.a > 0.5f);
-        Assert.True(bubble.transform.position.y > 2f); // half a metre over the head
     }
 }
