@@ -12,7 +12,7 @@ using Xunit;
 // Two players on this machine: this process plays the client through the host's own scene and input
 // lines; the server is a host process of its own (another user, the same lobby folder, its own Assets),
 // fed input lines, its screen read back.
-public class TwoPlayerTests : SceneTest
+public abstract class TwoPlayerTest : SceneTest
 {
     // This test process is a user of its own (unless STEAM_USER_ID says otherwise): other test processes
     // on this machine, as the default user, would rewrite the default user's port file under its feet.
@@ -24,11 +24,11 @@ public class TwoPlayerTests : SceneTest
     }
 
     static readonly string LobbyDir = Environment.GetEnvironmentVariable("STEAM_LOBBY_DIR") is string dir && dir != "" ? dir : Path.Combine(Path.GetTempPath(), "steam-lobbies");
-    readonly List<string> errors = new List<string>(), logs = new List<string>();
-    readonly string name = "Anna" + Guid.NewGuid().ToString("N").Substring(0, 8); // the server's: its lobby among any others here
-    Other server;
+    protected readonly List<string> errors = new List<string>(), logs = new List<string>();
+    protected readonly string name = "Anna" + Guid.NewGuid().ToString("N").Substring(0, 8); // the server's: its lobby among any others here
+    protected Other server;
 
-    sealed class Other : IDisposable
+    protected sealed class Other : IDisposable
     {
         readonly Process process;
         readonly BlockingCollection<string> output = new BlockingCollection<string>();
@@ -95,7 +95,7 @@ public class TwoPlayerTests : SceneTest
         }
     }
 
-    public TwoPlayerTests() { Application.logMessageReceived += Logged; }
+    protected TwoPlayerTest() { Application.logMessageReceived += Logged; }
 
     void Logged(string condition, string stackTrace, LogType type)
     {
@@ -112,7 +112,7 @@ public class TwoPlayerTests : SceneTest
     }
 
     // The server hosts a new world and is in its city; this process shows the join screen listing it.
-    void Browse()
+    protected void Browse()
     {
         server = new Other(name, assets + "-server");
         Assert.Contains("hudMainManager", server.Do("click ButtonStartGame", "click ButtonHost", "wait 5", "click Creategame", "wait 60", "screen"));
@@ -122,10 +122,10 @@ public class TwoPlayerTests : SceneTest
         Program.Do("click ButtonJoin");
     }
 
-    GUIMenuJoin_LobbyScrollListElement[] Rows() => UnityEngine.Object.FindObjectsOfType<GUIMenuJoin_LobbyScrollListElement>().OrderBy(r => r.transform.GetSiblingIndex()).ToArray();
+    protected GUIMenuJoin_LobbyScrollListElement[] Rows() => UnityEngine.Object.FindObjectsOfType<GUIMenuJoin_LobbyScrollListElement>().OrderBy(r => r.transform.GetSiblingIndex()).ToArray();
 
     // Both processes run frames until done() holds here.
-    void Together(Func<bool> done)
+    protected void Together(Func<bool> done)
     {
         var clock = Stopwatch.StartNew();
         server.Send("wait 20");
@@ -139,7 +139,7 @@ public class TwoPlayerTests : SceneTest
     }
 
     // Browse, then join the server's lobby and enter its city.
-    void Join()
+    protected void Join()
     {
         Browse();
         int row = Array.FindIndex(Rows(), r => r.tmp_PlayerNameLobby.text.Contains(name));
@@ -147,7 +147,10 @@ public class TwoPlayerTests : SceneTest
         Program.Do("click JoinGame");
         Together(SteamGameManager.Instance.InTheGame);
     }
+}
 
+public class TwoPlayerTests : TwoPlayerTest
+{
     [Fact]
     public void JoinScreenListsTheServersLobbyAndItsOwnButtonsRefreshAndGoBack()
     {

@@ -1,0 +1,41 @@
+using System;
+using System.Linq;
+using Steamworks;
+using UnityEngine;
+using Xunit;
+
+// What two players share in the city: this process plays the server (Host) or the client (Join) through
+// the host's own scene; the other player is a host process of its own (TwoPlayerTest).
+public class TwoPlayerSyncTests : TwoPlayerTest
+{
+    // This test process's lobby is found by its name among any others here.
+    [System.Runtime.CompilerServices.ModuleInitializer]
+    internal static void OwnName()
+    {
+        if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("STEAM_USER_NAME")))
+            Environment.SetEnvironmentVariable("STEAM_USER_NAME", "Player" + Environment.ProcessId);
+    }
+
+    // This process hosts a new world; the other process joins its lobby and enters the city.
+    SteamNetworkPlayer Host()
+    {
+        EnterCity(60);
+        server = new Other(name, assets + "-client");
+        string[] rows = server.Do("click ButtonStartGame", "click ButtonJoin", "wait 5", "screen").Split('\n').Where(l => l.Contains("tmp_PlayerNameLobby:")).ToArray();
+        server.Do("click LobbyRow(Clone)#" + Array.FindIndex(rows, r => r.Contains(SteamFriends.GetPersonaName() + " (")), "click JoinGame");
+        Together(() => SteamP2PManager.activeManager.NonLocalPlayers.Count == 1);
+        server.Do("wait 60");
+        return SteamP2PManager.activeManager.NonLocalPlayers[0];
+    }
+
+    // N8: the client stands before the locked bin (back 5.5 m, right to x 6.5): the server counts it at the bin.
+    [Fact]
+    public void AClientAtALockerIsInItsAreaOnTheServer()
+    {
+        SteamNetworkPlayer client = Host();
+        BaseLocker bin = NetSyncManagerLocker.Instance.allLockers[4]; // LockedBin
+        server.Send("axis Vertical -1", "wait 110", "axis Vertical 0", "axis Horizontal 1", "wait 130", "axis Horizontal 0", "wait 10");
+        Together(() => bin.inAreaPlayers.Contains(client));
+        Assert.Empty(errors);
+    }
+}
