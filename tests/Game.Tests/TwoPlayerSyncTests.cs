@@ -36,6 +36,38 @@ public class TwoPlayerSyncTests : TwoPlayerTest
         BaseLocker bin = NetSyncManagerLocker.Instance.allLockers[4]; // LockedBin
         server.Send("axis Vertical -1", "wait 110", "axis Vertical 0", "axis Horizontal 1", "wait 130", "axis Horizontal 0", "wait 10");
         Together(() => bin.inAreaPlayers.Contains(client));
-        Assert.Empty(errors);
+        Assert.True(errors.Count == 0, string.Join("\n", errors));
+    }
+
+    // The client's NPCs: the street NPCs its snapshots placed (not parked at the pool's far point).
+    static BehaviorClient[] ClientNpcs() => UnityEngine.Object.FindObjectsOfType<BehaviorClient>().Where(b => b.transform.position.y > -50f).ToArray();
+
+    // A3 (N9): the server's street NPCs reach the client and walk there as the server's snapshots move them.
+    [Fact]
+    public void TheServersNpcsReachTheClientAndMove()
+    {
+        Join();
+        Together(() => ClientNpcs().Length > 0);
+        BehaviorClient npc = ClientNpcs()[0];
+        Vector3 at = npc.transform.position;
+        Together(() => Vector3.Distance(npc.transform.position, at) > 1f);
+        Assert.DoesNotContain(logs, l => l.Contains("desynchronization"));
+    }
+
+    // A4: the client walks to the line of places and talks to a street NPC: the server starts the
+    // conversation and the client's window opens; Cancel ends it on both sides.
+    [Fact]
+    public void AClientTalksToAStreetNpcThroughTheServer()
+    {
+        Join();
+        Program.Do("axis Vertical 1");
+        Together(() => SteamP2PManager.activeManager.LocalPlayer.mTransform.position.z > 20f);
+        Program.Do("axis Vertical 0");
+        Together(() => { Program.Do("press Interact"); return GUIManager.isGUIConversationActive; });
+        Assert.IsType<BehaviorClient>(GUIManager.GUIConversation.npc);
+        Program.Do("press Cancel");
+        Program.Do("wait 3");
+        Assert.False(GUIManager.isGUIConversationActive);
+        Assert.DoesNotContain(errors, e => e.Contains("LookAtTarget"));
     }
 }
