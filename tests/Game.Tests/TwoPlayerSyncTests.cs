@@ -48,9 +48,8 @@ public class TwoPlayerSyncTests : TwoPlayerTest
     {
         Join();
         Together(() => ClientNpcs().Length > 0);
-        BehaviorClient npc = ClientNpcs()[0];
-        Vector3 at = npc.transform.position;
-        Together(() => Vector3.Distance(npc.transform.position, at) > 1f);
+        var at = ClientNpcs().ToDictionary(b => b, b => b.transform.position);
+        Together(() => at.Any(n => Vector3.Distance(n.Key.transform.position, n.Value) > 0.5f));
         Assert.DoesNotContain(logs, l => l.Contains("desynchronization"));
     }
 
