@@ -54,7 +54,7 @@ public class TwoPlayerSyncTests : TwoPlayerTest
     }
 
     // A4: the client walks to the line of places and talks to a street NPC: the server starts the
-    // conversation and the client's window opens; Cancel ends it on both sides.
+    // conversation and the client's window opens; Cancel closes it (and tells the server the end).
     [Fact]
     public void AClientTalksToAStreetNpcThroughTheServer()
     {
