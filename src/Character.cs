@@ -2076,6 +2076,7 @@ public class Character : MonoBehaviour {
 
             int newValue = Mathf.Min(countItems, item.maxStockCount);
             BaseItem newItem = ItemDatabase.GetItem(item.id, newValue);
+            newItem.npcSource = item.npcSource;
             InsertToInventoryAndClassify(newItem);
             countItems -= item.maxStockCount;
           }
@@ -2093,6 +2094,7 @@ public class Character : MonoBehaviour {
 
               int newValue = Mathf.Min(countItems, item.maxStockCount);
               BaseItem newItem = ItemDatabase.GetItem(item.id, newValue);
+              newItem.npcSource = item.npcSource;
               InsertToInventoryAndClassify(newItem);
               countItems -= item.maxStockCount;
             }

@@ -232,6 +232,7 @@ public class DDManager : MonoBehaviour
             {
                 item = ItemDatabase.GetItem(sl.item.id, 20);
                 priceCoef = Character.GetShopPriceModificator(GUIManager.GUIConversation.activeConversation.myNPC.Archetype());
+                item.npcSource = GUIManager.GUIConversation.activeConversation.myNPC.Archetype();
             }
             
             GUIManager.CreateGUIDialogSlider(item, new QuestionStockable(sourceArea, destination, item), true, priceCoef);
