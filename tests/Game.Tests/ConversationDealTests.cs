@@ -116,8 +116,9 @@ public class ConversationDealTests : SceneTest
         Assert.Contains(Notes(), n => n.StartsWith(StringsManager.Get("GUINotification_Item_spent")));
     }
 
-    // CV9: the result is the bar the pointer stops on: a bad bar ends the talk game badly, a good one
-    // well, and the field has all four kinds (neutral ones too, as the conversations ask).
+    // CV9 (and CV5's trading game): the result is the bar the pointer stops on: a bad bar ends the talk
+    // game badly, a good one the haggling well (its cash and trading experience); the field has all four
+    // kinds (neutral ones too, as the conversations ask).
     [Fact]
     public void TheBarUnderTheStoppedPointerIsTheResult()
     {
@@ -128,8 +129,11 @@ public class ConversationDealTests : SceneTest
         StopAt(MiniGame.Result.bad);
         Assert.Equal("That's enough.", Reaction());
 
-        Choose("Could you spare some change?");
+        int exp = Character.GetSkill(Skill.Type.Trading).actualExp;
+        Choose("Let's talk about a better price.");
         StopAt(MiniGame.Result.good);
-        Assert.Equal("Here, a little something.", Reaction());
+        Assert.Equal("Fine, have a couple back.", Reaction());
+        Assert.Equal(22, Character.Instance.cash);
+        Assert.Equal(exp + GameConfiguration.goldenConfig.skill.reward_Trading.expForGood, Character.GetSkill(Skill.Type.Trading).actualExp);
     }
 }
