@@ -56,6 +56,7 @@ public class ConversationDealTests : SceneTest
             Program.Do("wait 1");
             moved |= Game.pointer.transform.position.x != start;
         }
+        Assert.True(moved);
         Assert.Equal(result, Bars()[Bar()]);
         Program.Do("press GUIConversationStopMinigame");
         Assert.Equal(StringsManager.Get("GUIConversation_Minigame_result" + result), Game.resultText.text);
