@@ -10,11 +10,6 @@ public class InsideTests : SceneTest
         EnterCity(60);
     }
 
-    static void Do(params string[] lines)
-    {
-        foreach (string line in lines) Program.Do(line);
-    }
-
     // Left by the given frames (x -13 at 260), then back 5.5 m: the objects at z -3.5 come into view only then,
     // near enough to be picked.
     static void WalkTo(int left)

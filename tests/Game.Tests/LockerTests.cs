@@ -10,11 +10,6 @@ public class LockerTests : SceneTest
         EnterCity(60);
     }
 
-    static void Do(params string[] lines)
-    {
-        foreach (string line in lines) Program.Do(line);
-    }
-
     // Back 5.5 m, then right by the given frames (x 3.5 for the bin at 70, 1.5 m for each 30 more).
     static void WalkTo(int right)
     {

@@ -6,11 +6,6 @@ using Xunit;
 // The NPCs' models (A6), the map (W10) and the escalator (W11) through the host's own scene.
 public class ModelsMapEscalatorTests : SceneTest
 {
-    static void Do(params string[] lines)
-    {
-        foreach (string line in lines) Program.Do(line);
-    }
-
     [Fact]
     public void NpcModelsFadeByDistanceCarryTheirUmbrellaAndTurnTheHeadToTheTalker()
     {

@@ -11,11 +11,6 @@ public class PlacesTests : SceneTest
         EnterCity(60);
     }
 
-    static void Do(params string[] lines)
-    {
-        foreach (string line in lines) Program.Do(line);
-    }
-
     // The ticket (paper, so the fire asks first) goes into the fire, which burns for its 10 s once lit, counts the player who
     // comes within 4 m as near it (the cold stops falling), then goes out.
     [Fact]

@@ -41,6 +41,12 @@ public abstract class SceneTest : IDisposable
             UnityEngine.Object.DestroyImmediate(root.gameObject);
     }
 
+    // Input lines, each as the host's standard input gives it.
+    protected static void Do(params string[] lines)
+    {
+        foreach (string line in lines) Program.Do(line);
+    }
+
     // The start path into the city of a new world: main menu, Start game, Host, Creategame.
     protected static void EnterCity(int frames)
     {

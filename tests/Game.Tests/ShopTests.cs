@@ -14,11 +14,6 @@ public class ShopTests : SceneTest
         base.Dispose();
     }
 
-    static void Do(params string[] lines)
-    {
-        foreach (string line in lines) Program.Do(line);
-    }
-
     // Walks 20 m north to the line of places, presses Interact until a street NPC talks and opens its shop.
     static NPCAttributes.Archetype Shop()
     {

@@ -19,11 +19,6 @@ public class StringsAndLogsTests : SceneTest
         return screen.ToString();
     }
 
-    static void Do(params string[] lines)
-    {
-        foreach (string line in lines) Program.Do(line);
-    }
-
     [Fact]
     public void TheHudAndTheSheetShowTextsNotKeys()
     {

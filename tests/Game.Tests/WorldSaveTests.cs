@@ -10,11 +10,6 @@ public class WorldSaveTests : SceneTest
         EnterCity(60);
     }
 
-    static void Do(params string[] lines)
-    {
-        foreach (string line in lines) Program.Do(line);
-    }
-
     // A lit fireplace with the ticket in it and a bin opened with a slot uncovered: after quitting to the menu (which resets
     // them) and resuming, both are as they were.
     [Fact]
