@@ -97,7 +97,7 @@ namespace UnityEngine
                 Send(b, "OnDestroy");
             }
             c.destroyed = true;
-            if (b != null) { behaviours.Remove(b); awoken.Remove(b); started.Remove(b); }
+            if (!ReferenceEquals(b, null)) { behaviours.Remove(b); awoken.Remove(b); started.Remove(b); } // a destroyed b equals null
             c.gameObjectValue.Components.Remove(c);
         }
 
