@@ -1884,7 +1884,7 @@ public class NetSyncManagerLocker : MonoBehaviour
         {
             if (locker.myLock != null)
             {
-                bw.WriteBits(3, 1);
+                bw.WriteBits(3, (uint)BaseInteracto.CategoryInteracto.Locker); // unsigned: the int overload puts a sign bit first
                 bw.WriteBits(BITCOUNT_FORID, lockerID);
                 SteamP2PManager.activeManager.Peers[sender].data.myLockedLockers.Add(locker);
                 locker.AddPlayerInArea(SteamP2PManager.activeManager.Peers[sender]);

@@ -39,6 +39,18 @@ public class TwoPlayerSyncTests : TwoPlayerTest
         Assert.True(errors.Count == 0, string.Join("\n", errors));
     }
 
+    // N8 from the client: at the locked bin the server's Areas answer (the bin's lock state) reads as a locker entry,
+    // not as a fireplace one (which threw).
+    [Fact]
+    public void AClientAtALockerReadsTheServersAnswer()
+    {
+        Join();
+        Do("axis Vertical -1", "wait 110", "axis Vertical 0", "axis Horizontal 1", "wait 130", "axis Horizontal 0", "wait 10");
+        int end = Time.frameCount + 150; // the area's batch goes every 0.75 s; then the server answers
+        Together(() => Time.frameCount >= end || errors.Count > 0);
+        Assert.True(errors.Count == 0, string.Join("\n", errors));
+    }
+
     // The client's NPCs: the street NPCs its snapshots placed (not parked at the pool's far point).
     static BehaviorClient[] ClientNpcs() => UnityEngine.Object.FindObjectsOfType<BehaviorClient>().Where(b => b.transform.position.y > -50f).ToArray();
 
