@@ -58,8 +58,9 @@ public class BehaviorServer : BaseNPCBehavior
             ModelLoader(),
             WithEnvironment(Node<Selector>(Conversation(), new Idle())));
 
+        // An NPC that finds no route in its cluster leaves at once and waits to be spawned again.
         Task street = Node<Sequence>(
-            new Initialize { archetype = archetype, manager = manager, patiencePoints = patiencePoints, speed = speed, strength = strength, time = time },
+            Node<Selector>(new Initialize { archetype = archetype, manager = manager, patiencePoints = patiencePoints, speed = speed, strength = strength, time = time }, new WaitOnRebirth()),
             ModelLoader(),
             WithEnvironment(Node<Selector>(Conversation(), Route())));
 

@@ -14,11 +14,16 @@ public class ShopTests : SceneTest
         base.Dispose();
     }
 
-    // Walks 20 m north to the line of places, presses Interact until a street NPC talks and opens its shop.
-    static NPCAttributes.Archetype Shop()
+    // Walks 20 m north to the line of places, presses Interact until a street NPC (of the wanted archetype, others
+    // are left) talks and opens its shop.
+    static NPCAttributes.Archetype Shop(NPCAttributes.Archetype? wanted = null)
     {
         Do("axis Vertical 1", "wait 402", "axis Vertical 0");
-        for (int i = 0; i < 600 && !GUIManager.isGUIConversationActive; i++) Do("press Interact", "wait 2");
+        for (int i = 0; i < 600 && !(GUIManager.isGUIConversationActive && (wanted == null || GUIManager.GUIConversation.npc.Archetype() == wanted)); i++)
+        {
+            if (GUIManager.isGUIConversationActive) Do("press Cancel", "wait 3");
+            Do("press Interact", "wait 2");
+        }
         Assert.True(GUIManager.isGUIConversationActive);
         var row = Object.FindObjectsOfType<GUIConversationScrollListOptionsElement>().Single(r => r.gameObject.activeInHierarchy && r.txtOptionText.text == "What have you got to sell?");
         Do("click " + row.name, "wait 5");
@@ -66,8 +71,8 @@ public class ShopTests : SceneTest
         Assert.Empty(GUIManager.GUISheet.sellArea.slots);
     }
 
-    // SH3: the map bought from a street archetype is lost at death and waits with that archetype (its shop's second
-    // tab then lists it at half the price: no street NPC comes back near the spawn after the death, see the README).
+    // SH3: the map bought from a street archetype is lost at death and waits with that archetype: after the respawn
+    // an NPC of it lists the map in its shop's second tab and sells it back at half the price.
     [Fact]
     public void ItemsLostAtDeathWaitWithTheArchetypeTheyCameFrom()
     {
@@ -82,5 +87,13 @@ public class ShopTests : SceneTest
         Do("click Respawn", "wait 30");
         Assert.Equal(0, Character.GetCountOfItemFromInventory(338));
         Assert.Equal(new uint[] { 338 }, Character.Instance.deathItems[archetype].Select(i => i.id));
+
+        Shop(archetype);
+        Do("click secondary1", "wait 2", "mouse SlotDeathItemShop(Clone)", "press GUISheetSlotPressA", "wait 3");
+        Assert.Equal("= 2", Sum());
+        Do("press GUIDialogConfirm", "wait 3");
+        Assert.Equal(1, Character.GetCountOfItemFromInventory(338));
+        Assert.Equal(11, Character.Instance.cash);
+        Assert.Empty(Character.Instance.deathItems[archetype]);
     }
 }
