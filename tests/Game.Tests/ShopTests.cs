@@ -89,7 +89,7 @@ public class ShopTests : SceneTest
         Assert.Equal(new uint[] { 338 }, Character.Instance.deathItems[archetype].Select(i => i.id));
 
         Shop(archetype);
-        Do("click secondary1", "wait 2", "mouse SlotDeathItemShop(Clone)", "press GUISheetSlotPressA", "wait 3");
+        Do("click secondary1", "wait 2", "click SlotDeathItemShop(Clone)", "wait 3");
         Assert.Equal("= 2", Sum());
         Do("press GUIDialogConfirm", "wait 3");
         Assert.Equal(1, Character.GetCountOfItemFromInventory(338));
