@@ -24,12 +24,12 @@ public class HideoutTests : SceneTest
 
     static Hideout Hideout { get { return NetSyncManagerHideout.Get(1); } }
 
-    // The cardboard bed (recipe 44, no material) from the hideout recipes, tried until the minigame gives a good result.
-    static void CraftBed()
+    // The cardboard bed (recipe 44, no material) from the hideout recipes, tried until the minigame has given as many.
+    static void CraftBed(int beds = 1)
     {
         foreach (string line in new[] { "press Inventory", "wait 2", "click CategoryCrafting", "axis GUIChooseSecondaryCategory 1", "wait 2", "axis GUIChooseSecondaryCategory 0", "wait 2", "axis GUIScrollListVertical0 -1", "axis GUIScrollListVertical0 0", "wait 2" }) Program.Do(line);
-        for (int wait = 1; wait < 40 && Character.HasItem(241) == 0; wait++)
-            foreach (string line in new[] { "press GUISheetSlotPressA", "wait " + wait, "press GUIConversationStopMinigame", "wait 30" }) Program.Do(line);
+        for (int wait = 1; wait < 40 * beds && Character.HasItem(241) < beds; wait++)
+            foreach (string line in new[] { "press GUISheetSlotPressA", "wait " + (wait % 39 + 1), "press GUIConversationStopMinigame", "wait 30" }) Program.Do(line);
         foreach (string line in new[] { "press Cancel", "wait 5" }) Program.Do(line);
     }
 
@@ -72,13 +72,25 @@ public class HideoutTests : SceneTest
         Assert.Equal(beds + 1, Character.HasItem(241));
     }
 
-    // H3: X in the hideout opens the behaviours; one bed's loadout gives no free behaviour yet.
+    // H3: X in the hideout opens the behaviours, none free while the loadout is below 18 (maxLoadout 150 over 7 + 1);
+    // eighteen beds (1 each) give one: A on the first shows it, X asks, yes chooses it.
     [Fact]
-    public void XOpensTheBehaviours()
+    public void ABehaviourIsChosenWhenTheLoadoutGivesOne()
     {
-        foreach (string line in new[] { "press GUISheetSlotPressX", "wait 3" }) Program.Do(line);
+        Do("press GUISheetSlotPressX", "wait 3");
         Assert.True(GUIManager.GUIHideoutBehaviour.gameObject.activeSelf);
         Assert.False(Hideout.HasFreeBehaviours());
+        Do("press Cancel", "wait 3");
+        CraftBed(18);
+        Do("press StartDecorate", "wait 2", "press DecorateHoldToChoose", "wait 3", "axis GUIChooseSecondaryCategory 1", "wait 2", "axis GUIChooseSecondaryCategory 0", "wait 2");
+        for (int i = 0; i < 18; i++) Do("click GUIDecorateScrollTableSlot(Clone)", "wait 5", "press DecorateBuildItem", "wait 3", "press DecorateHoldToChoose", "wait 3");
+        Do("press Cancel", "wait 3", "press Cancel", "wait 3");
+        Assert.Equal(18, Hideout.actualLoadout);
+        float result = Hideout.behaviour_Boost.Values.Sum() + Hideout.behaviour_Regeneration.Values.Sum() + Hideout.behaviour_Stash;
+        Do("press GUISheetSlotPressX", "wait 3", "press GUISheetSlotPressA", "wait 3", "press GUISheetSlotPressX", "wait 3", "press GUIDialogConfirm", "wait 3");
+        Assert.Single(Hideout.hideoutBehaviours);
+        Assert.False(Hideout.HasFreeBehaviours());
+        Assert.NotEqual(result, Hideout.behaviour_Boost.Values.Sum() + Hideout.behaviour_Regeneration.Values.Sum() + Hideout.behaviour_Stash);
     }
 
     // H4: inspecting the built bed opens its upgrade, which spends the recipe's pin for stage 1 (loadout 1 to 3).
