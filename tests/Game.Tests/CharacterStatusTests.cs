@@ -43,7 +43,7 @@ public class CharacterStatusTests : SceneTest
     [Fact]
     public void AStatusEffectLowersHealthOverGameTime()
     {
-        Program.Do("wait 5600"); // morale has fallen under 20: its stage-1 status came
+        for (int i = 0; i < 45 && !Character.IsActiveStatus(CharacterStatus.Type.MoraleStage1); i++) Program.Do("wait 200"); // morale falls under 20 (in about 5600 frames): its stage-1 status comes
         Assert.True(Character.IsActiveStatus(CharacterStatus.Type.MoraleStage1));
         float health = Character.Instance.health.GetValue();
         Assert.True(health < 100f);

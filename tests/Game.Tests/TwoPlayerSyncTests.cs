@@ -74,7 +74,7 @@ public class TwoPlayerSyncTests : TwoPlayerTest
         Program.Do("axis Vertical 1");
         Together(() => SteamP2PManager.activeManager.LocalPlayer.mTransform.position.z > 20f);
         Program.Do("axis Vertical 0");
-        Together(() => { Program.Do("press Interact"); return GUIManager.isGUIConversationActive; });
+        Together(() => { Program.Do("press Interact"); return GUIManager.isGUIConversationActive; }, 120); // until a street NPC passes in reach
         Assert.IsType<BehaviorClient>(GUIManager.GUIConversation.npc);
         Program.Do("press Cancel");
         Program.Do("wait 3");

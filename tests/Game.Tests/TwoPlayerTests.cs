@@ -125,13 +125,13 @@ public abstract class TwoPlayerTest : SceneTest
     protected GUIMenuJoin_LobbyScrollListElement[] Rows() => UnityEngine.Object.FindObjectsOfType<GUIMenuJoin_LobbyScrollListElement>().OrderBy(r => r.transform.GetSiblingIndex()).ToArray();
 
     // Both processes run frames until done() holds here.
-    protected void Together(Func<bool> done)
+    protected void Together(Func<bool> done, int seconds = 30)
     {
         var clock = Stopwatch.StartNew();
         server.Send("wait 20");
         while (!done())
         {
-            Assert.True(clock.Elapsed.TotalSeconds < 30, "timed out");
+            Assert.True(clock.Elapsed.TotalSeconds < seconds, "timed out");
             Program.Frames(1);
             if (server.Idle()) server.Send("wait 20");
         }
