@@ -111,8 +111,12 @@ public class LockerTests : SceneTest
         int[] combination = NetSyncManagerLock.Instance.myLock.combination;
         Assert.Equal(3, combination.Length);
         // A positive axis tries direction 0, a negative one direction 1.
-        Step("RubbinChooseHorizontal0", combination[0] == 0 ? -1 : 1);
-        Do("wait 40");
+        // At lockpicking level 1 a bad try keeps its pin one time in ten (a retry): tried again then.
+        for (int i = 0; i < 5 && Character.GetCountPins() == 2; i++)
+        {
+            Step("RubbinChooseHorizontal0", combination[0] == 0 ? -1 : 1);
+            Do("wait 40");
+        }
         Assert.Equal(1, Character.GetCountPins());
         foreach (int direction in combination)
         {
