@@ -10,7 +10,7 @@ public class HideoutTests : SceneTest
     {
         Input.SetMousePosition(Vector3.zero); // the pointer from where a test before left it
         EnterCity(60);
-        foreach (string line in new[] { "axis Vertical -1", "axis Run 1", "wait 120", "axis Vertical 0", "axis Run 0", "wait 10", "mouse 470 0", "mouse 470 -130", "wait 2" }) Program.Do(line);
+        Do("axis Vertical -1", "axis Run 1", "wait 120", "axis Vertical 0", "axis Run 0", "wait 10", "mouse 470 0", "mouse 470 -130", "wait 2");
     }
 
     // Static state that the next test's scene starts without, as the game does: outside any hideout, no slot shown as selected.
@@ -27,17 +27,17 @@ public class HideoutTests : SceneTest
     // The cardboard bed (recipe 44, no material) from the hideout recipes, tried until the minigame has given as many.
     static void CraftBed(int beds = 1)
     {
-        foreach (string line in new[] { "press Inventory", "wait 2", "click CategoryCrafting", "axis GUIChooseSecondaryCategory 1", "wait 2", "axis GUIChooseSecondaryCategory 0", "wait 2", "axis GUIScrollListVertical0 -1", "axis GUIScrollListVertical0 0", "wait 2" }) Program.Do(line);
+        Do("press Inventory", "wait 2", "click CategoryCrafting", "axis GUIChooseSecondaryCategory 1", "wait 2", "axis GUIChooseSecondaryCategory 0", "wait 2", "axis GUIScrollListVertical0 -1", "axis GUIScrollListVertical0 0", "wait 2");
         for (int wait = 1; wait < 40 * beds && Character.HasItem(241) < beds; wait++)
-            foreach (string line in new[] { "press GUISheetSlotPressA", "wait " + (wait % 39 + 1), "press GUIConversationStopMinigame", "wait 30" }) Program.Do(line);
-        foreach (string line in new[] { "press Cancel", "wait 5" }) Program.Do(line);
+            Do("press GUISheetSlotPressA", "wait " + (wait % 39 + 1), "press GUIConversationStopMinigame", "wait 30");
+        Do("press Cancel", "wait 5");
     }
 
     // Decorate: the table's Usable category, a click on the bed, put down where the player looks; back to the neutral mode.
     static void BuildBed()
     {
-        foreach (string line in new[] { "press StartDecorate", "wait 2", "press DecorateHoldToChoose", "wait 3", "axis GUIChooseSecondaryCategory 1", "wait 2", "axis GUIChooseSecondaryCategory 0",
-            "wait 2", "click GUIDecorateScrollTableSlot(Clone)", "wait 5", "press DecorateBuildItem", "wait 3", "press Cancel", "wait 3" }) Program.Do(line);
+        Do("press StartDecorate", "wait 2", "press DecorateHoldToChoose", "wait 3", "axis GUIChooseSecondaryCategory 1", "wait 2", "axis GUIChooseSecondaryCategory 0",
+            "wait 2", "click GUIDecorateScrollTableSlot(Clone)", "wait 5", "press DecorateBuildItem", "wait 3", "press Cancel", "wait 3");
     }
 
     // H1: the door's trigger makes the hideout the character's (first visit noted for the big notification) and the HUD's
@@ -49,7 +49,7 @@ public class HideoutTests : SceneTest
         Assert.Equal(Character.Place.Hideout, Character.place);
         Assert.Contains(1u, MainManager.config.foundedHO);
         Assert.Same(Hideout, HUDMainManager.Instance.HO_BehaviourTree.myHideout);
-        foreach (string line in new[] { "axis Vertical 1", "axis Run 1", "wait 100", "axis Vertical 0", "axis Run 0", "wait 5" }) Program.Do(line);
+        Do("axis Vertical 1", "axis Run 1", "wait 100", "axis Vertical 0", "axis Run 0", "wait 5");
         Assert.Null(Character.myHideout);
         Assert.False(HUDMainManager.Instance.HO_BehaviourTree.gameObject.activeSelf);
     }
@@ -59,15 +59,15 @@ public class HideoutTests : SceneTest
     public void BuildRotateRelocateAndRemoveABed()
     {
         CraftBed();
-        foreach (string line in new[] { "press StartDecorate", "wait 2", "press DecorateHoldToChoose", "wait 3", "axis GUIChooseSecondaryCategory 1", "wait 2", "axis GUIChooseSecondaryCategory 0",
-            "wait 2", "click GUIDecorateScrollTableSlot(Clone)", "wait 5", "axis DecorateRotate 1", "wait 6", "axis DecorateRotate 0", "press DecorateBuildItem", "wait 3", "press Cancel", "wait 3" }) Program.Do(line);
+        Do("press StartDecorate", "wait 2", "press DecorateHoldToChoose", "wait 3", "axis GUIChooseSecondaryCategory 1", "wait 2", "axis GUIChooseSecondaryCategory 0",
+            "wait 2", "click GUIDecorateScrollTableSlot(Clone)", "wait 5", "axis DecorateRotate 1", "wait 6", "axis DecorateRotate 0", "press DecorateBuildItem", "wait 3", "press Cancel", "wait 3");
         HideoutInteriorModel model = Hideout.builtInteriors.Values.Single().GetModel();
         Assert.Equal(35f, model.RotationY, 2);
         Vector3 at = model.transform.position;
-        foreach (string line in new[] { "press DecorateInteractRelocate", "wait 3", "mouse 470 -110", "wait 2", "press DecorateBuildItem", "wait 3" }) Program.Do(line);
+        Do("press DecorateInteractRelocate", "wait 3", "mouse 470 -110", "wait 2", "press DecorateBuildItem", "wait 3");
         Assert.NotEqual(at, model.transform.position);
         int beds = Character.HasItem(241);
-        foreach (string line in new[] { "press DecorateInteractRemove", "wait 3" }) Program.Do(line);
+        Do("press DecorateInteractRemove", "wait 3");
         Assert.Empty(Hideout.builtInteriors);
         Assert.Equal(beds + 1, Character.HasItem(241));
     }
@@ -86,11 +86,12 @@ public class HideoutTests : SceneTest
         for (int i = 0; i < 18; i++) Do("click GUIDecorateScrollTableSlot(Clone)", "wait 5", "press DecorateBuildItem", "wait 3", "press DecorateHoldToChoose", "wait 3");
         Do("press Cancel", "wait 3", "press Cancel", "wait 3");
         Assert.Equal(18, Hideout.actualLoadout);
-        float result = Hideout.behaviour_Boost.Values.Sum() + Hideout.behaviour_Regeneration.Values.Sum() + Hideout.behaviour_Stash;
+        System.Func<float> result = () => Hideout.behaviour_Boost.Values.Sum() + Hideout.behaviour_Regeneration.Values.Sum() + Hideout.behaviour_Stash;
+        float before = result();
         Do("press GUISheetSlotPressX", "wait 3", "press GUISheetSlotPressA", "wait 3", "press GUISheetSlotPressX", "wait 3", "press GUIDialogConfirm", "wait 3");
         Assert.Single(Hideout.hideoutBehaviours);
         Assert.False(Hideout.HasFreeBehaviours());
-        Assert.NotEqual(result, Hideout.behaviour_Boost.Values.Sum() + Hideout.behaviour_Regeneration.Values.Sum() + Hideout.behaviour_Stash);
+        Assert.NotEqual(before, result());
     }
 
     // H4: inspecting the built bed opens its upgrade, which spends the recipe's pin for stage 1 (loadout 1 to 3).
@@ -99,10 +100,10 @@ public class HideoutTests : SceneTest
     {
         CraftBed();
         BuildBed();
-        foreach (string line in new[] { "press DecorateInteractInspect", "wait 3" }) Program.Do(line);
+        Do("press DecorateInteractInspect", "wait 3");
         Assert.True(GUIManager.GUIUpgradeInterior.gameObject.activeSelf);
         Assert.Equal("2/<color=#389E3D>1</color>    " + StringsManager.GetItemText("Item_208_title"), GUIManager.GUIUpgradeInterior.guiItemRequirements[0].GetComponentInChildren<TMPro.TextMeshProUGUI>().text);
-        foreach (string line in new[] { "press GUISheetSlotPressA", "wait 3", "press GUIDialogConfirm", "wait 3" }) Program.Do(line);
+        Do("press GUISheetSlotPressA", "wait 3", "press GUIDialogConfirm", "wait 3");
         Assert.Equal(1, Hideout.builtInteriors.Values.Single().actualStage);
         Assert.Equal(1, Character.HasItem(208));
         Assert.Equal(3, Hideout.actualLoadout);
@@ -112,10 +113,10 @@ public class HideoutTests : SceneTest
     [Fact]
     public void StashAddAndTake()
     {
-        foreach (string line in new[] { "press Inventory", "wait 2", "click CategoryStash", "wait 2", "click SlotInventory(Clone)#0", "wait 3" }) Program.Do(line);
+        Do("press Inventory", "wait 2", "click CategoryStash", "wait 2", "click SlotInventory(Clone)#0", "wait 3");
         Assert.Equal(300u, Hideout.stash.content.Single().id);
         Assert.Equal(0, Character.HasItem(300));
-        foreach (string line in new[] { "click SlotStash(Clone)#0", "wait 3", "press Cancel", "wait 3" }) Program.Do(line);
+        Do("click SlotStash(Clone)#0", "wait 3", "press Cancel", "wait 3");
         Assert.Empty(Hideout.stash.content);
         Assert.Equal(1, Character.HasItem(300));
     }
@@ -127,12 +128,12 @@ public class HideoutTests : SceneTest
     {
         CraftBed();
         BuildBed();
-        foreach (string line in new[] { "press Cancel", "wait 3", "press Inventory", "wait 2", "click CategoryStash", "wait 2", "click SlotInventory(Clone)#0", "wait 3", "press Cancel", "wait 3" }) Program.Do(line);
+        Do("press Cancel", "wait 3", "press Inventory", "wait 2", "click CategoryStash", "wait 2", "click SlotInventory(Clone)#0", "wait 3", "press Cancel", "wait 3");
         Vector3 at = Hideout.builtInteriors.Values.Single().GetModel().transform.position;
         var errors = new List<string>();
         Application.LogCallback log = (text, stack, type) => { if (type == LogType.Error) errors.Add(text); };
         Application.logMessageReceived += log;
-        foreach (string line in new[] { "key Escape", "wait 2", "click QuitToMenu", "wait 3", "click ButtonStartGame", "click ButtonHost", "wait 5", "click Creategame", "wait 30" }) Program.Do(line);
+        Do("key Escape", "wait 2", "click QuitToMenu", "wait 3", "click ButtonStartGame", "click ButtonHost", "wait 5", "click Creategame", "wait 30");
         Application.logMessageReceived -= log;
         Assert.Equal(at, Hideout.builtInteriors.Values.Single().GetModel().transform.position);
         Assert.Equal(300u, Hideout.stash.content.Single().id);
