@@ -54,15 +54,14 @@ public class CharacterStatusTests : SceneTest
     [Fact]
     public void HungerEndsInDeathAWorldResumedDeadKeepsItAndRespawnLowersTheMaximaAndRefillsTheInventory()
     {
-        foreach (string line in new[] { "axis Vertical 1", "wait 6", "axis Vertical 0" }) Program.Do(line); // a walk away from the spawn
+        Do("axis Vertical 1", "wait 6", "axis Vertical 0"); // a walk away from the spawn
         Assert.True(SteamP2PManager.activeManager.LocalPlayer.transform.position.magnitude > 1f);
         Program.Do("wait 9600");
         Assert.True(DeathScreenShown());
         Assert.Equal(1, Character.Instance.actualCountDeaths);
         Assert.True(SteamP2PManager.activeManager.LocalPlayer.Controller.Ragdolled);
 
-        foreach (string line in new[] { "click QuitToMenu", "wait 3", "click ButtonStartGame", "click ButtonHost", "wait 5", "click Creategame", "wait 30" })
-            Program.Do(line);
+        Do("click QuitToMenu", "wait 3", "click ButtonStartGame", "click ButtonHost", "wait 5", "click Creategame", "wait 30");
         Assert.True(DeathScreenShown());
         Assert.Equal(0f, Character.Instance.health.GetValue());
         Assert.Equal(1, Character.Instance.actualCountDeaths);

@@ -26,14 +26,14 @@ public class CraftingTests : SceneTest
         Program.Do("press Inventory");
         Program.Do("click CategoryCrafting");
         // Escape asks; yes ends the game as bad.
-        foreach (string line in new[] { "press GUISheetSlotPressA", "wait 2", "press GUIConversationCancel" }) Program.Do(line);
+        Do("press GUISheetSlotPressA", "wait 2", "press GUIConversationCancel");
         Assert.True(GUIManager.GUIDialog.gameObject.activeSelf);
-        foreach (string line in new[] { "press GUIDialogConfirm", "wait 30" }) Program.Do(line);
+        Do("press GUIDialogConfirm", "wait 30");
         Assert.False(GUIManager.GUIMinigame.gameObject.activeSelf);
         for (int wait = 1; wait < 40 && Character.HasItem(50) == 0; wait++)
         {
             Assert.Equal(2, Character.HasItem(208));
-            foreach (string line in new[] { "press GUISheetSlotPressA", "wait " + wait, "press GUIConversationStopMinigame", "wait 30" }) Program.Do(line);
+            Do("press GUISheetSlotPressA", "wait " + wait, "press GUIConversationStopMinigame", "wait 30");
             Assert.False(GUIManager.GUIMinigame.gameObject.activeSelf);
         }
         Assert.Equal(1, Character.HasItem(50));
@@ -44,7 +44,7 @@ public class CraftingTests : SceneTest
     [Fact]
     public void UsingTheScratchTicketOpensTheCardWithItsFields()
     {
-        foreach (string line in new[] { "press Inventory", "click SlotInventory(Clone)", "press GUISheetSlotPressA", "wait 2" }) Program.Do(line);
+        Do("press Inventory", "click SlotInventory(Clone)", "press GUISheetSlotPressA", "wait 2");
         Assert.Equal(0, Character.HasItem(300));
         Assert.True(GUIManager.GUIDraretroRentier.gameObject.activeSelf);
         Assert.Equal(18, GUIManager.GUIDraretroRentier.GetComponentsInChildren<GUIDraretroRentierTicketField>().Count(f => f.txtNumber.text != ""));

@@ -51,7 +51,7 @@ public class HudTests : SceneTest
     {
         var ssaa = SteamP2PManager.activeManager.LocalPlayer.GetComponentInChildren<MadGoat_SSAA.MadGoatSSAA>();
         Assert.Equal(0.8f, ssaa.minMultiplier); // the saved option reached the player at its spawn
-        foreach (string line in new[] { "key Escape", "click Options", "slide slider_MAR 60", "slide slider_MouseSensitivity 100" }) Program.Do(line);
+        Do("key Escape", "click Options", "slide slider_MAR 60", "slide slider_MouseSensitivity 100");
         string options = File.ReadAllText(Path.Combine(assets, "Config", "options.txt"));
         Assert.Contains("\"minimalAdaptRes\": 60", options);
         Assert.Contains("\"mouseSensitivity\": 100", options);

@@ -28,7 +28,7 @@ public class InventoryItemsTests : SceneTest
         Character.AddItemToInventory(ItemDatabase.GetItem(202, 2));
         float alcohol = Character.GetParameter(BaseParameter.Type.Alcohol).GetValue();
         int uses = Character.Instance.GetAddiciton(CharacterAddiction.TypeAddiction.Alcohol).actualUses;
-        foreach (string line in new[] { "press Inventory", "wait 5", "press GUISheetSlotPressA", "wait 10" }) Program.Do(line);
+        Do("press Inventory", "wait 5", "press GUISheetSlotPressA", "wait 10");
         Assert.Equal(1, Character.HasItem(202));
         Assert.Equal(alcohol + 10, Character.GetParameter(BaseParameter.Type.Alcohol).GetValue());
         Assert.Equal(100, Character.GetParameter(BaseParameter.Type.Morale).GetValue());
@@ -41,7 +41,7 @@ public class InventoryItemsTests : SceneTest
     {
         EnterCity(60);
         Character.AddItemToInventory(ItemDatabase.GetItem(214, 80));
-        foreach (string line in new[] { "press Inventory", "wait 5" }) Program.Do(line);
+        Do("press Inventory", "wait 5");
         var text = UnityEngine.Object.FindObjectOfType<GUISheetScrollItemTableInventory>().txtCapacityValue;
         Assert.True(Character.Instance.isOverWeighted);
         Assert.Equal("16.0 / " + Character.Instance.capacity.GetValue().ToString("#0.0"), text.text);

@@ -12,10 +12,10 @@ public class ScratchCardTests : SceneTest
     [Fact]
     public void ScratchingTheCardPaysOutOnCancel()
     {
-        foreach (string line in new[] { "press Inventory", "click SlotInventory(Clone)", "press GUISheetSlotPressA", "wait 2", "press Cancel" }) Program.Do(line);
+        Do("press Inventory", "click SlotInventory(Clone)", "press GUISheetSlotPressA", "wait 2", "press Cancel");
         GUIDraretroRentierManager card = GUIManager.GUIDraretroRentier;
         Assert.True(card.gameObject.activeSelf);
-        foreach (string line in new[] { "mouse -48 -48", "hold 0" }) Program.Do(line);
+        Do("mouse -48 -48", "hold 0");
         for (int y = -48; y <= 48; y += 16)
             foreach (int x in y % 32 == 0 ? new[] { -48, 48 } : new[] { 48, -48 }) Program.Do("mouse " + x + " " + y);
         Program.Do("release 0");

@@ -11,11 +11,11 @@ public class SlotsTests : SceneTest
     {
         EnterCity(60);
         float warm = Character.GetParameter(BaseParameter.Type.WarmResistance).GetValue();
-        foreach (string line in new[] { "press Inventory", "wait 2", "click Hat", "wait 10" }) Program.Do(line);
+        Do("press Inventory", "wait 2", "click Hat", "wait 10");
         Assert.Null(Character.Instance.hat);
         Assert.Contains(Character.Inventory, i => i.id == 296);
         Assert.True(Character.GetParameter(BaseParameter.Type.WarmResistance).GetValue() < warm);
-        foreach (string line in new[] { "drag SlotInventory(Clone)#0 Hat", "wait 10" }) Program.Do(line);
+        Do("drag SlotInventory(Clone)#0 Hat", "wait 10");
         Assert.Equal(296u, Character.Instance.hat.id);
         Assert.Equal(warm, Character.GetParameter(BaseParameter.Type.WarmResistance).GetValue());
     }
@@ -25,9 +25,9 @@ public class SlotsTests : SceneTest
     public void DragOntoQuickSlotAndRemove()
     {
         EnterCity(60);
-        foreach (string line in new[] { "press Inventory", "wait 2", "drag SlotInventory(Clone)#0 quickSlot_Consumable0", "wait 10" }) Program.Do(line);
+        Do("press Inventory", "wait 2", "drag SlotInventory(Clone)#0 quickSlot_Consumable0", "wait 10");
         Assert.Equal(300u, Character.Instance.quickSlot_Consumable[0].mySlot.item.id);
-        foreach (string line in new[] { "mouse SlotInventory(Clone)#0", "press GUISheetSlotPressY", "wait 10" }) Program.Do(line);
+        Do("mouse SlotInventory(Clone)#0", "press GUISheetSlotPressY", "wait 10");
         Assert.DoesNotContain(Character.Inventory, i => i.id == 300);
         Assert.Null(Character.Instance.quickSlot_Consumable[0].mySlot);
     }
@@ -37,9 +37,9 @@ public class SlotsTests : SceneTest
     public void ChooseQuickSlotThenUse()
     {
         EnterCity(60);
-        foreach (string line in new[] { "press Inventory", "wait 2", "mouse SlotInventory(Clone)#0", "wait 2", "press GUISheetSlotPressX", "wait 10", "click quickSlot_Consumable1", "wait 10" }) Program.Do(line);
+        Do("press Inventory", "wait 2", "mouse SlotInventory(Clone)#0", "wait 2", "press GUISheetSlotPressX", "wait 10", "click quickSlot_Consumable1", "wait 10");
         Assert.Equal(300u, Character.Instance.quickSlot_Consumable[1].mySlot.item.id);
-        foreach (string line in new[] { "press Inventory", "wait 10", "press QuickSlot4", "wait 10" }) Program.Do(line);
+        Do("press Inventory", "wait 10", "press QuickSlot4", "wait 10");
         Assert.DoesNotContain(Character.Inventory, i => i.id == 300);
     }
 }

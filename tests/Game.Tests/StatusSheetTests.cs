@@ -34,7 +34,7 @@ public class StatusSheetTests : SceneTest
         Assert.IsType<GUISheetStatusesSecond>(Page());
         Assert.Equal(new[] { "Smell", "Illness", "Toxicity", "Alcohol", "Greatneed" }.Select(p => StringsManager.Get("GUIParameters_" + p + "_title")), Rows());
 
-        foreach (string line in new[] { "axis GUIChooseSecondaryCategory 1", "wait 1", "axis GUIChooseSecondaryCategory 0", "wait 1" }) Program.Do(line);
+        Do("axis GUIChooseSecondaryCategory 1", "wait 1", "axis GUIChooseSecondaryCategory 0", "wait 1");
         Assert.IsType<GUISheetStatusesAdiction>(Page());
         Assert.True(Page().gameObject.activeInHierarchy);
         Assert.Empty(Rows()); // no addiction has started
@@ -44,7 +44,7 @@ public class StatusSheetTests : SceneTest
         Assert.IsType<GUISheetStatusesBuffs>(Page());
         Assert.Equal(System.Enum.GetNames(typeof(CharacterBuff.BuffType)).Where(b => b != "NOTHING").Select(b => StringsManager.Get("GUIBuffs_" + b + "_title")), Rows());
 
-        foreach (string line in new[] { "axis GUIChooseSecondaryCategory 1", "wait 1", "axis GUIChooseSecondaryCategory 0", "wait 1" }) Program.Do(line);
+        Do("axis GUIChooseSecondaryCategory 1", "wait 1", "axis GUIChooseSecondaryCategory 0", "wait 1");
         Assert.IsType<GUISheetStatusesMain>(Page()); // round again to the first page
     }
 

@@ -72,7 +72,7 @@ public class TwoPlayerSyncTests : TwoPlayerTest
     {
         Join();
         Program.Do("axis Vertical 1");
-        Together(() => SteamP2PManager.activeManager.LocalPlayer.mTransform.position.z > 20f);
+        Together(() => SteamP2PManager.activeManager.LocalPlayer.mTransform.position.z > 20f, 120);
         Program.Do("axis Vertical 0");
         Together(() => { Program.Do("press Interact"); return GUIManager.isGUIConversationActive; }, 120); // until a street NPC passes in reach
         Assert.IsType<BehaviorClient>(GUIManager.GUIConversation.npc);

@@ -77,8 +77,8 @@ public class WeatherLightsAudioTests : SceneTest
     public void WagonCarriesThePlayerStandingInItOutOfTheStation()
     {
         SubwayWagoon wagon = Object.FindObjectOfType<SubwayManager>().subway1;
-        foreach (string line in new[] { "axis Horizontal 1", "axis Run 1", "wait 145", "axis Horizontal 0", "axis Run 0", "wait 10",
-            "axis Vertical 1", "wait 100", "axis Vertical 0", "wait 10" }) Program.Do(line);
+        Do("axis Horizontal 1", "axis Run 1", "wait 145", "axis Horizontal 0", "axis Run 0", "wait 10",
+            "axis Vertical 1", "wait 100", "axis Vertical 0", "wait 10");
         Assert.Equal(SubwayWagoon.TypeMove.InStation, wagon.myMove);
         Assert.All(wagon.GetComponentsInChildren<SubwayWagoonDoor>(), d => Assert.False(d.isClosed));
         float x = SteamNetworkPlayerX();
@@ -101,7 +101,7 @@ public class WeatherLightsAudioTests : SceneTest
         Application.logMessageReceived += count;
         try
         {
-            foreach (string line in new[] { "axis Vertical 1", "wait 60", "axis Vertical 0", "press Inventory", "wait 2", "press Cancel", "wait 2" }) Program.Do(line);
+            Do("axis Vertical 1", "wait 60", "axis Vertical 0", "press Inventory", "wait 2", "press Cancel", "wait 2");
         }
         finally
         {
@@ -114,7 +114,7 @@ public class WeatherLightsAudioTests : SceneTest
     [Fact]
     public void OptionsVolumesReachTheSounds()
     {
-        foreach (string line in new[] { "key Escape", "click Options", "slide slider_SoundsVolume 30", "slide slider_MusicVolume 40" }) Program.Do(line);
+        Do("key Escape", "click Options", "slide slider_SoundsVolume 30", "slide slider_MusicVolume 40");
         AudioItem click = Object.FindObjectsOfType<AudioItem>().First(i => i.name == "Clicked");
         Assert.Equal(0.3f, click.Volume, 4);
         Assert.Equal(0.4f, AudioEffects.instance.GetVolume(AudioCategory.Music), 4);
