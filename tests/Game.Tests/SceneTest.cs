@@ -23,6 +23,10 @@ public abstract class SceneTest : IDisposable
         Environment.SetEnvironmentVariable("UNITY_DATA_PATH", assets);
         SaveLoadManager.worldsPath = assets + "/Save/Worlds/"; // set when the class is first used
         SaveLoadManager.charactersPath = assets + "/Save/Characters/";
+        // The pointer as a new process has it: an earlier test's place left here made MouseController
+        // switch the mouse on and off each frame, so a list chosen by keys lost its selection half the time.
+        Input.SetMousePosition(Vector3.zero);
+        MouseController.lastMousePosition = Vector2.zero;
     }
 
     public virtual void Dispose()
@@ -37,8 +41,8 @@ public abstract class SceneTest : IDisposable
 
     protected static void DestroyScene()
     {
-        foreach (Transform root in UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.parent == null).ToList())
-            UnityEngine.Object.DestroyImmediate(root.gameObject);
+        foreach (GameObject root in UnityEngine.SceneManagement.SceneManager.GetActiveScene().GetRootGameObjects())
+            UnityEngine.Object.DestroyImmediate(root);
     }
 
     // Input lines, each as the host's standard input gives it.

@@ -35,11 +35,13 @@ namespace UnityEngine
 
         // A prefab is an asset: out of the scene, it never wakes; its copies are active as it is.
         bool isAsset;
+        internal bool InAsset { get { return transform.root.gameObject.isAsset; } }
         internal void MakeAsset()
         {
             isAsset = true;
             activeSelfValue = true;
             foreach (GameObject go in GetComponentsInChildren<Transform>(true).Select(t => t.gameObject)) All.Remove(go);
+            PlayerLoop.AssetMade(this);
         }
 
         public void SetActive(bool value)

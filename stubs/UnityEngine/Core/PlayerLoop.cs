@@ -48,9 +48,15 @@ namespace UnityEngine
         {
             var b = c as MonoBehaviour;
             if (b == null) return;
-            behaviours.Add(b);
+            if (!b.gameObjectValue.InAsset) behaviours.Add(b); // a prefab's behaviours never run
             SceneFields.Fill(b);
             if (Live(b)) Wake(b);
+        }
+
+        // A prefab is out of the loop: its behaviours never run.
+        internal static void AssetMade(GameObject asset)
+        {
+            foreach (MonoBehaviour b in asset.GetComponentsInChildren<MonoBehaviour>(true)) behaviours.Remove(b);
         }
 
         static void Wake(MonoBehaviour b)

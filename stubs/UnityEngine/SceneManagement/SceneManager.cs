@@ -1,4 +1,5 @@
 // Stand-in for UnityEngine.SceneManagement's Scene, SceneManager and LoadSceneMode (one scene: loading switches its name and raises sceneLoaded).
+using System.Linq;
 using UnityEngine.Events;
 
 namespace UnityEngine.SceneManagement
@@ -12,6 +13,9 @@ namespace UnityEngine.SceneManagement
         internal Scene(string name) { sceneName = name; }
 
         public string name { get { return sceneName ?? ""; } }
+
+        // The objects at the top of the hierarchy, inactive ones too.
+        public GameObject[] GetRootGameObjects() { return GameObject.All.Where(g => g.transform.parent == null).ToArray(); }
     }
 
     public static class SceneManager
@@ -19,6 +23,8 @@ namespace UnityEngine.SceneManagement
         static Scene active = new Scene("");
 
         public static event UnityAction<Scene, LoadSceneMode> sceneLoaded;
+
+        public static Scene GetActiveScene() { return active; }
 
         public static void LoadScene(string sceneName)
         {
