@@ -24,7 +24,7 @@ public abstract class SceneTest : IDisposable
         SaveLoadManager.worldsPath = assets + "/Save/Worlds/"; // set when the class is first used
         SaveLoadManager.charactersPath = assets + "/Save/Characters/";
         // The pointer as a new process has it: an earlier test's place left here made MouseController
-        // switch the mouse on and off each frame, so a list chosen by keys lost its selection half the time.
+        // open the windows with the mouse in use, so a list chosen by keys lost its selection.
         Input.SetMousePosition(Vector3.zero);
         MouseController.lastMousePosition = Vector2.zero;
     }
