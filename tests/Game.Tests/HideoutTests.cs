@@ -8,7 +8,6 @@ public class HideoutTests : SceneTest
 {
     public HideoutTests()
     {
-        Input.SetMousePosition(Vector3.zero); // the pointer from where a test before left it
         EnterCity(60);
         Do("axis Vertical -1", "axis Run 1", "wait 120", "axis Vertical 0", "axis Run 0", "wait 10", "mouse 470 0", "mouse 470 -130", "wait 2");
     }

@@ -56,6 +56,6 @@ public abstract class SceneTest : IDisposable
     {
         Scene.Build();
         Program.Frames(1);
-        foreach (string line in new[] { "click ButtonStartGame", "click ButtonHost", "wait 5", "click Creategame", "wait " + frames }) Program.Do(line);
+        Do("click ButtonStartGame", "click ButtonHost", "wait 5", "click Creategame", "wait " + frames);
     }
 }
