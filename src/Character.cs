@@ -1652,7 +1652,7 @@ public class Character : MonoBehaviour {
       float temp = ((float)1) / GameConfiguration.goldenConfig.character.intervalCheckParameters_RS * Time.deltaTime;
 
       //teplota ********************
-      temperatureInCelsius = MainManager.config.temperatureType == MainManager.TemperatureType.Celsius ? GameSettings.Temperature : GameSettings.Temperature - 34;
+      temperatureInCelsius = MainManager.config.temperatureType == MainManager.TemperatureType.Celsius ? GameSettings.Temperature : Mathf.RoundToInt((GameSettings.Temperature - 32) / 1.8f);
 
       float defWR = GameConfiguration.GetDefaultWarmResistance(temperatureInCelsius);
       float diffWR = warmResistance.GetValue() - defWR;

@@ -1321,7 +1321,7 @@ public class GUIManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Focus returns to the sheet only when it is open; otherwise focus is left unchanged.
+    /// Focus returns to the sheet when it is open; otherwise no window keeps it.
     /// </summary>
     public static void CloseGUIDraretroRentier()
     {
@@ -1332,6 +1332,10 @@ public class GUIManager : MonoBehaviour
             if (GUISheet.isActive)
             {
                 KeyManager.SetFocusedGUI(GUISheet);
+            }
+            else
+            {
+                KeyManager.SetFocusedGUI(null);
             }
             somethingWasClosed = true;
             CheckCursor();

@@ -73,8 +73,8 @@ public class ItemDatabase
 
     /// <summary>
     /// A new copy of the template with count pieces (Clone(false): new gear gets its own random
-    /// bonuses, an interior starts at stage 0). The copy has the texts of the current language;
-    /// it is not subscribed to language changes. Null, with an error, for an unknown id.
+    /// bonuses, an interior starts at stage 0). The copy has the texts of the current language
+    /// and follows its changes. Null, with an error, for an unknown id.
     /// </summary>
     public static BaseItem GetItem(uint id, int count = 1)
     {
@@ -86,6 +86,7 @@ public class ItemDatabase
         }
         BaseItem item = template.Clone(false);
         item.actualStockCount = count;
+        StringsManager.LanguageChanged += item.StringsManager_LanguageChanged;
         return item;
     }
 

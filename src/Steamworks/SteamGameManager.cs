@@ -255,8 +255,9 @@ namespace Steamworks
             {
                 GUIMenuManager.Instance.OnEnterGame();
             }
-            SaveLoadManager.LoadCharacter(UserId, SteamMatchmaking.GetLobbyData(lobbyId, "worldName"), timestamp);
+            // In the city before the character loads: its load sets the cursor (MouseController.Actualize) for the scene.
             scene = 1;
+            SaveLoadManager.LoadCharacter(UserId, SteamMatchmaking.GetLobbyData(lobbyId, "worldName"), timestamp);
             if (OnSceneEntered != null)
             {
                 OnSceneEntered(1);

@@ -51,6 +51,17 @@ public abstract class SceneTest : IDisposable
         foreach (string line in lines) Program.Do(line);
     }
 
+    // What the host's `screen` line prints.
+    protected static string Screen()
+    {
+        TextWriter stdout = System.Console.Out;
+        var screen = new StringWriter();
+        System.Console.SetOut(screen);
+        try { Program.Do("screen"); }
+        finally { System.Console.SetOut(stdout); }
+        return screen.ToString();
+    }
+
     // The start path into the city of a new world: main menu, Start game, Host, Creategame.
     protected static void EnterCity(int frames)
     {

@@ -8,11 +8,13 @@ public class ScratchCardTests : SceneTest
         EnterCity(60);
     }
 
-    // Cancel is ignored until strokes over the card scratch both layers past 0.9; then it gives what the ticket drew (its prize, else the used ticket) and closes.
+    // The ticket used from a quick slot opens the card. Cancel is ignored until strokes over the card scratch both layers past 0.9; then it gives what the
+    // ticket drew (its prize, else the used ticket) and closes, and the keys work again.
     [Fact]
     public void ScratchingTheCardPaysOutOnCancel()
     {
-        Do("press Inventory", "click SlotInventory(Clone)", "press GUISheetSlotPressA", "wait 2", "press Cancel");
+        Do("press Inventory", "wait 2", "mouse SlotInventory(Clone)#0", "wait 2", "press GUISheetSlotPressX", "wait 10", "click quickSlot_Consumable1", "wait 10",
+            "press Inventory", "wait 10", "press QuickSlot4", "wait 10", "press Cancel");
         GUIDraretroRentierManager card = GUIManager.GUIDraretroRentier;
         Assert.True(card.gameObject.activeSelf);
         Do("mouse -48 -48", "hold 0");
@@ -24,5 +26,7 @@ public class ScratchCardTests : SceneTest
         Program.Do("press Cancel");
         Assert.Equal(1, Character.HasItem(paid));
         Assert.False(card.gameObject.activeSelf);
+        Program.Do("press Inventory");
+        Assert.True(GUIManager.GUISheet.isActive);
     }
 }

@@ -15,6 +15,9 @@ public class StartPathTests : SceneTest
         Scene.Build();
         Program.Frames(1);
         Assert.True(GUIMenuManager.Instance.mainManager.gameObject.activeSelf);
+        string menu = Screen();
+        Assert.Contains("ButtonStartGame: Start game", menu); // the labels in the menu's palette
+        Assert.DoesNotContain("cashText", menu); // no HUD under the menu
 
         Program.Do("click ButtonStartGame");
         Program.Do("click ButtonHost");
@@ -30,6 +33,9 @@ public class StartPathTests : SceneTest
         int minutes = GameTime.gameMinutes;
         Program.Do("wait 60");
         Assert.True(GameTime.gameMinutes > minutes);
+        Program.Do("key Escape");
+        Program.Do("key Escape"); // the pause menu's own Escape resumes
+        Assert.False(GUIMenuManager.isActive);
 
         Program.Do("key Escape");
         Program.Do("click QuitToMenu");
@@ -45,6 +51,7 @@ public class StartPathTests : SceneTest
         Program.Do("wait 30");
         Assert.True(SteamGameManager.Instance.InTheGame());
         Assert.True(GUIManager.Instance.hudParts.gameObject.activeSelf);
+        Assert.False(Cursor.visible); // no window open in the city
         Assert.Equal(77, Character.Instance.cash);
         Assert.Single(Directory.GetFiles(Path.Combine(assets, "Save", "Worlds"), "*.save", SearchOption.AllDirectories));
     }

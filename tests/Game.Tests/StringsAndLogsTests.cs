@@ -8,17 +8,6 @@ using Xunit;
 // Strings and logs: the screens' texts in English and Czech, the culture's dates, the log overlay and log4net.
 public class StringsAndLogsTests : SceneTest
 {
-    // What the host's `screen` line prints.
-    static string Screen()
-    {
-        TextWriter stdout = System.Console.Out;
-        var screen = new StringWriter();
-        System.Console.SetOut(screen);
-        try { Program.Do("screen"); }
-        finally { System.Console.SetOut(stdout); }
-        return screen.ToString();
-    }
-
     [Fact]
     public void TheHudAndTheSheetShowTextsNotKeys()
     {
@@ -35,10 +24,12 @@ public class StringsAndLogsTests : SceneTest
     public void TheOptionsSwitchTheScreensAndTheConversationsToCzech()
     {
         EnterCity(30);
-        Do("key Escape", "click Options", "wait 2", "click ChangeLanguage(1)", "click ButtonBack", "wait 2", "click Continue", "wait 2", "press Inventory", "wait 2");
+        Do("key Escape", "click Options", "wait 2", "click ChangeLanguage(1)", "click ButtonBack", "wait 2", "click Continue", "wait 2", "press Inventory", "wait 2",
+            "mouse SlotInventory(Clone)#0");
         string screen = Screen();
         Assert.Contains("txtCashTitle: Peníze", screen);
         Assert.Contains("nameCategoryTxt: Inventář", screen);
+        Assert.Contains("txtTitle: Stírací los", screen);
         Assert.Equal(StringsManager.Language.Czech, ConversationManager.goldenTranslations.language);
     }
 

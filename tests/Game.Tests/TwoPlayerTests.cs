@@ -115,7 +115,7 @@ public abstract class TwoPlayerTest : SceneTest
     protected void Browse()
     {
         server = new Other(name, assets + "-server");
-        Assert.Contains("hudMainManager", server.Do("click ButtonStartGame", "click ButtonHost", "wait 5", "click Creategame", "wait 60", "screen"));
+        Assert.Contains("cashText", server.Do("click ButtonStartGame", "click ButtonHost", "wait 5", "click Creategame", "wait 60", "screen"));
         Scene.Build();
         Program.Frames(1);
         Program.Do("click ButtonStartGame");

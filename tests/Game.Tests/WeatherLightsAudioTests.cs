@@ -37,6 +37,15 @@ public class WeatherLightsAudioTests : SceneTest
         Assert.Equal(0f, LuxDynamicWeather.instance.Rainfall);
     }
 
+    // Fahrenheit in the options changes the shown unit only: the first day's 53 F is 12 C to the character's warmth.
+    [Fact]
+    public void FahrenheitKeepsTheCharactersTemperature()
+    {
+        Do("key Escape", "click Options", "click ChangeTemperature(1)", "click ButtonBack", "wait 2", "click Continue", "wait 150");
+        Assert.Equal(53, GameSettings.Temperature);
+        Assert.Equal(12, Character.Instance.temperatureInCelsius);
+    }
+
     [Fact]
     public void SkyDarkensAtNight()
     {

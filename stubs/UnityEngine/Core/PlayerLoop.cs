@@ -12,6 +12,9 @@ namespace UnityEngine
 
         internal sealed class Invocation { public string Method; public float Due; public float Repeat; }
 
+        /// <summary>The project's script execution order: a class's place among the others (default 0, lower first).</summary>
+        public static readonly Dictionary<Type, int> ExecutionOrder = new Dictionary<Type, int>();
+
         static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
         static readonly HashSet<MonoBehaviour> awoken = new HashSet<MonoBehaviour>();
         static readonly HashSet<MonoBehaviour> started = new HashSet<MonoBehaviour>();
@@ -146,7 +149,11 @@ namespace UnityEngine
             }
         }
 
-        static List<MonoBehaviour> Runnable() { return behaviours.Where(b => b.enabledValue && Live(b)).ToList(); }
+        static List<MonoBehaviour> Runnable()
+        {
+            int order;
+            return behaviours.Where(b => b.enabledValue && Live(b)).OrderBy(b => ExecutionOrder.TryGetValue(b.GetType(), out order) ? order : 0).ToList();
+        }
 
         /// <summary>Sends OnApplicationQuit to every behaviour, as the engine does before it closes.</summary>
         public static void Quit()
