@@ -65,6 +65,18 @@ public class ConversationTests : SceneTest
         Assert.Equal("10#", GUIManager.GUIConversation.BTValueTxt.text);
     }
 
+    // L2: in Czech the window shows the tree's texts from _translated_/cs, the games' options and texts too.
+    [Fact]
+    public void InCzechTheWindowShowsTheCzechTexts()
+    {
+        Walk();
+        Do("key Escape", "click Options", "wait 2", "click ChangeLanguage(1)", "click ButtonBack", "wait 2", "click Continue", "wait 2");
+        Interact();
+        Assert.Equal(new[] { "Nějaká rada pro někoho, kdo žije na ulici?", "Nashle.", "Nemáte pár drobných?", "[Sáhnout do kapsy]" }, Options().Take(4));
+        Choose("Zkusit si ho získat.");
+        Assert.Equal("Přemluv ho.", GUIManager.GUIConversation.minigameManager.txtMinigameText.text);
+    }
+
     // C4 and R2: the advice gives street knowledge and a global bool, which opens the next option;
     // that one teaches a recipe and gives an item and cash, each with its notification, and hides itself.
     [Fact]
