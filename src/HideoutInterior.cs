@@ -156,8 +156,8 @@ public class HideoutInterior : BaseItem
 
     /// <summary>
     /// Upgrades the item where it lies in the inventory (slotIndex is its slot there) when the
-    /// materials are there; the slot then shows the new stage. Paying may remove stacks before
-    /// the item, so the slot is found again by the item.
+    /// materials are there; the slot and the decorate table's row then show the new stage.
+    /// Paying may remove stacks before the item, so the slot is found again by the item.
     /// </summary>
     public void UpgradeFromInventory(uint slotIndex)
     {
@@ -165,7 +165,9 @@ public class HideoutInterior : BaseItem
         {
             return;
         }
+        GUIManager.GUIDecorate.itemTable.ActualizeInventoryItems(Character.InventoryChangeAction.Remove, this);
         actualStage++;
+        GUIManager.GUIDecorate.itemTable.ActualizeInventoryItems(Character.InventoryChangeAction.Add, this);
         int index = (int)slotIndex;
         if (index >= Character.Inventory.Count || Character.Inventory[index] != this)
         {

@@ -108,6 +108,31 @@ public class HideoutTests : SceneTest
         Assert.Equal(3, Hideout.actualLoadout);
     }
 
+    // H4: a bed upgraded from the sheet (A on it in the inventory, A, yes) is built at stage 1, and the decorate table
+    // keeps no row of the stage-0 bed it was.
+    [Fact]
+    public void ABedUpgradedFromTheSheetIsBuiltUpgraded()
+    {
+        CraftBed();
+        Do("press Inventory", "wait 2", "click CategoryInv", "wait 2", "click SlotInventory(Clone)#" + Character.Inventory.FindIndex(item => item.id == 241), "wait 3",
+            "press GUISheetSlotPressA", "wait 3", "press GUIDialogConfirm", "wait 3", "press Cancel", "wait 3");
+        BuildBed();
+        Assert.Equal(1, Hideout.builtInteriors.Values.Single().actualStage);
+        Assert.Empty(GUIManager.GUIDecorate.itemTable.allSlots);
+    }
+
+    // H2: a bed built at the hideout's centre (the aim lowered all the way) is in focus: inspect opens its upgrade.
+    [Fact]
+    public void ABedAtTheCentreIsPicked()
+    {
+        CraftBed();
+        Do("mouse 470 -400", "wait 2");
+        BuildBed();
+        Assert.True((Hideout.builtInteriors.Values.Single().GetModel().transform.position - Hideout.transform.position).magnitude < 1f);
+        Do("press DecorateInteractInspect", "wait 3");
+        Assert.True(GUIManager.GUIUpgradeInterior.gameObject.activeSelf);
+    }
+
     // H5: the sheet's Stash category: a click puts the inventory's first item into the stash, a click on it takes it back.
     [Fact]
     public void StashAddAndTake()
