@@ -108,14 +108,18 @@ public class HideoutTests : SceneTest
         Assert.Equal(3, Hideout.actualLoadout);
     }
 
-    // H5: the sheet's Stash category: a click puts the inventory's first item into the stash, a click on it takes it back.
+    // H5: the sheet's Stash category: a click puts the inventory's first item into the stash, a click on it takes it back;
+    // put in again, a drag from the stash onto the inventory takes it back once.
     [Fact]
     public void StashAddAndTake()
     {
         Do("press Inventory", "wait 2", "click CategoryStash", "wait 2", "click SlotInventory(Clone)#0", "wait 3");
         Assert.Equal(300u, Hideout.stash.content.Single().id);
         Assert.Equal(0, Character.HasItem(300));
-        Do("click SlotStash(Clone)#0", "wait 3", "press Cancel", "wait 3");
+        Do("click SlotStash(Clone)#0", "wait 3");
+        Assert.Empty(Hideout.stash.content);
+        Assert.Equal(1, Character.HasItem(300));
+        Do("click SlotInventory(Clone)#0", "wait 3", "drag SlotStash(Clone)#0 SlotInventory(Clone)#0", "wait 3", "press Cancel", "wait 3");
         Assert.Empty(Hideout.stash.content);
         Assert.Equal(1, Character.HasItem(300));
     }

@@ -34,7 +34,8 @@ public class ShopTests : SceneTest
     static string Sum() { return GUIManager.GUIDialog.txtStockableMoney.text; }
 
     // SH1, I4: the NPC's whole table (a street NPC keeps the fixed seed); the slider shows what a count costs at 150%:
-    // the blanket's 30 is more than the 20 in cash and is refused; two loaves of bread (a stack split off the shop's 20) cost 12.
+    // the blanket's 30 is more than the 20 in cash and is refused; two loaves of bread (a stack split off the shop's 20) cost 12;
+    // two pins take what the slider shows, a pin's price times two.
     [Fact]
     public void BuyingTakesThePriceTimesTheShopModificatorAndTooLittleCashRefuses()
     {
@@ -55,6 +56,10 @@ public class ShopTests : SceneTest
         Assert.False(GUIManager.isGUIDialogActive);
         Assert.Equal(8, Character.Instance.cash);
         Assert.Equal(2, Character.GetCountOfItemFromInventory(200));
+        Do("mouse SlotShop(Clone)#9", "press GUISheetSlotPressA", "wait 3", "axis GUIScrollListHorizontal0 1", "axis GUIScrollListHorizontal0 0", "wait 1");
+        Assert.Equal("= 2", Sum());
+        Do("press GUIDialogConfirm", "wait 3");
+        Assert.Equal(6, Character.Instance.cash);
     }
 
     // SH2: the sell table lists what it takes from the inventory (the scratch ticket 300); selling one pays its price at 50%.
