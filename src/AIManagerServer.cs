@@ -307,6 +307,11 @@ public class AIManagerServer : AIManager
             npcSynchronizer.input.players[i + 1].identity = SteamP2PServer.instance.NonLocalPlayers[i];
             npcSynchronizer.input.players[i + 1].position = SteamP2PServer.instance.NonLocalPlayers[i].transform.localPosition;
         }
+
+        for (int i = SteamP2PServer.instance.NonLocalPlayers.Count + 1; i < npcSynchronizer.input.players.Length; ++i)
+        {
+            npcSynchronizer.input.players[i].identity = null;
+        }
     }
     public void NextTickSync()
     {

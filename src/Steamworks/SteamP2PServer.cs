@@ -157,6 +157,9 @@ namespace Steamworks
                 return;
             }
             LocalPlayer.UpdateLocalSnapshot();
+            // This tick's players, the ones the NPC sync's input holds: one who leaves before the network thread
+            // sends gets this snapshot still (its counters reset with the others').
+            List<SteamNetworkPlayer> players = NonLocalPlayers;
             bool syncNPC = AIManagerServer.instance != null && AIManager.activeManager == AIManagerServer.instance;
             if (syncNPC)
             {
@@ -169,13 +172,12 @@ namespace Steamworks
             tickPending = true;
             lock (AsyncOperationsQueue)
             {
-                AsyncOperationsQueue.Enqueue(() => { try { SendSnapshots(time, gameMinutes, gameSeconds, weather, syncNPC); } finally { tickPending = false; } });
+                AsyncOperationsQueue.Enqueue(() => { try { SendSnapshots(players, time, gameMinutes, gameSeconds, weather, syncNPC); } finally { tickPending = false; } });
             }
         }
 
-        void SendSnapshots(float time, uint gameMinutes, uint gameSeconds, uint weather, bool syncNPC)
+        void SendSnapshots(List<SteamNetworkPlayer> players, float time, uint gameMinutes, uint gameSeconds, uint weather, bool syncNPC)
         {
-            List<SteamNetworkPlayer> players = NonLocalPlayers;
             uint packetID = actualPacketID;
             for (int i = 0; i < players.Count; i++)
             {
