@@ -12,7 +12,7 @@ namespace UnityEngine
 
         internal sealed class Invocation { public string Method; public float Due; public float Repeat; }
 
-        /// <summary>The project's script execution order: a class's place among the others (default 0, lower first).</summary>
+        /// <summary>The project's script execution order, set before the scene is built: a class's place among the others (default 0, lower first).</summary>
         public static readonly Dictionary<Type, int> ExecutionOrder = new Dictionary<Type, int>();
 
         static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
@@ -51,9 +51,23 @@ namespace UnityEngine
         {
             var b = c as MonoBehaviour;
             if (b == null) return;
-            if (!b.gameObjectValue.InAsset) behaviours.Add(b); // a prefab's behaviours never run
+            if (!b.gameObjectValue.InAsset) Enter(b); // a prefab's behaviours never run
             SceneFields.Fill(b);
             if (Live(b)) Wake(b);
+        }
+
+        // Into the loop at its place in the script execution order, after the others of its order.
+        static void Enter(MonoBehaviour b)
+        {
+            int i = behaviours.Count;
+            while (i > 0 && Order(behaviours[i - 1]) > Order(b)) i--;
+            behaviours.Insert(i, b);
+        }
+
+        static int Order(MonoBehaviour b)
+        {
+            int order;
+            return ExecutionOrder.TryGetValue(b.GetType(), out order) ? order : 0;
         }
 
         // A prefab is out of the loop: its behaviours never run.
@@ -70,7 +84,7 @@ namespace UnityEngine
 
         internal static void Instantiated(GameObject root)
         {
-            foreach (MonoBehaviour b in root.GetComponentsInChildren<MonoBehaviour>(true)) behaviours.Add(b);
+            foreach (MonoBehaviour b in root.GetComponentsInChildren<MonoBehaviour>(true)) Enter(b);
             foreach (MonoBehaviour b in root.GetComponentsInChildren<MonoBehaviour>(false)) Wake(b);
         }
 
@@ -149,11 +163,7 @@ namespace UnityEngine
             }
         }
 
-        static List<MonoBehaviour> Runnable()
-        {
-            int order;
-            return behaviours.Where(b => b.enabledValue && Live(b)).OrderBy(b => ExecutionOrder.TryGetValue(b.GetType(), out order) ? order : 0).ToList();
-        }
+        static List<MonoBehaviour> Runnable() { return behaviours.Where(b => b.enabledValue && Live(b)).ToList(); }
 
         /// <summary>Sends OnApplicationQuit to every behaviour, as the engine does before it closes.</summary>
         public static void Quit()
