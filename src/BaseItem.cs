@@ -285,6 +285,7 @@ public abstract class BaseItem : System.ICloneable {
 	public BaseItem Clone()
 	{
 		BaseItem newCp = (BaseItem)MemberwiseClone ();
+		StringsManager.LanguageChanged += newCp.StringsManager_LanguageChanged;
 		return newCp;
 	}
 

@@ -144,12 +144,12 @@ public class GUISheetScrollItemTableDeathItemShop : GUISheetScrollItemTable {
                         }
                         break;
                 }
-                // The cash change is negative, based on price times count passed with 0.5f. Init
-                // rebuilds every slot, so slot indices are invalid afterwards, and the method
-                // returns before the loop touches the changed list again.
+                // The cash change is negative: a unit's price at 0.5f times the count, as the dialog
+                // shows it. Init rebuilds every slot, so slot indices are invalid afterwards, and the
+                // method returns before the loop touches the changed list again.
                 if(shouldBeGivenMoney) {
                     AudioEffects.instance.PlayUISound(AudioHashDatabase.HashMoney);
-                    Character.Instance.numHolder.ChangeNum("cash", -Character.GetPriceOfItem(slots[(int)_slotID].item.price * _countItem, 0.5f), true);
+                    Character.Instance.numHolder.ChangeNum("cash", -Character.GetPriceOfItem(slots[(int)_slotID].item.price, 0.5f) * _countItem, true);
                     Init();
                     return true;
                 }

@@ -129,7 +129,7 @@ public class Gear : BaseItem {
     //hotovy item ke gacha z databaze
     public BaseItem Clone()
     {
-		Gear newCp = (Gear)MemberwiseClone ();
+		Gear newCp = (Gear)base.Clone ();
 		newCp.actualStockCount = 1;
 
 		System.Random rnd = new System.Random();
@@ -372,7 +372,6 @@ public class Gear : BaseItem {
         gear.OnChangeDurability();
 
         gear.StringsManager_LanguageChanged();
-        StringsManager.LanguageChanged+=gear.StringsManager_LanguageChanged;
         
 		return gear;
 	}

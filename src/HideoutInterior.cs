@@ -85,7 +85,7 @@ public class HideoutInterior : BaseItem
     /// </summary>
     public override BaseItem Clone(bool wantSame)
     {
-        HideoutInterior clone = (HideoutInterior)MemberwiseClone();
+        HideoutInterior clone = (HideoutInterior)Clone();
         clone.ActualModel = null;
         if (!wantSame)
         {

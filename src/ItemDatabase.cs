@@ -86,7 +86,6 @@ public class ItemDatabase
         }
         BaseItem item = template.Clone(false);
         item.actualStockCount = count;
-        StringsManager.LanguageChanged += item.StringsManager_LanguageChanged;
         return item;
     }
 

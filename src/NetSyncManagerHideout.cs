@@ -519,8 +519,7 @@ public class NetSyncManagerHideout : MonoBehaviour
                 GUIManager.GUIDecorate.SetChoosingMode();
                 if (this.building_SourceOfItem == Character.TypeOfRepository.Inventory)
                 {
-                    bool flag;
-                    Character.RemoveItem(NetSyncManagerHideout.myComponent.id, 1, true, out flag);
+                    Character.RemoveItemByIndex((uint)Character.Inventory.FindLastIndex(item => HideoutInterior.Equals(item as HideoutInterior, NetSyncManagerHideout.myComponent)), 1, true);
                 }
                 this.myDataHolder.Load(SteamP2PManager.activeManager.LocalPlayer, myHideout, SteamP2PManager.activeManager.LocalPlayer.data.myHideoutData._hit, NetSyncManagerHideout.myComponent.GetModel(null), true);
                 myHideout.BuildItemToHideout(NetSyncManagerHideout.myComponent, this.myDataHolder);
@@ -1193,8 +1192,7 @@ public class NetSyncManagerHideout : MonoBehaviour
                     GUIManager.GUIDecorate.SetChoosingMode();
                     if (this.building_SourceOfItem == Character.TypeOfRepository.Inventory)
                     {
-                        bool flag;
-                        Character.RemoveItem(NetSyncManagerHideout.myComponent.id, 1, true, out flag);
+                        Character.RemoveItemByIndex((uint)Character.Inventory.FindLastIndex(item => HideoutInterior.Equals(item as HideoutInterior, NetSyncManagerHideout.myComponent)), 1, true);
                     }
                     hideout.BuildItemToHideout(SteamP2PManager.activeManager.LocalPlayer.data.myHideoutData.myComponent, this.myDataHolder);
                     NetSyncManagerHideout.Player_RestartMyComponent(SteamP2PManager.activeManager.LocalPlayer, false);

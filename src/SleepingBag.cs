@@ -44,8 +44,8 @@ public class SleepingBag : BaseItem {
         return bw.WriteToUInt32();
     }
     /// <summary>
-    /// Returns null when the id belongs to another item type. A decoded bag also subscribes to
-    /// language changes.
+    /// Returns null when the id belongs to another item type. A decoded bag follows language
+    /// changes as its clone does.
     /// </summary>
     public static SleepingBag ReadFromBits(uint rawData) {
         BitReader br = new BitReader(rawData);
@@ -61,7 +61,6 @@ public class SleepingBag : BaseItem {
         bagTemp.actualUsedCount = (int)br.ReadBits(12);
 
         bagTemp.StringsManager_LanguageChanged();
-        StringsManager.LanguageChanged += bagTemp.StringsManager_LanguageChanged;
         return bagTemp;
     }
 

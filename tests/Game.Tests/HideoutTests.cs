@@ -32,15 +32,15 @@ public class HideoutTests : SceneTest
         Do("press Cancel", "wait 5");
     }
 
-    // Decorate: the table's Usable category, a click on the bed, put down where the player looks; back to the neutral mode.
-    static void BuildBed()
+    // Decorate: the table's Usable category, a click on the bed's row, put down where the player looks; back to the neutral mode.
+    static void BuildBed(string row = "GUIDecorateScrollTableSlot(Clone)")
     {
         Do("press StartDecorate", "wait 2", "press DecorateHoldToChoose", "wait 3", "axis GUIChooseSecondaryCategory 1", "wait 2", "axis GUIChooseSecondaryCategory 0",
-            "wait 2", "click GUIDecorateScrollTableSlot(Clone)", "wait 5", "press DecorateBuildItem", "wait 3", "press Cancel", "wait 3");
+            "wait 2", "click " + row, "wait 5", "press DecorateBuildItem", "wait 3", "press Cancel", "wait 3");
     }
 
     // H1: the door's trigger makes the hideout the character's (first visit noted for the big notification) and the HUD's
-    // behaviour tree shows it; walking out ends it.
+    // behaviour tree shows it, with the behaviour help line; walking out ends it and hides both.
     [Fact]
     public void EnteringAndLeavingTheHideout()
     {
@@ -51,6 +51,7 @@ public class HideoutTests : SceneTest
         Do("axis Vertical 1", "axis Run 1", "wait 100", "axis Vertical 0", "axis Run 0", "wait 5");
         Assert.Null(Character.myHideout);
         Assert.False(HUDMainManager.Instance.HO_BehaviourTree.gameObject.activeSelf);
+        Assert.DoesNotContain("tmp_HelpAddBehaviour", Screen());
     }
 
     // H2: a crafted bed is built (turned by DecorateRotate), relocated and removed back into the inventory.
@@ -108,17 +109,18 @@ public class HideoutTests : SceneTest
         Assert.Equal(3, Hideout.actualLoadout);
     }
 
-    // H4: a bed upgraded from the sheet (A on it in the inventory, A, yes) is built at stage 1, and the decorate table
-    // keeps no row of the stage-0 bed it was.
+    // H4: of two beds, the first upgraded from the sheet (A on it in the inventory, A, yes) is built at stage 1 from the
+    // decorate table's row of the upgraded bed; the other bed stays in the inventory at stage 0, the table's one row.
     [Fact]
     public void ABedUpgradedFromTheSheetIsBuiltUpgraded()
     {
-        CraftBed();
+        CraftBed(2);
         Do("press Inventory", "wait 2", "click CategoryInv", "wait 2", "click SlotInventory(Clone)#" + Character.Inventory.FindIndex(item => item.id == 241), "wait 3",
             "press GUISheetSlotPressA", "wait 3", "press GUIDialogConfirm", "wait 3", "press Cancel", "wait 3");
-        BuildBed();
+        BuildBed("GUIDecorateScrollTableSlot(Clone)#" + GUIManager.GUIDecorate.itemTable.allSlots.Single(slot => ((HideoutInterior)slot.item).actualStage == 1).transform.GetSiblingIndex());
         Assert.Equal(1, Hideout.builtInteriors.Values.Single().actualStage);
-        Assert.Empty(GUIManager.GUIDecorate.itemTable.allSlots);
+        Assert.Equal(0, ((HideoutInterior)Character.Inventory.Single(item => item.id == 241)).actualStage);
+        Assert.Equal(0, ((HideoutInterior)GUIManager.GUIDecorate.itemTable.allSlots.Single().item).actualStage);
     }
 
     // H2: a bed built at the hideout's centre (the aim lowered all the way) is in focus: inspect opens its upgrade.

@@ -35,7 +35,8 @@ public class ShopTests : SceneTest
 
     // SH1, I4: the NPC's whole table (a street NPC keeps the fixed seed); the slider shows what a count costs at 150%:
     // the blanket's 30 is more than the 20 in cash and is refused; two loaves of bread (a stack split off the shop's 20) cost 12;
-    // two pins take what the slider shows, a pin's price times two.
+    // two pins take what the slider shows, a pin's price times two. A question asked after it (the crafting minigame's
+    // Escape) shows none of the slider's texts.
     [Fact]
     public void BuyingTakesThePriceTimesTheShopModificatorAndTooLittleCashRefuses()
     {
@@ -60,6 +61,9 @@ public class ShopTests : SceneTest
         Assert.Equal("= 2", Sum());
         Do("press GUIDialogConfirm", "wait 3");
         Assert.Equal(6, Character.Instance.cash);
+        Do("press Cancel", "wait 5", "press Cancel", "wait 5", "press Inventory", "wait 2", "click CategoryCrafting", "wait 2", "press GUISheetSlotPressA", "wait 2", "press GUIConversationCancel", "wait 2");
+        Assert.True(GUIManager.isGUIDialogActive);
+        Assert.DoesNotContain("txtStockable", Screen());
     }
 
     // SH2: the sell table lists what it takes from the inventory (the scratch ticket 300); selling one pays its price at 50%.
@@ -76,29 +80,32 @@ public class ShopTests : SceneTest
         Assert.Empty(GUIManager.GUISheet.sellArea.slots);
     }
 
-    // SH3: the map bought from a street archetype is lost at death and waits with that archetype: after the respawn
-    // an NPC of it lists the map in its shop's second tab and sells it back at half the price.
+    // SH3: two beers bought from a street archetype are lost at death and wait with that archetype: after the respawn
+    // an NPC of it lists them in its shop's second tab and sells them back at half a beer's price each, as the slider
+    // shows (the inventory takes them only while the cash covers their whole base price, 10: the test gives it).
     [Fact]
     public void ItemsLostAtDeathWaitWithTheArchetypeTheyCameFrom()
     {
         EnterCity(60);
         NPCAttributes.Archetype archetype = Shop();
-        Do("mouse SlotShop(Clone)#10", "press GUISheetSlotPressA", "wait 3", "press GUIDialogConfirm", "wait 3", "press Cancel", "wait 5", "press Cancel", "wait 5");
-        Assert.Equal(1, Character.GetCountOfItemFromInventory(338));
-        Assert.Equal(13, Character.Instance.cash);
+        Do("mouse SlotShop(Clone)#2", "press GUISheetSlotPressA", "wait 3", "axis GUIScrollListHorizontal0 1", "axis GUIScrollListHorizontal0 0", "wait 1",
+            "press GUIDialogConfirm", "wait 3", "press Cancel", "wait 5", "press Cancel", "wait 5");
+        Assert.Equal(2, Character.GetCountOfItemFromInventory(202));
+        Assert.Equal(6, Character.Instance.cash);
         Time.frameLength = 1f / 3f; // the hours of hunger in fewer frames, as in CharacterStatusTests
         Do("wait 9600");
         Time.frameLength = 1f / 30f;
         Do("click Respawn", "wait 30");
-        Assert.Equal(0, Character.GetCountOfItemFromInventory(338));
-        Assert.Equal(new uint[] { 338 }, Character.Instance.deathItems[archetype].Select(i => i.id));
+        Assert.Equal(0, Character.GetCountOfItemFromInventory(202));
+        Assert.Equal(new uint[] { 202 }, Character.Instance.deathItems[archetype].Select(i => i.id));
 
+        Character.Instance.cash = 10;
         Shop(archetype);
-        Do("click secondary1", "wait 2", "click SlotDeathItemShop(Clone)", "wait 3");
-        Assert.Equal("= 2", Sum());
+        Do("click secondary1", "wait 2", "click SlotDeathItemShop(Clone)", "wait 3", "axis GUIScrollListHorizontal0 1", "axis GUIScrollListHorizontal0 0", "wait 1");
+        Assert.Equal("= 4", Sum());
         Do("press GUIDialogConfirm", "wait 3");
-        Assert.Equal(1, Character.GetCountOfItemFromInventory(338));
-        Assert.Equal(11, Character.Instance.cash);
+        Assert.Equal(2, Character.GetCountOfItemFromInventory(202));
+        Assert.Equal(6, Character.Instance.cash);
         Assert.Empty(Character.Instance.deathItems[archetype]);
     }
 }

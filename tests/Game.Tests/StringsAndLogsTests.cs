@@ -1,6 +1,7 @@
 using System;
 using System.Globalization;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
@@ -24,12 +25,14 @@ public class StringsAndLogsTests : SceneTest
     public void TheOptionsSwitchTheScreensAndTheConversationsToCzech()
     {
         EnterCity(30);
+        Do("press Inventory", "wait 2", "click Jacket", "wait 10", "press Cancel", "wait 3");
         Do("key Escape", "click Options", "wait 2", "click ChangeLanguage(1)", "click ButtonBack", "wait 2", "click Continue", "wait 2", "press Inventory", "wait 2",
-            "mouse SlotInventory(Clone)#0");
+            "mouse SlotInventory(Clone)#" + Character.Inventory.FindIndex(item => item.id == 300));
         string screen = Screen();
         Assert.Contains("txtCashTitle: Peníze", screen);
         Assert.Contains("nameCategoryTxt: Inventář", screen);
         Assert.Contains("txtTitle: Stírací los", screen);
+        Assert.Equal("Obnošená bunda", Character.Inventory.Single(item => item.id == 297).title);
         Assert.Equal(StringsManager.Language.Czech, ConversationManager.goldenTranslations.language);
     }
 
