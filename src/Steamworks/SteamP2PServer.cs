@@ -189,6 +189,15 @@ namespace Steamworks
                 data.reliableSnapshotTick = time - data.lastReliableTick >= ReliableInterval;
                 // Confirmations travel as 8-bit distances back from the packet id.
                 data.confirmedReliablePacketsForClient.RemoveAll(id => packetID - id > 255);
+                // So does the NPC deltas' base (previousPacketID): one further back (a client whose frames stood still
+                // confirms none) would wrap, so it is the snapshot 255 back, which the client, taking the snapshots in
+                // order, holds by then. No NPC is spawned for it meanwhile: taking its backlog in one frame, it would
+                // spawn a slot again before the queued destroy of the slot's deletion ran, which then took the new NPC.
+                if (packetID - data.lastConfirmedNPCTransforms.packetID > 255)
+                {
+                    Confirm(data, packetID - 255);
+                    data.reliableSnapshotTick = false;
+                }
             }
             if (syncNPC)
             {
@@ -345,8 +354,8 @@ namespace Steamworks
         }
 
         /// <summary>
-        /// The client has the snapshot packetID: its NPC transforms become the base of the next
-        /// deltas, and the spawn confirmations it carried need not be repeated.
+        /// The client has the snapshot packetID (or will have, one 255 back: SendSnapshots): its NPC transforms
+        /// become the base of the next deltas, and the spawn confirmations it carried need not be repeated.
         /// </summary>
         static void Confirm(MsgDataHolder data, uint packetID)
         {

@@ -81,4 +81,22 @@ public class TwoPlayerSyncTests : TwoPlayerTest
         Assert.False(GUIManager.isGUIConversationActive);
         Assert.DoesNotContain(errors, e => e.Contains("LookAtTarget"));
     }
+
+    // A3: the client talks to a street NPC, which stays by it, and its frames stand still while the server runs on 1200
+    // frames, more than the 255 snapshots that a delta's base may lie back; then nothing threw, and with the talk ended
+    // its NPCs follow the server's snapshots again.
+    [Fact]
+    public void AClientsNpcsFollowAgainAfterItsFramesStoodStill()
+    {
+        Join();
+        Program.Do("axis Vertical 1");
+        Together(() => SteamP2PManager.activeManager.LocalPlayer.mTransform.position.z > 20f, 120);
+        Program.Do("axis Vertical 0");
+        Together(() => { Program.Do("press Interact"); return GUIManager.isGUIConversationActive; }, 120);
+        server.Do("wait 1200");
+        Program.Do("press Cancel");
+        var at = ClientNpcs().ToDictionary(b => b, b => b.transform.position);
+        Together(() => errors.Count > 0 || at.Any(n => Vector3.Distance(n.Key.transform.position, n.Value) > 0.5f));
+        Assert.True(errors.Count == 0, string.Join("\n", errors));
+    }
 }
