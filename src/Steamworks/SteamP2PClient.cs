@@ -134,9 +134,6 @@ namespace Steamworks
             {
                 return;
             }
-            client.lastServerPacketID = data.snapshotMsg.packetID;
-            client.confirmDirty = true;
-
             GameTime.gameMinutes = (int)data.snapshotMsg.gameMinutes;
             GameTime.gameSeconds = (int)data.snapshotMsg.gameSeconds;
             SetWeather(data.snapshotMsg.weatherType);
@@ -179,6 +176,9 @@ namespace Steamworks
             {
                 AIManagerClient.instance.ProcessSnapshot(ref data.snapshotMsg, Time.time);
             }
+            // Confirmed once its NPC data is recorded: the server takes a confirmed snapshot as its deltas' base.
+            client.lastServerPacketID = data.snapshotMsg.packetID;
+            client.confirmDirty = true;
         }
 
         /// <summary>
