@@ -20,11 +20,11 @@ public class SleepingBag : BaseItem {
     }
 
     /// <summary>
-    /// Shallow copy via MemberwiseClone. Stock is reset to 1 and uses to 0, so a clone starts as a
-    /// fresh bag.
+    /// Shallow copy via BaseItem.Clone, which subscribes it to language changes. Stock is reset to
+    /// 1 and uses to 0, so a clone starts as a fresh bag.
     /// </summary>
     public BaseItem Clone() {
-        var temp = (SleepingBag)this.MemberwiseClone();
+        var temp = (SleepingBag)base.Clone();
         temp.actualStockCount = 1;
         temp.actualUsedCount = 0;
         return temp;
@@ -65,8 +65,7 @@ public class SleepingBag : BaseItem {
     }
 
     /// <summary>
-    /// wantSame keeps the current use count, otherwise the clone starts unused. Every clone adds
-    /// its own language-change subscription.
+    /// wantSame keeps the current use count, otherwise the clone starts unused.
     /// </summary>
     public override BaseItem Clone(bool wantSame) {
         SleepingBag clone = (SleepingBag)this.Clone();
@@ -74,7 +73,6 @@ public class SleepingBag : BaseItem {
             clone.actualUsedCount = this.actualUsedCount;
         }
         clone.StringsManager_LanguageChanged();
-        StringsManager.LanguageChanged += clone.StringsManager_LanguageChanged;
         return clone;
     }
 
