@@ -57,5 +57,9 @@ public abstract class BaseGUIMenuButton : MonoBehaviour, IPointerEnterHandler, I
         tmp_Text.text = StringsManager.Get(titleKey);
     }
 
+    private void OnDestroy() {
+        StringsManager.LanguageChanged -= StringsManager_LanguageChanged;
+    }
+
     protected abstract void OnStart();
 }
