@@ -50,9 +50,10 @@ namespace BehaviorDesigner.Runtime.Tasks.Movement
 				NavMeshHit loc;
 				// Moves to the NavMesh point nearest 1.5 scale offsets from the player, searching
 				// within 3 units.
-				NavMesh.SamplePosition(charpos + charscale * 1.5f, out loc, 3.0f, NavMesh.AllAreas);
-
-				transform.localPosition = loc.position;
+				if (NavMesh.SamplePosition(charpos + charscale * 1.5f, out loc, 3.0f, NavMesh.AllAreas))
+				{
+					transform.localPosition = loc.position;
+				}
 				float value = charEulerAngle.y + 180;
 				while (value < -360) value += 360;
 				while (value > 360) value -= 360;
