@@ -186,8 +186,13 @@ public class BitReader
 
     public void ReadFixedNetworkWriter(SteamNetworkReader nr, int count)
     {
-        for (int i = 0; i < this.wordCount; i++)
+        for (int i = 0; i < count; i++)
         {
+            if (i >= this.words.Count)
+            {
+                this.words.Add(nr.ReadUInt32());
+                continue;
+            }
             this.words[i] = nr.ReadUInt32();
         }
         this.Reset();
