@@ -175,6 +175,11 @@ public class CharacterAddiction : IScrollData
                 Character.DeleteEffects(abuseEffect);
                 actualUses = 0;
             }
+            //Phase Abuse to Phase Addict
+            else if (newPhase == Phase.Addict)
+            {
+                Character.DeleteEffects(abuseEffect);
+            }
         }
 
         // The phase is stored only after the branches above, because they compare against the
