@@ -69,8 +69,11 @@ public class CharacterBuff : ICloneable
 		// The sum is rebuilt from scratch. The given list is kept, not copied.
 		sumaPercent = 0;
 		effects = _effects;
+		actSingletonSources = new List<CharacterBuffEffect.SourceType> ();
 		for (int i = 0; i < effects.Count; i++) {
 			sumaPercent +=  effects[i].finalPercent;
+			if (effects[i].isSingleton)
+				actSingletonSources.Add (effects[i].mySourceType);
 		}
 	}
 
