@@ -73,7 +73,7 @@ public class ConversationCondition
 			case "masteries":
 				//jestli zadam nula, pak se rovna mensi nez, mensi nez 0
 				//jestli zadam x, pak se rovna vetsi nebo rovno x
-				string comparator=(arrayCoditions[3] == "0" ? "l" : "me");
+				string comparator=(arrayCoditions[2] == "0" ? "l" : "me");
 				return CompareNum(comparator, Character.GetSkill((Skill.Type)System.Enum.Parse(typeof(Skill.Type), arrayCoditions[1], true)).actualMasteris, int.Parse(arrayCoditions[2]));
 			case "recipe":
 				return arrayCoditions[2] == (Character.HasRecipe(uint.Parse(arrayCoditions[1])) ? "1" : "0");
