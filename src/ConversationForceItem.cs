@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 
 public class ConversationForceItem{
@@ -19,8 +20,8 @@ public class ConversationForceItem{
 		for (int i = 0; i < lockers.Length; i++) {
 			this.lockerIDs.Add (uint.Parse (lockers[i]));
 		}
-		// float.Parse follows the current culture's decimal separator.
-		int howLong = GameTime.transform_RStoGM(float.Parse(parseLockers [2])); 
+		// float.Parse uses the invariant culture, so the decimal separator is always a dot.
+		int howLong = GameTime.transform_RStoGM(float.Parse(parseLockers [2], CultureInfo.InvariantCulture)); 
 		int numOfItems = int.Parse (parseLockers [3]);
 		int hFactor = int.Parse(parseLockers [4]);
 		bool fadeOut = "1".Equals(parseLockers [5]);
