@@ -280,6 +280,7 @@ public class FirePlace : BaseInteracto, IInteractoFromSetter
             lastTimeOfBurnItem -= items[items.Count - 1].firerate;
             time -= items[items.Count - 1].firerate;
             items.RemoveAt(items.Count - 1);
+            countItems--;
         }
     }
 
