@@ -210,6 +210,7 @@ public class GUIClosetManager : MonoBehaviour
         if (NetSyncManagerLocker.myLocker != null)
         {
 
+            slots.Clear();
             for (int i = 0; i < ROWS * COLUMNS; i++)
             {
                 if (i < NetSyncManagerLocker.myLocker.SIZE || NetSyncManagerLocker.myLocker.ItemsPosition.Length > i)
