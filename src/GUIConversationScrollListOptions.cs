@@ -296,7 +296,7 @@ public class GUIConversationScrollListOptions :
     this.activeElement.SetSelected(true);
     if (this.activeElementIndex < this.scroll_StartRowIndex)
       --this.scroll_StartRowIndex;
-    else if (this.activeElementIndex > this.scroll_StartRowIndex + this.scroll_Diameter)
+    else if (this.scroll_Diameter > 0 && this.activeElementIndex >= this.scroll_StartRowIndex + this.scroll_Diameter)
       ++this.scroll_StartRowIndex;
     this.OnChooseElement();
   }
