@@ -707,7 +707,7 @@ public class GUIDecorateScrollTable : GUISheetBaseAreaWithItems, IPointerExitHan
         bool existStash = false;
         int indexExistSlot = 0;
         int justBeforeIndex = 0;
-        bool notFoundJustBefore = true;
+        bool notFoundJustBefore = false;
         if (repository == Character.TypeOfRepository.Stash)
         {
             if (itemID == 20)
@@ -732,7 +732,7 @@ public class GUIDecorateScrollTable : GUISheetBaseAreaWithItems, IPointerExitHan
                     existStash = true;
                 }
             }
-            else if (itemID > sl.item.id && notFoundJustBefore == false)
+            else if (itemID < sl.item.id && notFoundJustBefore == false)
             {
                 justBeforeIndex = i;
                 notFoundJustBefore = true;
@@ -787,7 +787,7 @@ public class GUIDecorateScrollTable : GUISheetBaseAreaWithItems, IPointerExitHan
         }
         else
         {
-            return justBeforeIndex - 1;
+            return justBeforeIndex;
         }
     }
 
@@ -852,8 +852,8 @@ public class GUIDecorateScrollTable : GUISheetBaseAreaWithItems, IPointerExitHan
         }
 
         prefab.SetParent(elementGrid.transform);
-        // First sibling keeps real slots ahead of the placeholders that Load appended to the grid.
-        prefab.SetAsFirstSibling();
+        // Placed after the existing slots, matching its list position, and ahead of the placeholders that Load appended to the grid.
+        prefab.SetSiblingIndex(allSlots.Count);
         prefab.localScale = Vector3.one;
         allSlots.Add(sl);
 
