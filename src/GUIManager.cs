@@ -496,7 +496,7 @@ public class GUIManager : MonoBehaviour
 
     public static void CreateGUIPoopplace(Poopplace poopT)
     {
-        if (!isGUIRestplaceActive)
+        if (!isGUIPoopplaceActive)
         {
             NetSyncManagerPoop.myPoop = poopT;
             GUIPoopplace.SetPoopplace(poopT == null);
@@ -724,6 +724,7 @@ public class GUIManager : MonoBehaviour
     {
         if (isGUIDialogActive)
         {
+            RemoveUIObjects(GUIDialog.gameObject);
             if (Instance.lastOpenGUIWindowBeforeDialog == null)
             {
                 CheckCursor();
@@ -734,7 +735,6 @@ public class GUIManager : MonoBehaviour
                 CheckCursor();
                 KeyManager.SetFocusedGUI(Instance.lastOpenGUIWindowBeforeDialog);
             }
-            RemoveUIObjects(GUIDialog.gameObject);
             GUIDialog.gameObject.SetActive(false);
         }
     }
