@@ -169,7 +169,7 @@ public class GUISheet : BaseGUIManager
 		{
 			return;
 		}
-		if (GUIManager.GUISheet.actualManager.GetPrimaryCategory() == GUISheetBasePrimaryManager.Category.Inv || GUIManager.GUISheet.actualManager.GetPrimaryCategory() == GUISheetBasePrimaryManager.Category.Stash)
+		if (GUIManager.GUISheet.actualManager.GetPrimaryCategory() == GUISheetBasePrimaryManager.Category.Shop || GUIManager.GUISheet.actualManager.GetPrimaryCategory() == GUISheetBasePrimaryManager.Category.Stash)
 		{
 			GUISheetScrollItemTable gUISheetScrollItemTable;
 			if (GUIManager.GUISheet.actualManager.GetPrimaryCategory() == GUISheetBasePrimaryManager.Category.Stash)
