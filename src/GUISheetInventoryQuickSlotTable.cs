@@ -257,6 +257,11 @@ public class GUISheetInventoryQuickSlotTable : GUISheetBaseAreaWithItems {
 			SlotInventory _sourceSlotInventory = (SlotInventory)DDManager.sourceSlot;
 			if (Character.Instance.IsSlotAlreadyInQuickSlot(_sourceSlotInventory, out _oldType, out _oldIndex)) {
 				QuickSlot _enteredQS = (QuickSlot)DDManager.enteredSlot;
+				if (_enteredQS != null && _enteredQS.myType == _oldType && _enteredQS.quickSlotID != _oldIndex) {
+					SlotInventory _tmpEnteredSlot = _enteredQS.mySlot;
+					Character.Instance.QuickSlot_Equipe (_sourceSlotInventory, _enteredQS.myType, _enteredQS.quickSlotID);
+					Character.Instance.QuickSlot_Equipe (_tmpEnteredSlot, _oldType, _oldIndex);
+				}
 			} else {
 				if (DDManager.enteredSlot != null) {
 					if (_oldType == QuickSlot.Type.Weapon) {
