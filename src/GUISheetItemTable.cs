@@ -25,6 +25,10 @@ public abstract class GUISheetItemTable : GUISheetBaseAreaWithItems {
 		FixedUpdateScroll();
 	}
 
+	private void OnDisable () {
+		isInMove = false;
+	}
+
 	public void ClampValues () {
 		selectedSlotIndex = Mathf.Clamp (selectedSlotIndex, 0, slots.Count-1);
 	}
