@@ -178,12 +178,12 @@ public class GUISheetSecondaryMenu : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Mirror of GenerateLast. Slots 1 to 3 take their left neighbour, and slot 0 gets the entry
+	/// Mirror of GenerateLast. Slots 1 to 4 take their left neighbour, and slot 0 gets the entry
 	/// two behind, wrapping at zero.
 	/// </summary>
 	private void GenerateFirst()
 	{
-		for (int i = 3; i > 0; i--)
+		for (int i = 4; i > 0; i--)
 		{
 			slots[i].Init(slots[i - 1]);
 		}
