@@ -85,6 +85,7 @@ public class GUISheetShop : GUISheetBasePrimaryManager
         base.gameObject.SetActive(value: false);
         GUIManager.GUISheet.shopArea.gameObject.SetActive(value: false);
         GUIManager.GUISheet.sellArea.gameObject.SetActive(value: false);
+        GUIManager.GUISheet.deathitemShopArea.gameObject.SetActive(value: false);
         GUISheetItemDetail.SetPosition(null);
     }
 }
