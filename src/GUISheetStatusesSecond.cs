@@ -69,6 +69,7 @@ public class GUISheetStatusesSecond : GUISheetBaseSecondaryManager {
 
     private void Update() {
         if (actualParameter != null && actualParameter.GetStage() != lastStage) {
+            lastStage = actualParameter.GetStage();
             if (actualParameter.GetStage() == ParameterRange.Stage.Basic) {
                 txtStatusTitle.text = SpriteDatabase.GetGreenText(StringsManager.Get("GUISheet_Statuses_mainAllright"));
                 txtStatusEffectsDescription.text = string.Empty;
