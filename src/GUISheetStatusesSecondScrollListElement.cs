@@ -61,6 +61,7 @@ public class GUISheetStatusesSecondScrollListElement : GUISheetBaseScrollListEle
 		if (myParameter != null) {
 			if (lastActualStage != myParameter.actualStage) {
 				if (myParameter.actualStage == 0) {
+					iconImg.sprite = iconRare0;
 				} else if (myParameter.actualStage == 1) {
 					iconImg.sprite = iconRare1;
 				} else if (myParameter.actualStage == 2) {
