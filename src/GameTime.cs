@@ -315,9 +315,8 @@ public class GameTime : MonoBehaviour
 
     public static void setHour(int hour)
     {
-        // Takes the hour as displayed (6 = day start) and uses the day of season, which stops at
-        // 29.
-        setTime(GetDayOfSeason() * DAY_IN_HOURS * HOUR_IN_MINUTES + (hour - GAMETIME_HOUR_OFFSET) * HOUR_IN_MINUTES);
+        // Takes the hour as displayed (6 = day start) and keeps the current day.
+        setTime(getDay() * DAY_IN_HOURS * HOUR_IN_MINUTES + (hour - GAMETIME_HOUR_OFFSET) * HOUR_IN_MINUTES);
     }
 
     public static void addTime(int timeDifference)
