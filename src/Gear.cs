@@ -131,6 +131,7 @@ public class Gear : BaseItem {
     {
 		Gear newCp = (Gear)base.Clone ();
 		newCp.actualStockCount = 1;
+		newCp.parametersDictionary = new Dictionary<BaseParameter.Type, int>();
 
 		System.Random rnd = new System.Random();
 		
@@ -298,7 +299,7 @@ public class Gear : BaseItem {
 
             for (int i = 0; i < actualRare; i++)
             {
-                ParameterChange pC = GetParameterChange(i);
+                ParameterChange pC = GetParameterChange(rareOrder[i]);
 
                 if (parametersDictionary.ContainsKey(pC.influencedParameterType))
                 {
@@ -319,11 +320,12 @@ public class Gear : BaseItem {
 	
 	public void ChangeSmell(float _value)
 	{
+		float lastOdor = this.actualOdor;
 		this.actualOdor = UnityEngine.Mathf.Clamp(this.actualOdor+_value, 0f, SMELL_POTENTIAL);
 
 		if (this.isEquiped == true)
 		{
-			Character.Instance.gearSmell.ChangeBaseValue(_value,false);
+			Character.Instance.gearSmell.ChangeBaseValue(this.actualOdor - lastOdor,false);
 		}
 	}
 
@@ -429,6 +431,7 @@ public class Gear : BaseItem {
 			gear.actualOdor = this.actualOdor;
 			gear.bonusSeed = this.bonusSeed;
 			gear.configOrder = this.configOrder;
+			gear.rareOrder = gear.GetOrderFromConfig(gear.configOrder);
             gear.isEquiped = this.isEquiped;
 
 			gear.parameterChanges[0].finalValue = this.parameterChanges[0].finalValue;
@@ -438,6 +441,9 @@ public class Gear : BaseItem {
 			gear.parameterChanges[0].isApply = this.parameterChanges[0].isApply;
 			gear.parameterChanges[1].isApply = this.parameterChanges[1].isApply;
 			gear.parameterChanges[2].isApply = this.parameterChanges[2].isApply;
+
+			gear.actualRare = -1;
+			gear.OnChangeDurability();
 
 
 		}
