@@ -57,6 +57,13 @@ public class HUDMainManager : MonoBehaviour {
         HO_BehaviourTree.Load();
     }
 
+    private void OnDestroy() {
+        StringsManager.LanguageChanged -= StringsManager_LanguageChanged;
+        if (TeamUtility.IO.InputAdapter.Instance != null) {
+            TeamUtility.IO.InputAdapter.Instance.InputDeviceChanged -= Instance_InputDeviceChanged;
+        }
+    }
+
     private void Instance_InputDeviceChanged(TeamUtility.IO.InputDevice obj) {
         if (obj == TeamUtility.IO.InputDevice.Joystick) {
             img_HelpAddBehaviour.sprite = SpriteDatabase.InputXBOXX;
