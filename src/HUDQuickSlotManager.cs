@@ -93,6 +93,14 @@ public class HUDQuickSlotManager : MonoBehaviour {
 		}
 	}
 
+	private void OnDestroy()
+	{
+		if (InputAdapter.Instance != null)
+		{
+			InputAdapter.Instance.InputDeviceChanged -= Instance_InputDeviceChanged;
+		}
+	}
+
 	public void MyUpdate()
 	{
 		if (InputAdapter.inputDevice == TeamUtility.IO.InputDevice.KeyboardAndMouse)
@@ -213,7 +221,7 @@ public class HUDQuickSlotManager : MonoBehaviour {
 				}
 			}
 			
-			if (valueQS2 < -GUIManager.MovingSensitivity)
+			if (!xboxAlreadyButtonX && valueQS2 < -GUIManager.MovingSensitivity)
 			{
 				hudQuickSlot_Usable1.WantInteractWithSlotA();
 				Character.Instance.quickSlot_Usable1.Use();
@@ -221,7 +229,7 @@ public class HUDQuickSlotManager : MonoBehaviour {
 				return;
 			}
 			
-			if (valueQS2 > GUIManager.MovingSensitivity)
+			if (!xboxAlreadyButtonX && valueQS2 > GUIManager.MovingSensitivity)
 			{
 				hudQuickSlot_Usable2.WantInteractWithSlotA();
 				Character.Instance.quickSlot_Usable2.Use();
