@@ -7,6 +7,7 @@ public class HUDRubBinHideManager : MonoBehaviour
 
 	private Quaternion startCamRotation;
 
+	[SerializeField]
 	private Camera camRubBin;
 
 	[SerializeField]
