@@ -45,6 +45,7 @@ public class HUDStatus : MonoBehaviour {
     public bool isShowed = false;
 
     public void Show() {
+        StopAllCoroutines();
         iconImg.color = new Color(1, 1, 1, 0);
         isShowed = true;
         gameObject.SetActive(true);
