@@ -318,11 +318,6 @@ public class Hideout : MonoBehaviour
    /// <param name="interiorModel"></param>
    public bool RemoveItem(HideoutInteriorModel interiorModel, bool isLocalPlayer, bool mainThread)
    {
-      builtInteriors.Remove(interiorModel.codeId);
-      if (SteamP2PManager.isServer)
-      {
-         nextCodeIds.Add(interiorModel.codeId);
-      }
       if (mainThread)
       {
          InternalRemoveItem(interiorModel, isLocalPlayer);
@@ -347,6 +342,14 @@ public class Hideout : MonoBehaviour
    /// <param name="isLocalPlayer"></param>
    private void InternalRemoveItem(HideoutInteriorModel interiorModel, bool isLocalPlayer)
    {
+      if (!builtInteriors.Remove(interiorModel.codeId))
+      {
+         return;
+      }
+      if (SteamP2PManager.isServer)
+      {
+         nextCodeIds.Add(interiorModel.codeId);
+      }
       HideoutInterior it = interiorModel.myInterior;
       switch (interiorModel.myUseType)
       {
@@ -731,7 +734,7 @@ public class Hideout : MonoBehaviour
                      break;
                   default:
                      HideoutInteriorModel temp;
-                     if (GetInteriorModel((uint)parentCodeId, out temp))
+                     if (GetInteriorModel(actParentCodeId, out temp))
                      {
                         bModel.transform.SetParent(temp.transform);
                      }
