@@ -27,8 +27,11 @@ public class InsideDataSetter : BaseDataSetter
     {
         int firI = name.LastIndexOf('(');
         int laI = name.LastIndexOf(')');
+        if (firI < 0 || laI <= firI)
+            return 0;
         string retS = name.Substring(firI + 1, laI - firI - 1);
-        return int.Parse(retS);
+        int idx;
+        return int.TryParse(retS, out idx) ? idx : 0;
     }
     public override int FindNewSetterIndex()
     {
