@@ -171,8 +171,8 @@ public class InteractoGlobalManager : MonoBehaviour
     }
 
     /// <summary>
-    /// A canvas is lent when a sphere comes into view at band 0 or 1, and returned when it leaves
-    /// view. The area is entered at band 0 or 1 but left only at band 2, so band 1 keeps whichever
+    /// A canvas is lent while a sphere in view is at band 0 or 1 and holds none, and returned when it
+    /// leaves view. The area is entered at band 0 or 1 but left only at band 2, so band 1 keeps whichever
     /// state is current.
     /// </summary>
     private void StateChangedMethod(CullingGroupEvent evt)
@@ -181,9 +181,9 @@ public class InteractoGlobalManager : MonoBehaviour
         {
             RemoveIInteracto(evt.index);
         }
-        else if (evt.hasBecomeVisible)
+        else if (evt.isVisible)
         {
-            if (evt.currentDistance <= 1)
+            if (evt.currentDistance <= 1 && Instance.allInteractos[evt.index].indexCanvas == -1)
             {
                 AddInteracto(evt.index);
             }
@@ -213,7 +213,7 @@ public class InteractoGlobalManager : MonoBehaviour
         if (GUIManager.isGUIActive || GUIManager.isGUIDecorateActive || GUIMenuManager.isActive || HUDInteractiveIcon.Instance.type == HUDInteractiveIcon.IconType.NPC || Steamworks.SteamP2PManager.activeManager.LocalPlayer.IsImmortal())
         {
             // jsme v menu
-            SetInteracto(-1, interFromHO);
+            SetInteracto(interFromHO != null ? -2 : -1, interFromHO);
 
             if (Character.myHideout != null)
             {

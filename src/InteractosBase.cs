@@ -51,7 +51,7 @@ public abstract class BaseInteracto
     /// -1 means no canvas is held. Otherwise it is the index into allCanvases that goes back to
     /// freeCanvases on release.
     /// </summary>
-    internal int indexCanvas;
+    internal int indexCanvas = -1;
     [System.NonSerialized]
     public InteractoCanvas myCanvas;
     /// <summary>

@@ -7,6 +7,7 @@ namespace UnityEngine
     public struct CullingGroupEvent
     {
         public int index { get; internal set; }
+        public bool isVisible { get; internal set; }
         public bool hasBecomeVisible { get; internal set; }
         public bool hasBecomeInvisible { get; internal set; }
         public int currentDistance { get; internal set; }
@@ -74,7 +75,7 @@ namespace UnityEngine
                 bool nowVisible = cameraOn && Seen(spheres[i], cam);
                 int band = BandOf(spheres[i], reference);
                 if (nowVisible == visible[i] && band == bands[i]) continue;
-                var e = new CullingGroupEvent { index = i, currentDistance = band, hasBecomeVisible = nowVisible && !visible[i], hasBecomeInvisible = !nowVisible && visible[i] };
+                var e = new CullingGroupEvent { index = i, currentDistance = band, isVisible = nowVisible, hasBecomeVisible = nowVisible && !visible[i], hasBecomeInvisible = !nowVisible && visible[i] };
                 visible[i] = nowVisible;
                 bands[i] = band;
                 if (onStateChanged != null) onStateChanged(e);
