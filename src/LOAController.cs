@@ -50,9 +50,15 @@ public class LOAController : MonoBehaviour
 			return;
 		}
 		else if (newLOALevel < LOALevel)
-			decreaseLOA(newLOALevel);
+		{
+			for (int level = LOALevel - 1; level >= newLOALevel; --level)
+				decreaseLOA(level);
+		}
 		else if (newLOALevel > LOALevel)
-			increaseLOA(newLOALevel);
+		{
+			for (int level = LOALevel + 1; level <= newLOALevel; ++level)
+				increaseLOA(level);
+		}
 		LOALevel = newLOALevel;
 		return;
 	}
@@ -181,6 +187,9 @@ public class LOAController : MonoBehaviour
 			}
 		}
 		LOALevel = newLOALevel;
+		// Outside every range: the whole NPC is removed.
+		if (LOALevel == -1)
+			Destroy(gameObject);
 
 		switch (LOALevel)
 		{
