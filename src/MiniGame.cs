@@ -345,10 +345,10 @@ public class MiniGameFieldGenerator : MonoBehaviour
 			greenGaps.Add(greenMask[j]);
 		}
 		int greenStart = UnityEngine.Random.Range(0, 41 - greenLength);
-		// Rerolls only while blueStart lies strictly inside the good run.
+		// Rerolls while the good run overlaps the excellent run.
 		while(true)
 		{
-			if(blueStart > greenStart && blueStart < greenStart + greenLength)
+			if(blueStart < greenStart + greenLength && greenStart < blueStart + countBlue)
 			{
 				greenStart = UnityEngine.Random.Range(0, 41 - greenLength);
 			}
