@@ -108,6 +108,7 @@ public class MouseController : MonoBehaviour
         else
         {
             DestroyImmediate( this );
+            return;
         }
 
         SetTexture(TypeCursor.Normal);
