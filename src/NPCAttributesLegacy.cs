@@ -41,11 +41,12 @@ public class NPCAttributesLegacy : MonoBehaviour
         placeOfInterest = POIManagerLegacy.getExitPlace(archetype);
         Destination = placeOfInterest.targetPosition();
 
-        // Start does not return until getExitPlace yields a target more than 10 units from the
-        // NPC; exactly 10 is rejected. This relies on the spawn position being set before Start,
+        // Start retries getExitPlace, up to a bounded number of attempts, for a target more than 10 units
+        // from the NPC; exactly 10 is rejected. This relies on the spawn position being set before Start,
         // which GenerateUMA does.
         int mindist = 10;
-        while (Vector3.Distance(Destination, transform.position) <= mindist)
+        int attempts = 0;
+        while (Vector3.Distance(Destination, transform.position) <= mindist && attempts++ < 100)
         {
             placeOfInterest = POIManagerLegacy.getExitPlace(archetype);
             Destination = placeOfInterest.targetPosition();
