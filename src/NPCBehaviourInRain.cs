@@ -484,8 +484,8 @@ public class NPCBehaviourInRain : MonoBehaviour
 
 
     /// <summary>
-    /// Runs toward playerLastPosition, which CallHelp sets to the caller's position. Always returns
-    /// false, so Update never resets the mode from distance while in mode 7.
+    /// Runs toward playerLastPosition, which CallHelp sets to the caller's position. Returns false
+    /// while still moving, so Update keeps mode 7; once stopped it returns to Basic.
     /// </summary>
     bool InvestigateSound()
     {
@@ -495,9 +495,11 @@ public class NPCBehaviourInRain : MonoBehaviour
             attributes.agent.acceleration = attributes.agent.speed * 2.2f;
             attributes.agent.angularSpeed = 280;
             attributes.agent.SetDestination(playerLastPosition);
+            return false;
         }
 
-        return false;
+        mode = 1;
+        return true;
     }
 
 
