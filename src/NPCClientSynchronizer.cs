@@ -90,7 +90,12 @@ public class NPCClientSynchronizer
     {
         // Resize npc count
         if (npcs.Length < npcCount * playerCount)
+        {
+            int oldLength = npcs.Length;
             Array.Resize(ref npcs, npcCount * playerCount);
+            for (int i = oldLength; i < npcs.Length; i++)
+                npcs[i] = new NPCNetworkIdentity();
+        }
     }
 
     public void OnUpdate()
@@ -184,9 +189,9 @@ public class NPCClientSynchronizer
             if (slot >= npcs.Length)
                 continue;
 
-            // Stops the whole spawn loop, so later spawns in this message are not applied either.
+            // Skips only this slot; later spawns in this message are still applied.
             if (npcs[slot].changedDuringPacketID > msg.packetID)
-                break; // Packet outdated
+                continue; // Packet outdated
 
             ref NPCNetworkIdentity npc = ref npcs[slot];
             activeNPCCount++;
@@ -253,7 +258,13 @@ public class NPCClientSynchronizer
                 }
                 else
                 {
-                    // Assumes the base packet's data was found.
+                    // Deltas need the base packet's data; without it the walk stops as on a desync.
+                    if (prevFrameData == null)
+                    {
+                        if (LogFilter.logError)
+                            Debug.LogError("ProcessSnapshotMessage failed - desynchronization of NPCs");
+                        break;
+                    }
                     ProcessDelta(ref currentIndex, prevFrameData.positions[prevFrameDataIndex], prevFrameData.rotationsY[prevFrameDataIndex], msg.npc[i].position, msg.npc[i].rotY);
                     prevFrameDataIndex++;
                 }
@@ -411,12 +422,13 @@ public class NPCClientSynchronizer
         // Add callback
         if (npc.node != null)
         {
+            LinkedListNode<BehaviorClient> node = npc.node;
             // Destruction is queued rather than done here; the lock serializes access to the
             // queue.
             lock (SteamP2PClient.instance.SyncOperationsQueue)
             {
                 SteamP2PClient.instance.SyncOperationsQueue.Enqueue(
-                    () => AIManagerClient.instance.Destroy(npc.node));
+                    () => AIManagerClient.instance.Destroy(node));
             }
         }
 
