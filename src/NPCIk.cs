@@ -15,6 +15,7 @@ public class NPCIk : MonoBehaviour
     // Start is called before the first frame update
     void Start()
     {
+        anim = GetComponent<Animator>();
         
     }
 
