@@ -172,7 +172,7 @@ public class NPCModel : MonoBehaviour {
                 skinMeshRenderer.quality = SkinQuality.Bone2;
                 break;
             case LOD.LOD2:
-                skinMeshRenderer.sharedMesh = MeshLOD0;
+                skinMeshRenderer.sharedMesh = MeshLOD2;
                 skinMeshRenderer.quality = SkinQuality.Bone1;
                 break;
             case LOD.Culled:
