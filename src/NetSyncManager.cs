@@ -61,6 +61,7 @@ public class NetSyncManager : MonoBehaviour
 
     private void MainSceneLoaded(Scene arg0, LoadSceneMode arg1)
     {
+        SceneManager.sceneLoaded -= MainSceneLoaded;
         StartCoroutine(AwakeGameManagers());
     }
 
