@@ -75,7 +75,7 @@ public class NetSyncManagerArea : MonoBehaviour
             if (dirtyInteractosArea.Count > MAX_AREA_COUNT)
             {
                 hasToRemove = true;
-                throw new System.IndexOutOfRangeException("NetSyncManagerArea has reached maximum capacity: " + dirtyInteractosArea.Count + " > " + MAX_AREA_COUNT);
+                Debug.LogWarning("NetSyncManagerArea has reached maximum capacity: " + dirtyInteractosArea.Count + " > " + MAX_AREA_COUNT);
             }
             bw.WriteBits(BITCOUNT_FORCOUNT, (uint)Mathf.Min(dirtyInteractosArea.Count, MAX_AREA_COUNT));
             foreach (var item in dirtyInteractosArea)
