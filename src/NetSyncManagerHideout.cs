@@ -1327,12 +1327,13 @@ public class NetSyncManagerHideout : MonoBehaviour
     private void OnClient_Stash_ReturnItem(BitReader br)
     {
         BaseItem item = BaseItem.DeserializeItem(ref br);
+        bool stashIsFull = br.ReadBool();
         lock (SteamP2PManager.activeManager.SyncOperationsQueue)
         {
             SteamP2PManager.activeManager.SyncOperationsQueue.Enqueue(delegate
             {
                 Character.AddItemToInventory(item);
-                if (br.ReadBool())
+                if (stashIsFull)
                 {
                     BigNotificationManager.ShowText("BigNotif_HO_StashIsFull", StringsManager.Get("BigNotif_HO_StashIsFull"));
                 }
