@@ -156,19 +156,19 @@ public class POIManagerLegacy : MonoBehaviour {
 
         // An archetype not named in this chain takes the homeless pool.
         if (archetype == NPCAttributesLegacy.Archetype.worker)
-            return POIManagerLegacy.startWorker[Random.Range(0, POIManagerLegacy.startWorker.Count-1)];
+            return POIManagerLegacy.startWorker[Random.Range(0, POIManagerLegacy.startWorker.Count)];
         else if (archetype == NPCAttributesLegacy.Archetype.student)
-            return POIManagerLegacy.startStudent[Random.Range(0, POIManagerLegacy.startStudent.Count-1)];
+            return POIManagerLegacy.startStudent[Random.Range(0, POIManagerLegacy.startStudent.Count)];
         else if (archetype == NPCAttributesLegacy.Archetype.businessman)
-            return POIManagerLegacy.startBusinessman[Random.Range(0, POIManagerLegacy.startBusinessman.Count-1)];
+            return POIManagerLegacy.startBusinessman[Random.Range(0, POIManagerLegacy.startBusinessman.Count)];
         else if (archetype == NPCAttributesLegacy.Archetype.policeman)
-            return POIManagerLegacy.startPoliceman[Random.Range(0, POIManagerLegacy.startPoliceman.Count-1)];
+            return POIManagerLegacy.startPoliceman[Random.Range(0, POIManagerLegacy.startPoliceman.Count)];
         else if (archetype == NPCAttributesLegacy.Archetype.senior)
-            return POIManagerLegacy.startSenior[Random.Range(0, POIManagerLegacy.startSenior.Count-1)];
+            return POIManagerLegacy.startSenior[Random.Range(0, POIManagerLegacy.startSenior.Count)];
         else if (archetype == NPCAttributesLegacy.Archetype.guardian)
-            return POIManagerLegacy.startGuardian[Random.Range(0, POIManagerLegacy.startGuardian.Count-1)];
+            return POIManagerLegacy.startGuardian[Random.Range(0, POIManagerLegacy.startGuardian.Count)];
         else
-            return POIManagerLegacy.startHomeless[Random.Range(0, POIManagerLegacy.startHomeless.Count-1)];
+            return POIManagerLegacy.startHomeless[Random.Range(0, POIManagerLegacy.startHomeless.Count)];
     }
 
     /// <summary>
@@ -178,19 +178,19 @@ public class POIManagerLegacy : MonoBehaviour {
     public static PlaceOfInterestLegacy getExitPlace(NPCAttributesLegacy.Archetype archetype) {
 
         if (archetype == NPCAttributesLegacy.Archetype.worker)
-            return POIManagerLegacy.exitWorker[Random.Range(0, POIManagerLegacy.exitWorker.Count-1)];
+            return POIManagerLegacy.exitWorker[Random.Range(0, POIManagerLegacy.exitWorker.Count)];
         else if (archetype == NPCAttributesLegacy.Archetype.student)
-            return POIManagerLegacy.exitStudent[Random.Range(0, POIManagerLegacy.exitStudent.Count - 1)];
+            return POIManagerLegacy.exitStudent[Random.Range(0, POIManagerLegacy.exitStudent.Count)];
         else if (archetype == NPCAttributesLegacy.Archetype.businessman)
-            return POIManagerLegacy.exitBusinessman[Random.Range(0, POIManagerLegacy.exitBusinessman.Count-1)];
+            return POIManagerLegacy.exitBusinessman[Random.Range(0, POIManagerLegacy.exitBusinessman.Count)];
         else if (archetype == NPCAttributesLegacy.Archetype.policeman)
-            return POIManagerLegacy.exitPoliceman[Random.Range(0, POIManagerLegacy.exitPoliceman.Count - 1)];
+            return POIManagerLegacy.exitPoliceman[Random.Range(0, POIManagerLegacy.exitPoliceman.Count)];
         else if (archetype == NPCAttributesLegacy.Archetype.senior)
-            return POIManagerLegacy.exitSenior[Random.Range(0, POIManagerLegacy.exitSenior.Count-1)];
+            return POIManagerLegacy.exitSenior[Random.Range(0, POIManagerLegacy.exitSenior.Count)];
         else if (archetype == NPCAttributesLegacy.Archetype.guardian)
-            return POIManagerLegacy.exitGuardian[Random.Range(0, POIManagerLegacy.exitGuardian.Count - 1)];
+            return POIManagerLegacy.exitGuardian[Random.Range(0, POIManagerLegacy.exitGuardian.Count)];
         else
-            return POIManagerLegacy.exitHomeless[Random.Range(0, POIManagerLegacy.exitHomeless.Count-1)];
+            return POIManagerLegacy.exitHomeless[Random.Range(0, POIManagerLegacy.exitHomeless.Count)];
     }
 
 }
