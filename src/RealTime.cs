@@ -12,7 +12,7 @@ public class RealTime : MonoBehaviour
     public static int actualDesSeconds;		// Cas v sekundach o jedno desetinne misto presnejsi
 
     private const int FASTERSPEED = 10;		// Nasobitel pri rychlejsi hry
-	public static bool running;
+	public static bool running = true;
 
     // Use this for initialization
     void Start()
@@ -25,6 +25,10 @@ public class RealTime : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
+        if (!running)
+        {
+            return;
+        }
 
         // speed scales only the newly added delta; time already counted is not rescaled.
         realSeconds += Time.deltaTime * speed;
