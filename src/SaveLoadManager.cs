@@ -114,9 +114,9 @@ public static class SaveLoadManager
         characterPath = charactersPath + encodedId;
 
         //Load or create
-        if (File.Exists(characterPath) && ValidFile(characterPath))
+        if (File.Exists(characterPath))
         {
-            bool success = InternalCharacterLoad(characterPath, false);
+            bool success = ValidFile(characterPath) && InternalCharacterLoad(characterPath, false);
             //Corrupted save? we try to find another save
             if (!success || Character.Recipes.Count == 0)
             {
@@ -272,7 +272,7 @@ public static class SaveLoadManager
             hFile.Close();
 
             //convert save to new format
-            if (loadedVersion == null || (loadedVersion != null && loadedVersion < 0.12f))
+            if (loadedVersion != null && loadedVersion < 0.12f)
             {
                 Debug.Log("Save is stored in legacy version - recreating save");
                 id = SteamGameManager.Instance.UserId;
