@@ -558,7 +558,7 @@ public class SlotInventory : Slot
 
     public void QuickSlot_SetVisibility(bool _visible)
     {
-        this.quickSlotImg.gameObject.SetActive(false);
+        this.quickSlotImg.gameObject.SetActive(_visible);
     }
 
     /// <summary>
