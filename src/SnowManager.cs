@@ -72,7 +72,7 @@ public class SnowManager : MonoBehaviour
 		UpdateSnowSettings();
 
 		//Remove snow
-		if (uniStormSystemScript.temperature > 32)
+		if ((uniStormSystemScript.temperatureType == 2 && uniStormSystemScript.temperature > 0) || (uniStormSystemScript.temperatureType != 2 && uniStormSystemScript.temperature > 32))
 		{
 			// At 0.005 per second, full snow takes 200 seconds to melt away.
 			_SnowAmount -= Time.deltaTime * 0.005f;
