@@ -9,16 +9,20 @@ public class SpawnItemTableNPC : SpawnItemTableWithChances {
 
     /// <summary>
     /// Picks count items that differ in id or stock count, weighted, with UnityEngine.Random, and
-    /// obj is unused. Returns null when the buckets hold fewer than count entries in total.
+    /// obj is unused. Returns null when the weighted buckets hold fewer than count distinct entries.
     /// </summary>
     public override List<BaseItem> GetItems(uint count, object obj) {
 
         List<BaseItem> items = new List<BaseItem>();
 
-        int sum = 0;
-        for (int i = 0; i < this.items.Count; i++) {
-            sum += this.items[i].Count;
+        HashSet<string> distinctItems = new HashSet<string>();
+        for (int i = 0; i < this.items.Count && i < cumulativeProbabilities.Count; i++) {
+            if (cumulativeProbabilities[i] <= (i > 0 ? cumulativeProbabilities[i - 1] : 0)) continue;
+            for (int k = 0; k < this.items[i].Count; k++) {
+                distinctItems.Add(this.items[i][k].id + "|" + this.items[i][k].actualStockCount);
+            }
         }
+        int sum = distinctItems.Count;
         if (sum < count) {
             Debug.LogError("ERROR chces z tabulky " + this.title + " vybrat " + count + " itemu.. nejde to protoze tato tabulka obsahuje " + sum + " itemu.");
             return null;
