@@ -108,7 +108,7 @@ public class SubwayWagoon : MonoBehaviour
 
     public void moveToStation()
     {
-        this.transform.localPosition = defaultPosition;
+        this.transform.position = defaultPosition;
         isInMove = true;
         myMove = TypeMove.BeforeStation;
         maxSpeed = baseMaxSpeed;
