@@ -67,15 +67,14 @@ public class SubwayWagoonDoor : MonoBehaviour
     public void Open()
     {
         myMove = TypeMove.inOpenning;
-        // The closed position is taken from wherever the door sits now; the open target is always
+        // The closed position stays as recorded in Start; the open target is always
         // moveDistance from there.
-        defaultPositionX = this.transform.localPosition.x;
-        openedPositionX = this.transform.localPosition.x + moveDistance;
+        openedPositionX = defaultPositionX + moveDistance;
     }
 
     public void Close()
     {
-        // Returns to the defaultPositionX recorded by the last Open.
+        // Returns to the defaultPositionX recorded in Start.
         myMove = TypeMove.inClosing;
     }
 }
