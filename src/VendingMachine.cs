@@ -155,7 +155,7 @@ public class VendingMachine : BaseInteracto, IInteractoFromSetter
         }
         else
         {
-            if (isGenerated && timeOfGenerating + GenerateTimeoutRS < Time.time)
+            if (isGenerated && (timeOfGenerating + GenerateTimeoutRS < Time.time || timeOfGenerating > Time.time))
             {
                 isGenerated = false;
                 return true;
