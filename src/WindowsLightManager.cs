@@ -59,6 +59,8 @@ public class WindowsLightManager : MonoBehaviour
         if (actualTime != GameTime.getSecondsOfDay())
         {
             int timeChange = GameTime.getSecondsOfDay() - actualTime;
+            if (timeChange < -60 * 60)
+                timeChange += GameTime.DAY_IN_HOURS * 60 * 60;
 
             if (RenderSettings.ambientIntensity < defaultIntensityForTurningOn)
             {
@@ -120,10 +122,13 @@ public class WindowsLightManager : MonoBehaviour
         actualTimeToTurnLights = timeToTurnLightsOnSeconds;
         nextOnTime = actualTimeToTurnLights;
         listOffWindows.Clear();
-        windows.Sort(delegate (SpecificWindow a, SpecificWindow b)
+        for (int k = windows.Count - 1; k > 0; k--)
         {
-            return 1 - 2 * UnityEngine.Random.Range(0, 1);
-        });
+            int j = UnityEngine.Random.Range(0, k + 1);
+            SpecificWindow tmp = windows[k];
+            windows[k] = windows[j];
+            windows[j] = tmp;
+        }
         for (int i = 0; i < windows.Count * howMuchTurnOnInPercent; i++)//listOffWindows = okna co jeste nemaj svetlo
         {
             listOffWindows.Add(windows[i]);
@@ -135,10 +140,13 @@ public class WindowsLightManager : MonoBehaviour
         nightPhase = NightPhase.TurningOff;
         actualTimeToTurnLights = timeToTurnLightsOffSeconds;
         nextOnTime = actualTimeToTurnLights;
-        listOnWindows.Sort(delegate (SpecificWindow a, SpecificWindow b)
+        for (int k = listOnWindows.Count - 1; k > 0; k--)
         {
-            return 1 - 2 * UnityEngine.Random.Range(0, 1);
-        });
+            int j = UnityEngine.Random.Range(0, k + 1);
+            SpecificWindow tmp = listOnWindows[k];
+            listOnWindows[k] = listOnWindows[j];
+            listOnWindows[j] = tmp;
+        }
         timeForOneWindow = timeToTurnLightsOffSeconds / listOnWindows.Count; // vysledek je v sekundach
     }
     private void GenerateNextOn(int zbytek)
