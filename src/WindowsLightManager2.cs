@@ -61,6 +61,8 @@ public class WindowsLightManager2 : MonoBehaviour
         if ( actualTime != GameTime.getSecondsOfDay() )
         {
             int _diff = GameTime.getSecondsOfDay() - actualTime;
+            if ( _diff < -60 * 60 )
+                _diff += GameTime.DAY_IN_HOURS * 60 * 60;
 
             if ( RenderSettings.ambientIntensity < defaultIntensityForTurningOn )
             {
@@ -149,7 +151,7 @@ public class WindowsLightManager2 : MonoBehaviour
 
         listOffWindows.Clear();
         
-        windows.Sort(delegate (SpecificWindow a, SpecificWindow b) { return 1-2*(Random.Range(0, 1)); });
+        for ( int j = windows.Count - 1; j > 0; j-- ) { int k = Random.Range(0, j + 1); SpecificWindow t = windows[j]; windows[j] = windows[k]; windows[k] = t; }
 
         for ( int i = 0; i < windows.Count * howMuchTurnOnInPercent; i++ )
         {
