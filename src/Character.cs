@@ -908,6 +908,7 @@ public class Character : MonoBehaviour {
     for (int i = 0; i < countBuff; i++) {
       CharacterBuff buff = GetBuff((CharacterBuff.BuffType)bf.Deserialize(stream));
       buff.effects.Clear();
+      buff.actSingletonSources.Clear();
       buff.sumaPercent = 0;
       int countEffects = (int)bf.Deserialize(stream);
       for (int xx = 0; xx < countEffects; xx++) {
@@ -923,6 +924,8 @@ public class Character : MonoBehaviour {
         } else {
           buff.effects.Add(ef);
           buff.sumaPercent += ef.finalPercent;
+          if (ef.isSingleton)
+            buff.actSingletonSources.Add(ef.mySourceType);
         }
       }
 
