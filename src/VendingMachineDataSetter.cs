@@ -12,6 +12,8 @@ public class VendingMachineDataSetter : BaseDataSetter
     {
         int firI = name.LastIndexOf('(');
         int laI = name.LastIndexOf(')');
+        if (firI < 0 || laI <= firI)
+            return 0;
         string retS = name.Substring(firI + 1, laI - firI - 1);
         return int.Parse(retS);
     }
