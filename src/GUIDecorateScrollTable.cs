@@ -188,6 +188,11 @@ public class GUIDecorateScrollTable : GUISheetBaseAreaWithItems, IPointerExitHan
         isInMove = false;
     }
 
+    private void OnDisable()
+    {
+        isInMove = false;
+    }
+
     /// <summary>
     /// sign is the index step: ±1 for horizontal, ±constraintCount for vertical. Any other nonzero
     /// value goes down the RIGHT branch. With constraintCount 1, +1 and -1 are taken as down and

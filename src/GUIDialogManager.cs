@@ -185,6 +185,11 @@ public class GUIDialogManager : BaseGUIManager
         isInMove = false;
     }
 
+    private void OnDisable()
+    {
+        isInMove = false;
+    }
+
     public void CreateStockable(string text, BaseItem item, IDialogForStockable stockableDial, bool _wantShowMoney, float priceModificator)
     {
         Init();

@@ -263,4 +263,9 @@ public abstract class GUISheetBaseScrollList : IGUISheetSelectableArea
 		this.isInMove = false;
 		yield break;
 	}
+
+	private void OnDisable()
+	{
+		this.isInMove = false;
+	}
 }

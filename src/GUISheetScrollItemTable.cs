@@ -220,6 +220,10 @@ public abstract class GUISheetScrollItemTable : GUISheetBaseAreaWithItems, IPoin
 		yield return new WaitForSeconds (waitTime);
 		isInMove = false;
 	}
+
+	private void OnDisable () {
+		isInMove = false;
+	}
 	
 	/// <summary>
 	/// An empty list clears the selection, hides the scrollbar and item detail, and still reports
