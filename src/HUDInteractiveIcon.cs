@@ -125,6 +125,12 @@ public class HUDInteractiveIcon : MonoBehaviour {
 
         TeamUtility.IO.InputAdapter.Instance.InputDeviceChanged += ChangedInput;
     }
+
+    private void OnDestroy() {
+        if (TeamUtility.IO.InputAdapter.Instance != null) {
+            TeamUtility.IO.InputAdapter.Instance.InputDeviceChanged -= ChangedInput;
+        }
+    }
 	
 	void Update () {
 	
