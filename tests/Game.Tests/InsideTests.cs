@@ -34,6 +34,16 @@ public class InsideTests : SceneTest
         Assert.Equal(new[] { -2, -1 }, NetSyncManagerLocker.myInside.insiders.Select(i => i.myActiveConversation.lastShopSeed));
     }
 
+    // Back first, then left: the shop comes into view from beyond the show distance and stays in view as the player walks up
+    // to it; it still gets its canvas when near, so Interact opens it.
+    [Fact]
+    public void TheShopSeenFromAfarOpensWhenWalkedUpTo()
+    {
+        Do("axis Vertical -1", "wait 110", "axis Vertical 0", "axis Horizontal -1", "wait 260", "axis Horizontal 0", "wait 10", "press Interact", "wait 10");
+        Assert.True(GUIManager.isGUIInsideActive);
+        Assert.Equal(10u, NetSyncManagerLocker.myInside.lockerID);
+    }
+
     // CV6, W4: the shopkeeper's reaction puts his key into the coffer 11, which opens on the forced item: A takes it;
     // the key opens the closed shop 12, which lists nobody and offers stealing its goods (the closet view).
     [Fact]

@@ -1,4 +1,7 @@
+using System.IO;
 using System.Linq;
+using Steamworks;
+using UnityEngine;
 using Xunit;
 
 // H6: the world's save keeps the bins and fireplaces (the vending machine: PlacesTests); quitting to the menu and resuming
@@ -30,5 +33,33 @@ public class WorldSaveTests : SceneTest
         Assert.True(bin.isGenerated);
         Assert.Equal(hidden, bin.hideMap);
         Assert.Equal(items, bin.ItemsPosition.Select(i => i?.id).ToArray());
+    }
+
+    // A world file left empty (a save cut off): the Host screen's list of worlds leaves it as it is.
+    [Fact]
+    public void ListingLeavesAnUnreadableWorldFileAlone()
+    {
+        Do("key Escape", "click QuitToMenu", "wait 3");
+        string world = Directory.GetFiles(SaveLoadManager.worldsPath, "*.save", SearchOption.AllDirectories).Single();
+        File.WriteAllText(world, "");
+        Do("click ButtonStartGame", "click ButtonHost", "wait 5");
+        Assert.Equal(0, new FileInfo(world).Length);
+    }
+
+    // The autosave (every 600 s) writes a backup `_b#0` of the character; a main save that no longer matches its .md5 is
+    // passed over on resuming, and the character comes back from the backup (where the player stood), not fresh at the spawn.
+    [Fact]
+    public void ResumingADamagedCharacterSaveLoadsTheBackup()
+    {
+        Do("axis Vertical 1", "wait 60", "axis Vertical 0", "wait 10");
+        Time.frameLength = 1f / 3f; // 600 s in 1800 frames
+        try { Do("wait 1850"); } finally { Time.frameLength = 1f / 30f; }
+        Vector3 at = SteamP2PManager.activeManager.LocalPlayer.transform.position;
+        string chars = SaveLoadManager.charactersPath;
+        Assert.True(System.Threading.SpinWait.SpinUntil(() => Directory.GetFiles(chars, "*_b#0.md5").Any(), 5000));
+        Do("key Escape", "click QuitToMenu", "wait 3");
+        File.AppendAllText(Directory.GetFiles(chars).Single(f => !Path.GetFileName(f).Contains('.') && !f.Contains("_b#")), "x");
+        Do("click ButtonStartGame", "click ButtonHost", "wait 5", "click Creategame", "wait 30");
+        Assert.InRange(Vector3.Distance(at, SteamP2PManager.activeManager.LocalPlayer.transform.position), 0f, 0.1f);
     }
 }
