@@ -67,7 +67,7 @@ public class ConversationDealTests : SceneTest
 
     static string[] Notes() { return Object.FindObjectsOfType<GUINotification>().Where(n => n.gameObject.activeSelf).Select(n => n.txtMain.text + " " + n.txtValue.text).ToArray(); }
 
-    // CV3: a good begging gives the tree's cash (its notification) and the listener's experience.
+    // A good begging gives the tree's cash (its notification) and the listener's experience.
     [Fact]
     public void BeggingStoppedOnAGoodBarGivesCashAndExperience()
     {
@@ -82,7 +82,7 @@ public class ConversationDealTests : SceneTest
         Assert.Equal(exp + GameConfiguration.goldenConfig.skill.reward_Begging.expForGood, Character.GetSkill(Skill.Type.Begging).actualExp);
     }
 
-    // CV4: a caught theft takes nothing and costs reputation, with its notification (the tree's anger counts with hobos only).
+    // A caught theft takes nothing and costs reputation, with its notification (the tree's anger counts with hobos only).
     [Fact]
     public void StealingStoppedOnABadBarCostsReputation()
     {
@@ -99,7 +99,7 @@ public class ConversationDealTests : SceneTest
         Assert.Contains(Notes(), n => n.StartsWith(StringsManager.Get("GUINotification_Reputation")));
     }
 
-    // CV5: a good deal sells the chosen item for its price (the option's profit 10 over 10) and pays it with a notification.
+    // A good deal sells the chosen item for its price (the option's profit 10 over 10) and pays it with a notification.
     [Fact]
     public void HandlingStoppedOnAGoodBarSellsTheItem()
     {
@@ -117,7 +117,7 @@ public class ConversationDealTests : SceneTest
         Assert.Contains(Notes(), n => n.StartsWith(StringsManager.Get("GUINotification_Item_spent")));
     }
 
-    // CV9 (and CV5's trading game): the result is the bar the pointer stops on: a bad bar ends the talk
+    // The bar minigame (the trading game's too): the result is the bar the pointer stops on: a bad bar ends the talk
     // game badly, a good one the haggling well (its cash and trading experience); the field has all four
     // kinds (neutral ones too, as the conversations ask).
     [Fact]

@@ -65,7 +65,7 @@ public class ConversationTests : SceneTest
         Assert.Equal("10#", GUIManager.GUIConversation.BTValueTxt.text);
     }
 
-    // L2: in Czech the window shows the tree's texts from _translated_/cs, the games' options and texts too.
+    // In Czech the window shows the tree's texts from _translated_/cs, the games' options and texts too.
     [Fact]
     public void InCzechTheWindowShowsTheCzechTexts()
     {
@@ -77,7 +77,7 @@ public class ConversationTests : SceneTest
         Assert.Equal("Přemluv ho.", GUIManager.GUIConversation.minigameManager.txtMinigameText.text);
     }
 
-    // C4 and R2: the advice gives street knowledge and a global bool, which opens the next option;
+    // The advice gives street knowledge and a global bool, which opens the next option;
     // that one teaches a recipe and gives an item and cash, each with its notification, and hides itself.
     [Fact]
     public void RewardsChangeTheCharacterAndOpenOrHideOptions()
@@ -102,7 +102,7 @@ public class ConversationTests : SceneTest
         Assert.Contains(StringsManager.Get("GUINotification_Cash"), notes);
     }
 
-    // CV2: the talk minigame's result shows its reaction over the root's options; Bye closes the window
+    // The talk minigame's result shows its reaction over the root's options; Bye closes the window
     // and gives the HUD back.
     [Fact]
     public void AGameResultShowsItsReactionAndByeClosesTheWindow()
@@ -140,7 +140,7 @@ public class ConversationTests : SceneTest
         Assert.False(GUIManager.isGUIConversationActive);
     }
 
-    // A4 and A5 on the server's own player: starting puts the NPC in the conversation with the player as
+    // On the server's own player: starting puts the NPC in the conversation with the player as
     // its target, the exit ends it with no patience left, and the next Interact is refused with a bubble
     // over its head.
     [Fact]

@@ -39,7 +39,7 @@ public class HideoutTests : SceneTest
             "wait 2", "click " + row, "wait 5", "press DecorateBuildItem", "wait 3", "press Cancel", "wait 3");
     }
 
-    // H1: the door's trigger makes the hideout the character's (first visit noted for the big notification) and the HUD's
+    // The door's trigger makes the hideout the character's (first visit noted for the big notification) and the HUD's
     // behaviour tree shows it, with the behaviour help line; walking out ends it and hides both.
     [Fact]
     public void EnteringAndLeavingTheHideout()
@@ -54,7 +54,7 @@ public class HideoutTests : SceneTest
         Assert.DoesNotContain("tmp_HelpAddBehaviour", Screen());
     }
 
-    // H2: a crafted bed is built (turned by DecorateRotate), relocated and removed back into the inventory.
+    // A crafted bed is built (turned by DecorateRotate), relocated and removed back into the inventory.
     [Fact]
     public void BuildRotateRelocateAndRemoveABed()
     {
@@ -72,7 +72,7 @@ public class HideoutTests : SceneTest
         Assert.Equal(beds + 1, Character.HasItem(241));
     }
 
-    // H3: X in the hideout opens the behaviours, none free while the loadout is below 18 (maxLoadout 150 over 7 + 1);
+    // X in the hideout opens the behaviours, none free while the loadout is below 18 (maxLoadout 150 over 7 + 1);
     // eighteen beds (1 each) give one: A on the first shows it, X asks, yes chooses it.
     [Fact]
     public void ABehaviourIsChosenWhenTheLoadoutGivesOne()
@@ -94,7 +94,7 @@ public class HideoutTests : SceneTest
         Assert.NotEqual(before, result());
     }
 
-    // H4: inspecting the built bed opens its upgrade, which spends the recipe's pin for stage 1 (loadout 1 to 3).
+    // Inspecting the built bed opens its upgrade, which spends the recipe's pin for stage 1 (loadout 1 to 3).
     [Fact]
     public void InspectAndUpgradeTheBed()
     {
@@ -109,7 +109,7 @@ public class HideoutTests : SceneTest
         Assert.Equal(3, Hideout.actualLoadout);
     }
 
-    // H4: of two beds, the first upgraded from the sheet (A on it in the inventory, A, yes) is built at stage 1 from the
+    // Of two beds, the first upgraded from the sheet (A on it in the inventory, A, yes) is built at stage 1 from the
     // decorate table's row of the upgraded bed; the other bed stays in the inventory at stage 0, the table's one row.
     [Fact]
     public void ABedUpgradedFromTheSheetIsBuiltUpgraded()
@@ -123,7 +123,7 @@ public class HideoutTests : SceneTest
         Assert.Equal(0, ((HideoutInterior)GUIManager.GUIDecorate.itemTable.allSlots.Single().item).actualStage);
     }
 
-    // H2: a bed built at the hideout's centre (the aim lowered all the way) is in focus: inspect opens its upgrade.
+    // A bed built at the hideout's centre (the aim lowered all the way) is in focus: inspect opens its upgrade.
     [Fact]
     public void ABedAtTheCentreIsPicked()
     {
@@ -135,7 +135,7 @@ public class HideoutTests : SceneTest
         Assert.True(GUIManager.GUIUpgradeInterior.gameObject.activeSelf);
     }
 
-    // H5: the sheet's Stash category: a click puts the inventory's first item into the stash, a click on it takes it back;
+    // The sheet's Stash category: a click puts the inventory's first item into the stash, a click on it takes it back;
     // put in again, a drag from the stash onto the inventory takes it back once.
     [Fact]
     public void StashAddAndTake()
@@ -151,7 +151,7 @@ public class HideoutTests : SceneTest
         Assert.Equal(1, Character.HasItem(300));
     }
 
-    // H6: quitting to the menu saves the world with the hideout; resuming restores the built bed and the stash, and the
+    // Quitting to the menu saves the world with the hideout; resuming restores the built bed and the stash, and the
     // world's later parts (fireplaces, lockers, vending machines) load too.
     [Fact]
     public void ResumingRestoresTheHideout()

@@ -17,7 +17,7 @@ public class InsideTests : SceneTest
         Do("axis Horizontal -1", "wait " + left, "axis Horizontal 0", "axis Vertical -1", "wait 110", "axis Vertical 0", "wait 10");
     }
 
-    // W4, CV7: the open shop lists its two insiders; A talks to the first through the inside's view (its own tree,
+    // The open shop lists its two insiders; A talks to the first through the inside's view (its own tree,
     // Conversations/Inside/Inside_Prodavac1); the shopkeeper keeps a fixed shop seed, the newsagent a random one.
     [Fact]
     public void TheShopListsItsInsidersAndOneTalks()
@@ -44,7 +44,7 @@ public class InsideTests : SceneTest
         Assert.Equal(10u, NetSyncManagerLocker.myInside.lockerID);
     }
 
-    // CV6, W4: the shopkeeper's reaction puts his key into the coffer 11, which opens on the forced item: A takes it;
+    // The shopkeeper's reaction puts his key into the coffer 11, which opens on the forced item: A takes it;
     // the key opens the closed shop 12, which lists nobody and offers stealing its goods (the closet view).
     [Fact]
     public void AReactionForcesAKeyThatOpensTheClosedShopToSteal()

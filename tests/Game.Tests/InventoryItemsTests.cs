@@ -5,7 +5,7 @@ using Xunit;
 // the inventory sheet.
 public class InventoryItemsTests : SceneTest
 {
-    // I8: every item id the code names is in the database MainManager.LoadItemManagerData loaded.
+    // Every item id the code names is in the database MainManager.LoadItemManagerData loaded.
     [Fact]
     public void DatabaseHoldsEveryIdTheCodeNames()
     {
@@ -19,7 +19,7 @@ public class InventoryItemsTests : SceneTest
         Assert.All(Character.restoreItems.Keys, id => Assert.IsType<Consumable>(ItemDatabase.GetItem(id, 1)));
     }
 
-    // I2: a beer in the inventory (as a bin or shop gives it), used from the sheet by the use input:
+    // A beer in the inventory (as a bin or shop gives it), used from the sheet by the use input:
     // one fewer, morale (99.9) and inebriety raised, one use counted on the alcohol addiction.
     [Fact]
     public void UsingAnItemFromTheSheetAppliesItsWholeEffect()
@@ -35,7 +35,7 @@ public class InventoryItemsTests : SceneTest
         Assert.Equal(uses + 1, Character.Instance.GetAddiciton(CharacterAddiction.TypeAddiction.Alcohol).actualUses);
     }
 
-    // I6: 80 sticks (0.2 each) weigh 16.0, over the capacity: the sheet shows it in red.
+    // 80 sticks (0.2 each) weigh 16.0, over the capacity: the sheet shows it in red.
     [Fact]
     public void OverweightShowsInTheSheet()
     {

@@ -21,7 +21,7 @@ public class LockerTests : SceneTest
         Do("axis " + axis + " " + direction, "wait 2", "axis " + axis + " 0", "wait 2");
     }
 
-    // W1: walking the bin's grid uncovers its slots (experience), a shrapnel soils the clothes or hurts with its
+    // Walking the bin's grid uncovers its slots (experience), a shrapnel soils the clothes or hurts with its
     // notification, a picked item goes into the inventory with a notification, and after its 10 s the bin is full again.
     [Fact]
     public void ABinGivesItsItemsHurtsWithShrapnelAndFillsAgain()
@@ -64,7 +64,7 @@ public class LockerTests : SceneTest
         Assert.NotNull(bin.ItemsPosition[picked]);
     }
 
-    // W3: the closet shows its 8 items; take all moves the key 220 (not stealable) into the inventory and leaves the
+    // The closet shows its 8 items; take all moves the key 220 (not stealable) into the inventory and leaves the
     // stealable goods; stealing one is a minigame (a bad result closes the closet, which opens again), a good one takes it.
     [Fact]
     public void TakeAllLeavesTheStealableGoodsAndAGoodStealTakesOne()
@@ -92,7 +92,7 @@ public class LockerTests : SceneTest
         Assert.Equal(had + 1, Character.HasItem(id));
     }
 
-    // W5: the coffer 1 takes no lockpick and stays shut without its key; with the key 220 from the closet it opens.
+    // The coffer 1 takes no lockpick and stays shut without its key; with the key 220 from the closet it opens.
     // The locked bin starts the lock: a wrong direction spends a pin and starts over, the right ones open the bin.
     [Fact]
     public void AKeyOpensItsCofferAndTheLockOpensWithThePinsLeft()

@@ -3,7 +3,7 @@ using Steamworks;
 using UnityEngine;
 using Xunit;
 
-// The NPCs' models (A6), the map (W10) and the escalator (W11) through the host's own scene.
+// The NPCs' models, the map and the escalator through the host's own scene.
 public class ModelsMapEscalatorTests : SceneTest
 {
     [Fact]

@@ -33,7 +33,7 @@ public class ShopTests : SceneTest
 
     static string Sum() { return GUIManager.GUIDialog.txtStockableMoney.text; }
 
-    // SH1, I4: the NPC's whole table (a street NPC keeps the fixed seed); the slider shows what a count costs at 150%:
+    // The NPC's whole table (a street NPC keeps the fixed seed); the slider shows what a count costs at 150%:
     // the blanket's 30 is more than the 20 in cash and is refused; two loaves of bread (a stack split off the shop's 20) cost 12;
     // two pins take what the slider shows, a pin's price times two. A question asked after it (the crafting minigame's
     // Escape) shows none of the slider's texts.
@@ -66,7 +66,7 @@ public class ShopTests : SceneTest
         Assert.DoesNotContain("txtStockable", Screen());
     }
 
-    // SH2: the sell table lists what it takes from the inventory (the scratch ticket 300); selling one pays its price at 50%.
+    // The sell table lists what it takes from the inventory (the scratch ticket 300); selling one pays its price at 50%.
     [Fact]
     public void SellingPaysThePriceTimesTheSellModificator()
     {
@@ -80,7 +80,7 @@ public class ShopTests : SceneTest
         Assert.Empty(GUIManager.GUISheet.sellArea.slots);
     }
 
-    // SH3: two beers bought from a street archetype are lost at death and wait with that archetype: after the respawn
+    // Two beers bought from a street archetype are lost at death and wait with that archetype: after the respawn
     // an NPC of it lists them in its shop's second tab and sells them back at half a beer's price each, as the slider
     // shows (the inventory takes them only while the cash covers their whole base price, 10: the test gives it).
     [Fact]

@@ -5,7 +5,7 @@ using Xunit;
 // the item 300 and the pins 208 in the inventory (slot #0 is the first item of the inventory table).
 public class SlotsTests : SceneTest
 {
-    // I3: a click on the hat's gear slot takes the hat off; dragging it back onto the slot wears it again; the jacket
+    // A click on the hat's gear slot takes the hat off; dragging it back onto the slot wears it again; the jacket
     // dragged off its slot onto the inventory is taken off.
     [Fact]
     public void GearSlotUnequipsAndEquips()
@@ -24,7 +24,7 @@ public class SlotsTests : SceneTest
         Assert.Contains(Character.Inventory, i => i.id == 297);
     }
 
-    // I4: dragging an item onto a quick slot assigns it; Y on the item removes it.
+    // Dragging an item onto a quick slot assigns it; Y on the item removes it.
     [Fact]
     public void DragOntoQuickSlotAndRemove()
     {
@@ -36,7 +36,7 @@ public class SlotsTests : SceneTest
         Assert.Null(Character.Instance.quickSlot_Consumable[0].mySlot);
     }
 
-    // I5: X on an item, then a quick slot, assigns it; dragged onto another quick slot it moves there; in the city
+    // X on an item, then a quick slot, assigns it; dragged onto another quick slot it moves there; in the city
     // QuickSlot4 uses it.
     [Fact]
     public void ChooseQuickSlotThenUse()

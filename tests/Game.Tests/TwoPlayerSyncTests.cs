@@ -28,7 +28,7 @@ public class TwoPlayerSyncTests : TwoPlayerTest
         return SteamP2PManager.activeManager.NonLocalPlayers[0];
     }
 
-    // N8: the client stands before the locked bin (back 5.5 m, right to x 6.5): the server counts it at the bin.
+    // The client stands before the locked bin (back 5.5 m, right to x 6.5): the server counts it at the bin.
     [Fact]
     public void AClientAtALockerIsInItsAreaOnTheServer()
     {
@@ -39,7 +39,7 @@ public class TwoPlayerSyncTests : TwoPlayerTest
         Assert.True(errors.Count == 0, string.Join("\n", errors));
     }
 
-    // N8 from the client: at the locked bin the server's Areas answer (the bin's lock state) reads as a locker entry,
+    // From the client: at the locked bin the server's Areas answer (the bin's lock state) reads as a locker entry,
     // not as a fireplace one (which threw).
     [Fact]
     public void AClientAtALockerReadsTheServersAnswer()
@@ -54,7 +54,7 @@ public class TwoPlayerSyncTests : TwoPlayerTest
     // The client's NPCs: the street NPCs its snapshots placed (not parked at the pool's far point).
     static BehaviorClient[] ClientNpcs() => UnityEngine.Object.FindObjectsOfType<BehaviorClient>().Where(b => b.transform.position.y > -50f).ToArray();
 
-    // A3 (N9): the server's street NPCs reach the client and walk there as the server's snapshots move them.
+    // The server's street NPCs reach the client and walk there as the server's snapshots move them.
     [Fact]
     public void TheServersNpcsReachTheClientAndMove()
     {
@@ -65,7 +65,7 @@ public class TwoPlayerSyncTests : TwoPlayerTest
         Assert.DoesNotContain(logs, l => l.Contains("desynchronization"));
     }
 
-    // A4: the client walks to the line of places and talks to a street NPC: the server starts the
+    // The client walks to the line of places and talks to a street NPC: the server starts the
     // conversation and the client's window opens; Cancel closes it (and tells the server the end).
     [Fact]
     public void AClientTalksToAStreetNpcThroughTheServer()
@@ -82,7 +82,7 @@ public class TwoPlayerSyncTests : TwoPlayerTest
         Assert.DoesNotContain(errors, e => e.Contains("LookAtTarget"));
     }
 
-    // A3: the client talks to a street NPC, which stays by it, and its frames stand still while the server runs on 1200
+    // The client talks to a street NPC, which stays by it, and its frames stand still while the server runs on 1200
     // frames, more than the 255 snapshots that a delta's base may lie back; then nothing threw, and with the talk ended
     // its NPCs follow the server's snapshots again.
     [Fact]

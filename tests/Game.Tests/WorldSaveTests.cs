@@ -4,7 +4,7 @@ using Steamworks;
 using UnityEngine;
 using Xunit;
 
-// H6: the world's save keeps the bins and fireplaces (the vending machine: PlacesTests); quitting to the menu and resuming
+// The world's save keeps the bins and fireplaces (the vending machine: PlacesTests); quitting to the menu and resuming
 // the listed world restores them.
 public class WorldSaveTests : SceneTest
 {
