@@ -215,7 +215,7 @@ public class AIManagerClient : AIManager
     public void StartConversation(BehaviorClient behavior)
     {
         SteamNetworkWriter writer = SteamP2PManager.activeManager.SyncNetWriter;
-        writer.StartMessage(9);
+        writer.StartMessage(MsgType.Conversation);
         writer.Write((byte)1);
         writer.WritePackedUInt32((uint)behavior.NetIndex);
 
@@ -231,7 +231,7 @@ public class AIManagerClient : AIManager
             BehaviorClient behavior = npc as BehaviorClient;
 
             SteamNetworkWriter writer = SteamP2PManager.activeManager.SyncNetWriter;
-            writer.StartMessage(9);
+            writer.StartMessage(MsgType.Conversation);
             writer.Write((byte)0);
             writer.WritePackedUInt32((uint)behavior.NetIndex);
             writer.WritePackedUInt32((uint)behavior.GetPatiencePoints());

@@ -400,7 +400,7 @@ public class AIManagerServer : AIManager
                     ConversationState state = instance.StartConversation(behavior, SteamP2PManager.activeManager.Peers[msg.sender]);
 
                     SteamNetworkWriter writer = SteamP2PManager.activeManager.NetWriter;
-                    writer.StartMessage(9);
+                    writer.StartMessage(MsgType.Conversation);
 
                     switch (state)
                     {

@@ -130,7 +130,7 @@ public class NetSyncManagerFireplace : MonoBehaviour
 								BitWriter asyncBw = SteamP2PManager.activeManager.AsyncBw;
 								for (int num6 = 0; num6 < NetSyncManagerFireplace.myFireplace.inAreaPlayers.Count; num6 = num6 + 1)
 								{
-									netWriter.StartMessage(7);
+									netWriter.StartMessage(MsgType.Fire);
 									asyncBw.WriteBits(3, 1u);
 									asyncBw.WriteBits(8, NetSyncManagerFireplace.myFireplace.firePlaceID);
 									asyncBw.WriteToNetworkWriter(netWriter);
@@ -148,7 +148,7 @@ public class NetSyncManagerFireplace : MonoBehaviour
 							{
 								SteamNetworkWriter netWriter = SteamP2PManager.activeManager.NetWriter;
 								BitWriter asyncBw = SteamP2PManager.activeManager.AsyncBw;
-								netWriter.StartMessage(7);
+								netWriter.StartMessage(MsgType.Fire);
 								asyncBw.WriteBits(3, 3u);
 								asyncBw.WriteBits(8, NetSyncManagerFireplace.myFireplace.firePlaceID);
 								asyncBw.WriteToNetworkWriter(netWriter);
@@ -206,7 +206,7 @@ public class NetSyncManagerFireplace : MonoBehaviour
 							SteamP2PManager.activeManager.AsyncOperationsQueue.Enqueue(delegate
 							{
 								SteamNetworkWriter netWriter = SteamP2PManager.activeManager.NetWriter;
-								netWriter.StartMessage(7);
+								netWriter.StartMessage(MsgType.Fire);
 								BitWriter asyncBw = SteamP2PManager.activeManager.AsyncBw;
 								asyncBw.WriteBits(3, 2u);
 								asyncBw.WriteBits(8, NetSyncManagerFireplace.myFireplace.firePlaceID);
@@ -273,7 +273,7 @@ public class NetSyncManagerFireplace : MonoBehaviour
 								SteamP2PManager.activeManager.AsyncOperationsQueue.Enqueue(delegate
 								{
 									SteamNetworkWriter netWriter = SteamP2PManager.activeManager.NetWriter;
-									netWriter.StartMessage(7);
+									netWriter.StartMessage(MsgType.Fire);
 									BitWriter asyncBw = SteamP2PManager.activeManager.AsyncBw;
 									asyncBw.WriteBits(3, 4u);
 									asyncBw.WriteBits(8, NetSyncManagerFireplace.myFireplace.firePlaceID);
@@ -514,7 +514,7 @@ public class NetSyncManagerFireplace : MonoBehaviour
 				BitWriter asyncBw = SteamP2PManager.activeManager.AsyncBw;
 				for (int i = 0; i < fire.inAreaPlayers.Count; i++)
 				{
-					netWriter.StartMessage(7);
+					netWriter.StartMessage(MsgType.Fire);
 					asyncBw.WriteBits(3, 1u);
 					asyncBw.WriteBits(8, fire.firePlaceID);
 					asyncBw.WriteToNetworkWriter(netWriter);
@@ -539,7 +539,7 @@ public class NetSyncManagerFireplace : MonoBehaviour
 	private void SendFireSnapshot(CSteamID receiver, FirePlace fire, BaseItem item = null)
 	{
 		SteamNetworkWriter netWriter = SteamP2PManager.activeManager.NetWriter;
-		netWriter.StartMessage(7);
+		netWriter.StartMessage(MsgType.Fire);
 		BitWriter asyncBw = SteamP2PManager.activeManager.AsyncBw;
 		asyncBw.WriteBits(3, 0u);
 		asyncBw.WriteBits(8, fire.firePlaceID);

@@ -194,7 +194,7 @@ public class NetSyncManagerHideout : MonoBehaviour
                         }
                         SteamNetworkWriter syncNetWriter = SteamP2PManager.activeManager.SyncNetWriter;
                         BitWriter syncBw = SteamP2PManager.activeManager.SyncBw;
-                        syncNetWriter.StartMessage(8);
+                        syncNetWriter.StartMessage(MsgType.Hideout);
                         syncBw.WriteBits(10, 27U);
                         syncBw.WriteBits(5, myHideout.hideoutID);
                         syncBw.Write(SteamP2PManager.activeManager.LocalPlayer.netId);
@@ -224,7 +224,7 @@ public class NetSyncManagerHideout : MonoBehaviour
                         }
                         SteamNetworkWriter syncNetWriter2 = SteamP2PManager.activeManager.SyncNetWriter;
                         BitWriter syncBw2 = SteamP2PManager.activeManager.SyncBw;
-                        syncNetWriter2.StartMessage(8);
+                        syncNetWriter2.StartMessage(MsgType.Hideout);
                         syncBw2.WriteBits(10, 28U);
                         syncBw2.WriteBits(5, myHideout.hideoutID);
                         syncBw2.WriteBits(10, _codeInterior);
@@ -260,7 +260,7 @@ public class NetSyncManagerHideout : MonoBehaviour
                 }
                 SteamNetworkWriter syncNetWriter = SteamP2PManager.activeManager.SyncNetWriter;
                 BitWriter syncBw = SteamP2PManager.activeManager.SyncBw;
-                syncNetWriter.StartMessage(8);
+                syncNetWriter.StartMessage(MsgType.Hideout);
                 syncBw.WriteBits(10, 1U);
                 syncBw.WriteBits(5, myHideout.hideoutID);
                 BaseItem.SerializeItem(_item, ref syncBw, true);
@@ -281,7 +281,7 @@ public class NetSyncManagerHideout : MonoBehaviour
                 }
                 SteamNetworkWriter syncNetWriter2 = SteamP2PManager.activeManager.SyncNetWriter;
                 BitWriter syncBw2 = SteamP2PManager.activeManager.SyncBw;
-                syncNetWriter2.StartMessage(8);
+                syncNetWriter2.StartMessage(MsgType.Hideout);
                 syncBw2.WriteBits(10, 2U);
                 syncBw2.WriteBits(5, myHideout.hideoutID);
                 BaseItem.SerializeItem(_item, ref syncBw2, true);
@@ -311,7 +311,7 @@ public class NetSyncManagerHideout : MonoBehaviour
                     stash.ActualizeSlots(true, myHideout, null, _item);
                     SteamNetworkWriter syncNetWriter = SteamP2PManager.activeManager.SyncNetWriter;
                     BitWriter syncBw = SteamP2PManager.activeManager.SyncBw;
-                    syncNetWriter.StartMessage(8);
+                    syncNetWriter.StartMessage(MsgType.Hideout);
                     syncBw.WriteBits(10, 3U);
                     syncBw.WriteBits(5, myHideout.hideoutID);
                     syncBw.WriteBits(10, slotID);
@@ -328,7 +328,7 @@ public class NetSyncManagerHideout : MonoBehaviour
                     stash.ActualizeSlots(true, myHideout, null, _item);
                     SteamNetworkWriter syncNetWriter2 = SteamP2PManager.activeManager.SyncNetWriter;
                     BitWriter syncBw2 = SteamP2PManager.activeManager.SyncBw;
-                    syncNetWriter2.StartMessage(8);
+                    syncNetWriter2.StartMessage(MsgType.Hideout);
                     syncBw2.WriteBits(10, 4U);
                     syncBw2.WriteBits(5, myHideout.hideoutID);
                     syncBw2.WriteBits(10, slotID);
@@ -401,7 +401,7 @@ public class NetSyncManagerHideout : MonoBehaviour
                     GUIManager.GUIHideoutBehaviour.WantCloseGUI();
                     SteamNetworkWriter syncNetWriter = SteamP2PManager.activeManager.SyncNetWriter;
                     BitWriter syncBw = SteamP2PManager.activeManager.SyncBw;
-                    syncNetWriter.StartMessage(8);
+                    syncNetWriter.StartMessage(MsgType.Hideout);
                     syncBw.WriteBits(10, 25U);
                     syncBw.WriteBits(5, myHideout.hideoutID);
                     syncBw.WriteBits(3, num);
@@ -413,7 +413,7 @@ public class NetSyncManagerHideout : MonoBehaviour
                 {
                     SteamNetworkWriter syncNetWriter2 = SteamP2PManager.activeManager.SyncNetWriter;
                     BitWriter syncBw2 = SteamP2PManager.activeManager.SyncBw;
-                    syncNetWriter2.StartMessage(8);
+                    syncNetWriter2.StartMessage(MsgType.Hideout);
                     syncBw2.WriteBits(10, 26U);
                     syncBw2.WriteBits(5, myHideout.hideoutID);
                     syncBw2.WriteBits(3, (uint)myHideout.hideoutBehaviours.Count);
@@ -468,7 +468,7 @@ public class NetSyncManagerHideout : MonoBehaviour
                 GUIManager.GUIDecorate.SetBuildingMode();
                 SteamNetworkWriter syncNetWriter = SteamP2PManager.activeManager.SyncNetWriter;
                 BitWriter syncBw = SteamP2PManager.activeManager.SyncBw;
-                syncNetWriter.StartMessage(8);
+                syncNetWriter.StartMessage(MsgType.Hideout);
                 syncBw.WriteBits(10, 10U);
                 syncBw.WriteBits(5, myHideout.hideoutID);
                 syncBw.WriteBits(1, (uint)source);
@@ -483,7 +483,7 @@ public class NetSyncManagerHideout : MonoBehaviour
                 this.building_SourceOfItem = source;
                 SteamNetworkWriter syncNetWriter2 = SteamP2PManager.activeManager.SyncNetWriter;
                 BitWriter syncBw2 = SteamP2PManager.activeManager.SyncBw;
-                syncNetWriter2.StartMessage(8);
+                syncNetWriter2.StartMessage(MsgType.Hideout);
                 syncBw2.WriteBits(10, 11U);
                 syncBw2.WriteBits(5, myHideout.hideoutID);
                 syncBw2.WriteBits(1, (uint)source);
@@ -526,7 +526,7 @@ public class NetSyncManagerHideout : MonoBehaviour
                 NetSyncManagerHideout.Player_RestartMyComponent(SteamP2PManager.activeManager.LocalPlayer, false);
                 SteamNetworkWriter syncNetWriter = SteamP2PManager.activeManager.SyncNetWriter;
                 BitWriter syncBw = SteamP2PManager.activeManager.SyncBw;
-                syncNetWriter.StartMessage(8);
+                syncNetWriter.StartMessage(MsgType.Hideout);
                 syncBw.WriteBits(10, 12U);
                 this.myDataHolder.Serialize(syncBw);
                 syncBw.WriteToNetworkWriter(syncNetWriter);
@@ -537,7 +537,7 @@ public class NetSyncManagerHideout : MonoBehaviour
                 this.myDataHolder.Load(SteamP2PManager.activeManager.LocalPlayer, myHideout, SteamP2PManager.activeManager.LocalPlayer.data.myHideoutData._hit, NetSyncManagerHideout.myComponent.GetModel(null), false);
                 SteamNetworkWriter syncNetWriter2 = SteamP2PManager.activeManager.SyncNetWriter;
                 BitWriter syncBw2 = SteamP2PManager.activeManager.SyncBw;
-                syncNetWriter2.StartMessage(8);
+                syncNetWriter2.StartMessage(MsgType.Hideout);
                 syncBw2.WriteBits(10, 13U);
                 this.myDataHolder.Serialize(syncBw2);
                 syncBw2.WriteBits(1, (uint)this.building_SourceOfItem);
@@ -569,7 +569,7 @@ public class NetSyncManagerHideout : MonoBehaviour
                 {
                     SteamNetworkWriter syncNetWriter = SteamP2PManager.activeManager.SyncNetWriter;
                     BitWriter syncBw = SteamP2PManager.activeManager.SyncBw;
-                    syncNetWriter.StartMessage(8);
+                    syncNetWriter.StartMessage(MsgType.Hideout);
                     syncBw.WriteBits(10, 16U);
                     syncBw.WriteBits(5, myHideout.hideoutID);
                     syncBw.Write(SteamP2PManager.activeManager.LocalPlayer.netId);
@@ -588,7 +588,7 @@ public class NetSyncManagerHideout : MonoBehaviour
                 {
                     SteamNetworkWriter syncNetWriter2 = SteamP2PManager.activeManager.SyncNetWriter;
                     BitWriter syncBw2 = SteamP2PManager.activeManager.SyncBw;
-                    syncNetWriter2.StartMessage(8);
+                    syncNetWriter2.StartMessage(MsgType.Hideout);
                     syncBw2.WriteBits(10, 15U);
                     syncBw2.WriteBits(5, myHideout.hideoutID);
                     syncBw2.WriteToNetworkWriter(syncNetWriter2);
@@ -615,7 +615,7 @@ public class NetSyncManagerHideout : MonoBehaviour
                     NetSyncManagerHideout.Player_RestartMyComponent(SteamP2PManager.activeManager.LocalPlayer, false);
                     SteamNetworkWriter syncNetWriter = SteamP2PManager.activeManager.SyncNetWriter;
                     BitWriter syncBw = SteamP2PManager.activeManager.SyncBw;
-                    syncNetWriter.StartMessage(8);
+                    syncNetWriter.StartMessage(MsgType.Hideout);
                     syncBw.WriteBits(10, 17U);
                     syncBw.WriteBits(5, myHideout.hideoutID);
                     syncBw.Write(SteamP2PManager.activeManager.LocalPlayer.netId);
@@ -631,7 +631,7 @@ public class NetSyncManagerHideout : MonoBehaviour
                 {
                     SteamNetworkWriter syncNetWriter2 = SteamP2PManager.activeManager.SyncNetWriter;
                     BitWriter syncBw2 = SteamP2PManager.activeManager.SyncBw;
-                    syncNetWriter2.StartMessage(8);
+                    syncNetWriter2.StartMessage(MsgType.Hideout);
                     syncBw2.WriteBits(10, 18U);
                     syncBw2.WriteBits(5, myHideout.hideoutID);
                     syncBw2.WriteBits(10, _codeInterior);
@@ -664,7 +664,7 @@ public class NetSyncManagerHideout : MonoBehaviour
                     }
                     SteamNetworkWriter syncNetWriter = SteamP2PManager.activeManager.SyncNetWriter;
                     BitWriter syncBw = SteamP2PManager.activeManager.SyncBw;
-                    syncNetWriter.StartMessage(8);
+                    syncNetWriter.StartMessage(MsgType.Hideout);
                     syncBw.WriteBits(10, 19U);
                     syncBw.WriteBits(5, myHideout.hideoutID);
                     syncBw.WriteBits(10, _codeInterior);
@@ -680,7 +680,7 @@ public class NetSyncManagerHideout : MonoBehaviour
                 {
                     SteamNetworkWriter syncNetWriter2 = SteamP2PManager.activeManager.SyncNetWriter;
                     BitWriter syncBw2 = SteamP2PManager.activeManager.SyncBw;
-                    syncNetWriter2.StartMessage(8);
+                    syncNetWriter2.StartMessage(MsgType.Hideout);
                     syncBw2.WriteBits(10, 20U);
                     syncBw2.WriteBits(5, myHideout.hideoutID);
                     syncBw2.WriteBits(10, _codeInterior);
@@ -715,7 +715,7 @@ public class NetSyncManagerHideout : MonoBehaviour
                 GUIManager.GUIDecorate.SetNeutralMode();
                 SteamNetworkWriter syncNetWriter = SteamP2PManager.activeManager.SyncNetWriter;
                 BitWriter syncBw = SteamP2PManager.activeManager.SyncBw;
-                syncNetWriter.StartMessage(8);
+                syncNetWriter.StartMessage(MsgType.Hideout);
                 syncBw.WriteBits(10, 22U);
                 syncBw.WriteBits(5, myHideout.hideoutID);
                 syncBw.Write(SteamP2PManager.activeManager.LocalPlayer.netId);
@@ -726,7 +726,7 @@ public class NetSyncManagerHideout : MonoBehaviour
             {
                 SteamNetworkWriter syncNetWriter2 = SteamP2PManager.activeManager.SyncNetWriter;
                 BitWriter syncBw2 = SteamP2PManager.activeManager.SyncBw;
-                syncNetWriter2.StartMessage(8);
+                syncNetWriter2.StartMessage(MsgType.Hideout);
                 syncBw2.WriteBits(10, 21U);
                 syncBw2.WriteBits(5, myHideout.hideoutID);
                 syncBw2.WriteToNetworkWriter(syncNetWriter2);
@@ -757,7 +757,7 @@ public class NetSyncManagerHideout : MonoBehaviour
                     GUIManager.GUIDecorate.SetNeutralMode();
                     SteamNetworkWriter syncNetWriter = SteamP2PManager.activeManager.SyncNetWriter;
                     BitWriter syncBw = SteamP2PManager.activeManager.SyncBw;
-                    syncNetWriter.StartMessage(8);
+                    syncNetWriter.StartMessage(MsgType.Hideout);
                     syncBw.WriteBits(10, 23U);
                     syncBw.WriteBits(5, myHideout.hideoutID);
                     syncBw.WriteHideoutBasedPosition(ref vector);
@@ -771,7 +771,7 @@ public class NetSyncManagerHideout : MonoBehaviour
                 {
                     SteamNetworkWriter syncNetWriter2 = SteamP2PManager.activeManager.SyncNetWriter;
                     BitWriter syncBw2 = SteamP2PManager.activeManager.SyncBw;
-                    syncNetWriter2.StartMessage(8);
+                    syncNetWriter2.StartMessage(MsgType.Hideout);
                     syncBw2.WriteBits(10, 24U);
                     syncBw2.WriteBits(5, myHideout.hideoutID);
                     syncBw2.WriteHideoutBasedPosition(ref vector);
@@ -1466,7 +1466,7 @@ public class NetSyncManagerHideout : MonoBehaviour
             hideout.hideoutBehaviours.Add(_newBehaviour);
             SteamNetworkWriter netWriter = SteamP2PManager.activeManager.NetWriter;
             BitWriter asyncBw = SteamP2PManager.activeManager.AsyncBw;
-            netWriter.StartMessage(8);
+            netWriter.StartMessage(MsgType.Hideout);
             asyncBw.WriteBits(10, 25U);
             asyncBw.WriteBits(5, hideout.hideoutID);
             asyncBw.WriteBits(3, (uint)num);
@@ -1517,7 +1517,7 @@ public class NetSyncManagerHideout : MonoBehaviour
                 hideoutInterior.actualStage++;
                 SteamNetworkWriter netWriter = SteamP2PManager.activeManager.NetWriter;
                 BitWriter asyncBw = SteamP2PManager.activeManager.AsyncBw;
-                netWriter.StartMessage(8);
+                netWriter.StartMessage(MsgType.Hideout);
                 asyncBw.WriteBits(10, 27U);
                 asyncBw.WriteBits(5, hideout.hideoutID);
                 asyncBw.Write(steamNetworkPlayer.netId);
@@ -1563,7 +1563,7 @@ public class NetSyncManagerHideout : MonoBehaviour
             NetSyncManagerHideout.Player_RestartMyComponent(senderPlayer, false);
             SteamNetworkWriter netWriter = SteamP2PManager.activeManager.NetWriter;
             BitWriter asyncBw = SteamP2PManager.activeManager.AsyncBw;
-            netWriter.StartMessage(8);
+            netWriter.StartMessage(MsgType.Hideout);
             asyncBw.WriteBits(10, 23U);
             asyncBw.WriteBits(5, num);
             asyncBw.WriteHideoutBasedPosition(ref _position);
@@ -1622,7 +1622,7 @@ public class NetSyncManagerHideout : MonoBehaviour
             }
             SteamNetworkWriter netWriter = SteamP2PManager.activeManager.NetWriter;
             BitWriter asyncBw = SteamP2PManager.activeManager.AsyncBw;
-            netWriter.StartMessage(8);
+            netWriter.StartMessage(MsgType.Hideout);
             asyncBw.WriteBits(10, 22U);
             asyncBw.WriteBits(5, hideout.hideoutID);
             asyncBw.Write(steamNetworkPlayer.netId);
@@ -1669,7 +1669,7 @@ public class NetSyncManagerHideout : MonoBehaviour
             }
             SteamNetworkWriter netWriter = SteamP2PManager.activeManager.NetWriter;
             BitWriter asyncBw = SteamP2PManager.activeManager.AsyncBw;
-            netWriter.StartMessage(8);
+            netWriter.StartMessage(MsgType.Hideout);
             asyncBw.WriteBits(10, 19U);
             asyncBw.WriteBits(5, num);
             asyncBw.WriteBits(10, _codeInterior);
@@ -1716,7 +1716,7 @@ public class NetSyncManagerHideout : MonoBehaviour
                 NetSyncManagerHideout.Player_RestartMyComponent(steamNetworkPlayer, false);
                 SteamNetworkWriter netWriter = SteamP2PManager.activeManager.NetWriter;
                 BitWriter asyncBw = SteamP2PManager.activeManager.AsyncBw;
-                netWriter.StartMessage(8);
+                netWriter.StartMessage(MsgType.Hideout);
                 asyncBw.WriteBits(10, 17U);
                 asyncBw.WriteBits(5, num);
                 asyncBw.Write(steamNetworkPlayer.netId);
@@ -1743,7 +1743,7 @@ public class NetSyncManagerHideout : MonoBehaviour
             }
             SteamNetworkWriter netWriter = SteamP2PManager.activeManager.NetWriter;
             BitWriter asyncBw = SteamP2PManager.activeManager.AsyncBw;
-            netWriter.StartMessage(8);
+            netWriter.StartMessage(MsgType.Hideout);
             asyncBw.WriteBits(10, 16U);
             asyncBw.WriteBits(5, hideoutID);
             asyncBw.Write(senderPlayer.netId);
@@ -1798,7 +1798,7 @@ public class NetSyncManagerHideout : MonoBehaviour
                 data.AddUseTypeID_OnServer(hideout);
                 for (int i = 0; i < SteamP2PManager.activeManager.NonLocalPlayers.Count; i++)
                 {
-                    netWriter.StartMessage(8);
+                    netWriter.StartMessage(MsgType.Hideout);
                     if (steamNetworkPlayer != null && SteamP2PManager.activeManager.NonLocalPlayers[i] == steamNetworkPlayer)
                     {
                         asyncBw.WriteBits(10, 14U);
@@ -1860,7 +1860,7 @@ public class NetSyncManagerHideout : MonoBehaviour
                 }
                 SteamNetworkWriter netWriter = SteamP2PManager.activeManager.NetWriter;
                 BitWriter asyncBw = SteamP2PManager.activeManager.AsyncBw;
-                netWriter.StartMessage(8);
+                netWriter.StartMessage(MsgType.Hideout);
                 asyncBw.WriteBits(10, 10U);
                 asyncBw.WriteBits(5, hideout.hideoutID);
                 asyncBw.WriteBits(1, (uint)typeOfRepository);
@@ -1906,7 +1906,7 @@ public class NetSyncManagerHideout : MonoBehaviour
                 BitWriter syncBw = SteamP2PManager.activeManager.SyncBw;
                 for (int i = 0; i < SteamP2PManager.activeManager.NonLocalPlayers.Count; i++)
                 {
-                    syncNetWriter.StartMessage(8);
+                    syncNetWriter.StartMessage(MsgType.Hideout);
                     if (SteamP2PManager.activeManager.NonLocalPlayers[i].ownerId == sender)
                     {
                         syncBw.WriteBits(10, 9U);
@@ -1950,7 +1950,7 @@ public class NetSyncManagerHideout : MonoBehaviour
             {
                 SteamNetworkWriter netWriter = SteamP2PManager.activeManager.NetWriter;
                 BitWriter asyncBw = SteamP2PManager.activeManager.AsyncBw;
-                netWriter.StartMessage(8);
+                netWriter.StartMessage(MsgType.Hideout);
                 asyncBw.WriteBits(10, 9U);
                 BaseItem.SerializeItem(item, ref asyncBw, false);
                 asyncBw.Write(true);
@@ -1961,7 +1961,7 @@ public class NetSyncManagerHideout : MonoBehaviour
                     SteamNetworkPlayer steamNetworkPlayer = null;
                     if (SteamP2PManager.activeManager.Peers.TryGetValue(sender, out steamNetworkPlayer))
                     {
-                        netWriter.StartMessage(8);
+                        netWriter.StartMessage(MsgType.Hideout);
                         asyncBw.WriteBits(10, 16U);
                         asyncBw.WriteBits(5, hideout.hideoutID);
                         asyncBw.Write(steamNetworkPlayer.netId);
@@ -1993,7 +1993,7 @@ public class NetSyncManagerHideout : MonoBehaviour
                 hideout.stash.AddItem(item, false);
                 SteamNetworkWriter netWriter2 = SteamP2PManager.activeManager.NetWriter;
                 BitWriter asyncBw2 = SteamP2PManager.activeManager.AsyncBw;
-                netWriter2.StartMessage(8);
+                netWriter2.StartMessage(MsgType.Hideout);
                 asyncBw2.WriteBits(10, 1U);
                 asyncBw2.WriteBits(5, hideout.hideoutID);
                 BaseItem.SerializeItem(item, ref asyncBw2, false);

@@ -459,7 +459,7 @@ public class NetSyncManagerLocker : MonoBehaviour
                                         if (locker.activePlayers.Contains(p))
                                             continue;
                                         SteamNetworkWriter writer = SteamP2PManager.activeManager.NetWriter;
-                                        writer.StartMessage(5);
+                                        writer.StartMessage(MsgType.Lock);
                                         BitWriter bw = SteamP2PManager.activeManager.AsyncBw;
                                         bw.WriteBits(1, 0);
 
@@ -498,7 +498,7 @@ public class NetSyncManagerLocker : MonoBehaviour
                                 if (locker.activePlayers[i] == _localPlayer)
                                     continue;
                                 SteamNetworkWriter writer = SteamP2PManager.activeManager.NetWriter;
-                                writer.StartMessage(LockerMsgType.ToClientOtherWantOpenLocker);
+                                writer.StartMessage(MsgType.Locker);
                                 BitWriter bw = SteamP2PManager.activeManager.AsyncBw;
                                 bw.WriteBits(BITCOUNT_FORHEAD, LockerMsgType.ToClientOtherWantOpenLocker);
 
@@ -531,7 +531,7 @@ public class NetSyncManagerLocker : MonoBehaviour
                     SteamP2PManager.activeManager.AsyncOperationsQueue.Enqueue(() =>
                     {
                         SteamNetworkWriter writer = SteamP2PManager.activeManager.NetWriter;
-                        writer.StartMessage(LockerMsgType.ToClientOtherWantOpenLocker);
+                        writer.StartMessage(MsgType.Locker);
                         BitWriter bw = SteamP2PManager.activeManager.AsyncBw;
                         bw.WriteBits(BITCOUNT_FORHEAD, LockerMsgType.ToServerWantOpenLocker);
 
@@ -595,7 +595,7 @@ public class NetSyncManagerLocker : MonoBehaviour
                                         if (_lockedLocker.activePlayers.Contains(p))
                                             continue;
                                         SteamNetworkWriter writer = SteamP2PManager.activeManager.NetWriter;
-                                        writer.StartMessage(5);
+                                        writer.StartMessage(MsgType.Lock);
                                         BitWriter bw = SteamP2PManager.activeManager.AsyncBw;
                                         bw.WriteBits(1, 0);
 
@@ -626,7 +626,7 @@ public class NetSyncManagerLocker : MonoBehaviour
                             if (_localLocker.activePlayers[i] == _localPlayer)
                                 continue;
                             SteamNetworkWriter writer = SteamP2PManager.activeManager.NetWriter;
-                            writer.StartMessage(LockerMsgType.ToClientOtherWantOpenLocker);
+                            writer.StartMessage(MsgType.Locker);
                             BitWriter bw = SteamP2PManager.activeManager.AsyncBw;
                             bw.WriteBits(BITCOUNT_FORHEAD, LockerMsgType.ToClientOtherWantCloseLocker);
 
@@ -669,7 +669,7 @@ public class NetSyncManagerLocker : MonoBehaviour
                     SteamP2PManager.activeManager.AsyncOperationsQueue.Enqueue(() =>
                     {
                         SteamNetworkWriter writer = SteamP2PManager.activeManager.NetWriter;
-                        writer.StartMessage(LockerMsgType.ToClientOtherWantOpenLocker);
+                        writer.StartMessage(MsgType.Locker);
                         BitWriter bw = SteamP2PManager.activeManager.AsyncBw;
                         bw.WriteBits(BITCOUNT_FORHEAD, LockerMsgType.ToServerWantCloseLocker);
                         bw.WriteBits(BITCOUNT_FORID, lockerId);
@@ -714,7 +714,7 @@ public class NetSyncManagerLocker : MonoBehaviour
                     for (int i = 0; i < myLocker.activePlayers.Count; i++)
                     {
                         SteamNetworkWriter writer = SteamP2PManager.activeManager.NetWriter;
-                            writer.StartMessage(LockerMsgType.ToClientOtherWantOpenLocker);
+                            writer.StartMessage(MsgType.Locker);
                         BitWriter bw = SteamP2PManager.activeManager.AsyncBw;
                         
                             bw.WriteBits(BITCOUNT_FORHEAD, LockerMsgType.ToClientOtherLockSlot);
@@ -735,7 +735,7 @@ public class NetSyncManagerLocker : MonoBehaviour
                 SteamP2PManager.activeManager.AsyncOperationsQueue.Enqueue(() =>
                 {
                     SteamNetworkWriter writer = SteamP2PManager.activeManager.NetWriter;
-                    writer.StartMessage(LockerMsgType.ToClientOtherWantOpenLocker);
+                    writer.StartMessage(MsgType.Locker);
                     BitWriter bw = SteamP2PManager.activeManager.AsyncBw;
                     
                         bw.WriteBits(BITCOUNT_FORHEAD, LockerMsgType.ToServerWantStartSteal);
@@ -777,7 +777,7 @@ public class NetSyncManagerLocker : MonoBehaviour
                             for (int i = 0; i < myLocker.activePlayers.Count; i++)
                             {
                                 SteamNetworkWriter writer = SteamP2PManager.activeManager.NetWriter;
-                                writer.StartMessage(LockerMsgType.ToClientOtherWantOpenLocker);
+                                writer.StartMessage(MsgType.Locker);
                                 BitWriter bw = SteamP2PManager.activeManager.AsyncBw;
                                 
                                     bw.WriteBits(BITCOUNT_FORHEAD, LockerMsgType.ToClientOtherUnlockSlot);
@@ -812,7 +812,7 @@ public class NetSyncManagerLocker : MonoBehaviour
                         SteamP2PManager.activeManager.AsyncOperationsQueue.Enqueue(() =>
                         {
                             SteamNetworkWriter writer = SteamP2PManager.activeManager.NetWriter;
-                            writer.StartMessage(LockerMsgType.ToClientOtherWantOpenLocker);
+                            writer.StartMessage(MsgType.Locker);
                             BitWriter bw = SteamP2PManager.activeManager.AsyncBw;
                             
                                 bw.WriteBits(BITCOUNT_FORHEAD, LockerMsgType.ToServerWantCancelSteal);
@@ -886,7 +886,7 @@ public class NetSyncManagerLocker : MonoBehaviour
                             if (myLocker.activePlayers[i] == SteamP2PManager.activeManager.LocalPlayer)
                                 continue;
                             SteamNetworkWriter writer = SteamP2PManager.activeManager.NetWriter;
-                            writer.StartMessage(LockerMsgType.ToClientOtherWantOpenLocker);
+                            writer.StartMessage(MsgType.Locker);
                             BitWriter bw = SteamP2PManager.activeManager.AsyncBw;
                             bw.WriteBits(BITCOUNT_FORHEAD, LockerMsgType.ToClientOtherTakeItem);
 
@@ -907,7 +907,7 @@ public class NetSyncManagerLocker : MonoBehaviour
                     SteamP2PManager.activeManager.AsyncOperationsQueue.Enqueue(() =>
                     {
                         SteamNetworkWriter writer = SteamP2PManager.activeManager.NetWriter;
-                        writer.StartMessage(LockerMsgType.ToClientOtherWantOpenLocker);
+                        writer.StartMessage(MsgType.Locker);
 
                         BitWriter bw = SteamP2PManager.activeManager.AsyncBw;
                         bw.WriteBits(BITCOUNT_FORHEAD, LockerMsgType.ToServerWantTakeItem);
@@ -962,7 +962,7 @@ public class NetSyncManagerLocker : MonoBehaviour
                                 if (myLocker.activePlayers[i] == SteamP2PManager.activeManager.LocalPlayer)
                                     continue;
                                 SteamNetworkWriter writer = SteamP2PManager.activeManager.NetWriter;
-                                writer.StartMessage(LockerMsgType.ToClientOtherWantOpenLocker);
+                                writer.StartMessage(MsgType.Locker);
                                 BitWriter bw = SteamP2PManager.activeManager.AsyncBw;
                                 bw.WriteBits(BITCOUNT_FORHEAD, LockerMsgType.ToClientOtherTakeAll);
 
@@ -998,7 +998,7 @@ public class NetSyncManagerLocker : MonoBehaviour
                         SteamP2PManager.activeManager.AsyncOperationsQueue.Enqueue(() =>
                         {
                             SteamNetworkWriter writer = SteamP2PManager.activeManager.NetWriter;
-                            writer.StartMessage(LockerMsgType.ToClientOtherWantOpenLocker);
+                            writer.StartMessage(MsgType.Locker);
 
                             BitWriter bw = SteamP2PManager.activeManager.AsyncBw;
                             bw.WriteBits(NetSyncManagerLocker.BITCOUNT_FORHEAD, NetSyncManagerLocker.LockerMsgType.ToServerWantTakeAll);
@@ -1037,7 +1037,7 @@ public class NetSyncManagerLocker : MonoBehaviour
                         if (SteamP2PManager.isServer)
                         {
                             SteamNetworkWriter writer = SteamP2PManager.activeManager.SyncNetWriter;
-                            writer.StartMessage(LockerMsgType.ToClientOtherWantOpenLocker);
+                            writer.StartMessage(MsgType.Locker);
                             BitWriter bw = SteamP2PManager.activeManager.SyncBw;
                             bw.WriteBits(BITCOUNT_FORHEAD, LockerMsgType.ToClientOtherUnlockSlot);
                             bw.WriteBits(BITCOUNT_FORID, myLocker.lockerID);
@@ -1053,7 +1053,7 @@ public class NetSyncManagerLocker : MonoBehaviour
                                 SteamP2PManager.activeManager.AsyncOperationsQueue.Enqueue(() =>
                                 {
                                     SteamNetworkWriter writer = SteamP2PManager.activeManager.NetWriter;
-                                    writer.StartMessage(LockerMsgType.ToClientOtherWantOpenLocker);
+                                    writer.StartMessage(MsgType.Locker);
                                     BitWriter bw = SteamP2PManager.activeManager.AsyncBw;
                                     bw.WriteBits(BITCOUNT_FORHEAD, LockerMsgType.ToServerWantCancelSteal);
                                     bw.WriteBits(BITCOUNT_FORID, myLocker.lockerID);
@@ -1490,7 +1490,7 @@ public class NetSyncManagerLocker : MonoBehaviour
             {
                 if (_locker.activePlayers[i].ownerId == _senderPlayer.ownerId)
                     continue;
-                writer.StartMessage(LockerMsgType.ToClientOtherWantOpenLocker);
+                writer.StartMessage(MsgType.Locker);
 
                 bw.WriteBits(BITCOUNT_FORHEAD, LockerMsgType.ToClientOtherUnlockSlot);
 
@@ -1530,7 +1530,7 @@ public class NetSyncManagerLocker : MonoBehaviour
                 SteamNetworkPlayer _player = _locker.activePlayers[i];
                 if (_player.ownerId == sender)
                 {
-                    writer.StartMessage(NetSyncManagerLocker.LockerMsgType.ToClientOtherWantOpenLocker);
+                    writer.StartMessage(MsgType.Locker);
 
                     bw.WriteBits(BITCOUNT_FORHEAD, LockerMsgType.ToClientStartSteal);
                     bw.WriteBits(BITCOUNT_FORID, _locker.lockerID);
@@ -1540,7 +1540,7 @@ public class NetSyncManagerLocker : MonoBehaviour
                 }
                 else if (_player.ownerId != SteamP2PManager.serverID)
                 {
-                    writer.StartMessage(LockerMsgType.ToClientOtherWantOpenLocker);
+                    writer.StartMessage(MsgType.Locker);
 
                     bw.WriteBits(BITCOUNT_FORHEAD, LockerMsgType.ToClientOtherLockSlot);
                     bw.WriteBits(BITCOUNT_FORID, _locker.lockerID);
@@ -1583,7 +1583,7 @@ public class NetSyncManagerLocker : MonoBehaviour
                 SteamNetworkPlayer _player = _locker.activePlayers[i];
                 if (_player.ownerId == sender)
                 {
-                    writer.StartMessage(NetSyncManagerLocker.LockerMsgType.ToClientOtherWantOpenLocker);
+                    writer.StartMessage(MsgType.Locker);
 
                     bw.WriteBits(BITCOUNT_FORHEAD, LockerMsgType.ToClientTakeItem);
                     bw.WriteBits(BITCOUNT_FORID, _locker.lockerID);
@@ -1593,7 +1593,7 @@ public class NetSyncManagerLocker : MonoBehaviour
                 }
                 else if (_player.ownerId != SteamP2PManager.serverID)
                 {
-                    writer.StartMessage(LockerMsgType.ToClientOtherWantOpenLocker);
+                    writer.StartMessage(MsgType.Locker);
 
                     bw.WriteBits(BITCOUNT_FORHEAD, LockerMsgType.ToClientOtherTakeItem);
                     bw.WriteBits(BITCOUNT_FORID, _locker.lockerID);
@@ -1640,7 +1640,7 @@ public class NetSyncManagerLocker : MonoBehaviour
                     SteamNetworkPlayer _player = _locker.activePlayers[i];
                     if (_player.ownerId == sender)
                     {
-                        writer.StartMessage(LockerMsgType.ToClientOtherWantOpenLocker);
+                        writer.StartMessage(MsgType.Locker);
 
                         bw.WriteBits(BITCOUNT_FORHEAD, LockerMsgType.ToClientTakeAll);
                         bw.WriteBits(BITCOUNT_FORID, _locker.lockerID);
@@ -1649,7 +1649,7 @@ public class NetSyncManagerLocker : MonoBehaviour
                     }
                     else if (_player.ownerId != SteamP2PManager.serverID)
                     {
-                        writer.StartMessage(LockerMsgType.ToClientOtherWantOpenLocker);
+                        writer.StartMessage(MsgType.Locker);
 
                         bw.WriteBits(BITCOUNT_FORHEAD, LockerMsgType.ToClientOtherTakeAll);
                         bw.WriteBits(BITCOUNT_FORID, _locker.lockerID);
@@ -1693,7 +1693,7 @@ public class NetSyncManagerLocker : MonoBehaviour
                                 continue;
 
                             SteamNetworkWriter writer = SteamP2PManager.activeManager.NetWriter;
-                            writer.StartMessage(5);
+                            writer.StartMessage(MsgType.Lock);
                             BitWriter bw = SteamP2PManager.activeManager.AsyncBw;
                             bw.WriteBits(1, 0);
 
@@ -1725,7 +1725,7 @@ public class NetSyncManagerLocker : MonoBehaviour
 
                 //send seed to client for generating items
                 SteamNetworkWriter writer = SteamP2PManager.activeManager.NetWriter;
-                writer.StartMessage(LockerMsgType.ToClientOtherWantOpenLocker);
+                writer.StartMessage(MsgType.Locker);
                 BitWriter bw = SteamP2PManager.activeManager.AsyncBw;
 
                 bw.WriteBits(BITCOUNT_FORHEAD, LockerMsgType.ToClientGenerateLocker);
@@ -1742,7 +1742,7 @@ public class NetSyncManagerLocker : MonoBehaviour
                 locker.AddActivePlayer(_newPlayer, false, true, true);
 
                 SteamNetworkWriter writer = SteamP2PManager.activeManager.NetWriter;
-                writer.StartMessage(LockerMsgType.ToClientOtherWantOpenLocker);
+                writer.StartMessage(MsgType.Locker);
                 BitWriter bw = SteamP2PManager.activeManager.AsyncBw;
 
                 bw.WriteBits(BITCOUNT_FORHEAD, LockerMsgType.ToClientSendContentLocker);
@@ -1760,7 +1760,7 @@ public class NetSyncManagerLocker : MonoBehaviour
                         locker.activePlayers[i] == SteamP2PManager.activeManager.LocalPlayer)
                         continue;
                     writer = SteamP2PManager.activeManager.NetWriter;
-                    writer.StartMessage(LockerMsgType.ToClientOtherWantOpenLocker);
+                    writer.StartMessage(MsgType.Locker);
                     bw = SteamP2PManager.activeManager.AsyncBw;
 
                     bw.WriteBits(BITCOUNT_FORHEAD, LockerMsgType.ToClientOtherWantOpenLocker);
@@ -1813,7 +1813,7 @@ public class NetSyncManagerLocker : MonoBehaviour
                         if (locker.activePlayers.Contains(p))
                             continue;
                         SteamNetworkWriter writer = SteamP2PManager.activeManager.NetWriter;
-                        writer.StartMessage(5);
+                        writer.StartMessage(MsgType.Lock);
                         BitWriter bw = SteamP2PManager.activeManager.AsyncBw;
                         bw.WriteBits(1, 0);
 
@@ -1847,7 +1847,7 @@ public class NetSyncManagerLocker : MonoBehaviour
                 if (locker.activePlayers[i] == SteamP2PManager.activeManager.LocalPlayer)
                     continue;
                 SteamNetworkWriter writer = SteamP2PManager.activeManager.NetWriter;
-                writer.StartMessage(LockerMsgType.ToClientOtherWantOpenLocker);
+                writer.StartMessage(MsgType.Locker);
                 BitWriter bw = SteamP2PManager.activeManager.AsyncBw;
 
                 bw.WriteBits(BITCOUNT_FORHEAD, LockerMsgType.ToClientOtherWantCloseLocker);

@@ -154,7 +154,7 @@ public class NetSyncManagerPoop : MonoBehaviour
                     for (int i = 0; i < _poop.GetInAreaPlayers().Count; i++)
                     {
                         SteamNetworkWriter writer = SteamP2PManager.activeManager.NetWriter;
-                        writer.StartMessage(12);
+                        writer.StartMessage(MsgType.Poop);
                         BitWriter bw = SteamP2PManager.activeManager.AsyncBw;
                         bool isFromHO;
                         uint poopID = _poop.GetPoopID(out isFromHO);
@@ -174,7 +174,7 @@ public class NetSyncManagerPoop : MonoBehaviour
                 SteamP2PManager.activeManager.AsyncOperationsQueue.Enqueue(delegate ()
                 {
                     SteamNetworkWriter writer = SteamP2PManager.activeManager.NetWriter;
-                    writer.StartMessage(12);
+                    writer.StartMessage(MsgType.Poop);
                     BitWriter bw = SteamP2PManager.activeManager.AsyncBw;
                     bool isFromHO;
                     uint poopID = _poop.GetPoopID(out isFromHO);
@@ -267,7 +267,7 @@ public class NetSyncManagerPoop : MonoBehaviour
             {
                 continue;
             }
-            writer.StartMessage(12);
+            writer.StartMessage(MsgType.Poop);
             bool isFromHO2;
             uint poopID2 = _poop.GetPoopID(out isFromHO2);
             bw.WriteBits(BITCOUNT_FORID, poopID2);

@@ -180,7 +180,7 @@ public class NetSyncManagerRest : MonoBehaviour
                     for (int i = 0; i < _rest.GetInAreaPlayers().Count; i++)
                     {
                         SteamNetworkWriter writer = SteamP2PManager.activeManager.NetWriter;
-                        writer.StartMessage(6);
+                        writer.StartMessage(MsgType.Rest);
                         BitWriter bw = SteamP2PManager.activeManager.AsyncBw;
                         bool isFromHO;
                         uint restID = _rest.GetRestID(out isFromHO);
@@ -200,7 +200,7 @@ public class NetSyncManagerRest : MonoBehaviour
                 SteamP2PManager.activeManager.AsyncOperationsQueue.Enqueue(delegate ()
                 {
                     SteamNetworkWriter writer = SteamP2PManager.activeManager.NetWriter;
-                    writer.StartMessage(6);
+                    writer.StartMessage(MsgType.Rest);
                     BitWriter bw = SteamP2PManager.activeManager.AsyncBw;
                     bool isFromHO;
                     uint restID = _rest.GetRestID(out isFromHO);
@@ -292,7 +292,7 @@ public class NetSyncManagerRest : MonoBehaviour
             {
                 continue;
             }
-            writer.StartMessage(6);
+            writer.StartMessage(MsgType.Rest);
             bool isFromHO2;
             uint restID2 = _rest.GetRestID(out isFromHO2);
             bw.WriteBits(BITCOUNT_FORID, restID2);
