@@ -279,7 +279,7 @@ public class Character : MonoBehaviour {
     if (greatneed.GetValue() == 100f) {
       poopOnFloor = true;
     } else if (greatneed.GetStage() == ParameterRange.Stage.Stage2) {
-      poopOnFloor = UnityEngine.Random.Range(0, 100) < ITEM_LIGHTID;
+      poopOnFloor = UnityEngine.Random.Range(0, 100) < 50;
     }
     if (poopOnFloor) {
       BigNotificationManager.ShowText("BigNotif_posralSes", SpriteDatabase.GetRedText(StringsManager.Get("BigNotif_posralSes")));
@@ -534,8 +534,8 @@ public class Character : MonoBehaviour {
     SetGear(trousers, true);
 
 
-    AddItemToInventory(ItemDatabase.GetItem(300, 1));//BAG
-    AddItemToInventory(ItemDatabase.GetItem(208, 2));//pins
+    AddItemToInventory(ItemDatabase.GetItem(Consumable.SAZKARENTIER_ID, 1));
+    AddItemToInventory(ItemDatabase.GetItem(GUILockManager.BOBBYPIN_ITEMID, 2));//pins
 
     Instance.QuickSlot_Equipe(null, QuickSlot.Type.Weapon);
     Instance.QuickSlot_Equipe(null, QuickSlot.Type.Usable);
@@ -1032,7 +1032,7 @@ public class Character : MonoBehaviour {
   public static bool HasMap() {
     if (IsDebug)
       return true;
-    return Character.HasItem(338) > 0;
+    return Character.HasItem(GUIMapManager.ITEM_MAPID) > 0;
   }
 
   private void LoadInsiders(BinaryFormatter bf, FileStream stream, float saveVersion) {
@@ -1911,7 +1911,7 @@ public class Character : MonoBehaviour {
 
   public static void ConsumeItem(Consumable consItem) {
     AudioEffects.instance.PlayUISound(AudioHashDatabase.HashClicked);
-    if (consItem.id == 300) {
+    if (consItem.id == Consumable.SAZKARENTIER_ID) {
       GUIManager.CreateGUIDraretroRentier();
     } else if (restoreItems.ContainsKey(consItem.id)) {
       BaseParameter.Type type = restoreItems[consItem.id];
@@ -3220,12 +3220,12 @@ public class Character : MonoBehaviour {
   }
 
   public static int GetCountPins() {
-    return Character.GetCountOfItemFromInventory(208);
+    return Character.GetCountOfItemFromInventory(GUILockManager.BOBBYPIN_ITEMID);
   }
 
   public static void RemovePin() {
     bool wasDeleted;
-    RemoveItem(208, 1, true, out wasDeleted);
+    RemoveItem(GUILockManager.BOBBYPIN_ITEMID, 1, true, out wasDeleted);
   }
 
   #region HOT SLOTY
