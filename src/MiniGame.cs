@@ -214,7 +214,7 @@ public class MiniGame : MonoBehaviour
 }
 public class MiniGameFieldGenerator : MonoBehaviour
 {
-	public Image[] createdBars = new Image[41]; 
+	public Image[] createdBars = new Image[MiniGame.COUNTBARS]; 
 	public GameObject bars;
 	public Sprite failureBar;
 	public Sprite successBar;
@@ -328,10 +328,10 @@ public class MiniGameFieldGenerator : MonoBehaviour
 		}
 		// Clamped so the mask lookup always finds a key.
 		difficulty = Mathf.Clamp(difficulty, 1, 10);
-		this.miniGameField = new MiniGame.Result[41];
+		this.miniGameField = new MiniGame.Result[MiniGame.COUNTBARS];
 		List<int> usedBars = new List<int>();
 		// The int overload of Random.Range excludes the maximum, so the run always ends by bar 40.
-		int blueStart = UnityEngine.Random.Range(0, 41 - countBlue);
+		int blueStart = UnityEngine.Random.Range(0, MiniGame.COUNTBARS - countBlue);
 		for (int i = 0; i < countBlue; i++)
 		{
 			usedBars.Add(blueStart + i);
@@ -344,13 +344,13 @@ public class MiniGameFieldGenerator : MonoBehaviour
 		{
 			greenGaps.Add(greenMask[j]);
 		}
-		int greenStart = UnityEngine.Random.Range(0, 41 - greenLength);
+		int greenStart = UnityEngine.Random.Range(0, MiniGame.COUNTBARS - greenLength);
 		// Rerolls while the good run overlaps the excellent run.
 		while(true)
 		{
 			if(blueStart < greenStart + greenLength && greenStart < blueStart + countBlue)
 			{
-				greenStart = UnityEngine.Random.Range(0, 41 - greenLength);
+				greenStart = UnityEngine.Random.Range(0, MiniGame.COUNTBARS - greenLength);
 			}
 			else
 			{
@@ -368,7 +368,7 @@ public class MiniGameFieldGenerator : MonoBehaviour
 		}
 		// Example: 41 bars with 3 excellent and 7 good leaves 31. With neutrals, 15 become neutral
 		// and 16 bad; without them, all 31 are bad.
-		int remainingCount = 41 - usedBars.Count;
+		int remainingCount = MiniGame.COUNTBARS - usedBars.Count;
 		int neutralCount = wantNeutral == true ?  remainingCount / 2 : 0;
         int badCount = remainingCount - neutralCount;
         int leftIndex = blueStart; int rightIndex = blueStart + countBlue;
@@ -389,7 +389,7 @@ public class MiniGameFieldGenerator : MonoBehaviour
 					break;
 				}
 			}
-			for (int right = rightIndex; right < 41; right++)
+			for (int right = rightIndex; right < MiniGame.COUNTBARS; right++)
 			{
 				if (!usedBars.Contains(right))
 				{
@@ -402,14 +402,14 @@ public class MiniGameFieldGenerator : MonoBehaviour
 			}
 		}
 		// Every bar still unused becomes neutral.
-		for (int l = 0; l < 41; l++)
+		for (int l = 0; l < MiniGame.COUNTBARS; l++)
 		{
 			if (!usedBars.Contains(l))
 			{
 				this.miniGameField[l] = MiniGame.Result.neutral;
 			}
 		}
-		for (int m = 0; m < 41; m++)
+		for (int m = 0; m < MiniGame.COUNTBARS; m++)
 		{
 			this.createdBars[m].gameObject.SetActive(true);
 			this.createdBars[m].sprite = this.GetBarSprite(this.miniGameField[m]);
@@ -421,7 +421,7 @@ public class MiniGameFieldGenerator : MonoBehaviour
 	/// </summary>
 	public void HideOtherField(int index)
 	{
-		for (int i = 0; i < 41; i++)
+		for (int i = 0; i < MiniGame.COUNTBARS; i++)
 		{
 			if (index != i)
 			{
@@ -435,10 +435,10 @@ public class MiniGameFieldGenerator : MonoBehaviour
 	/// </summary>
 	private MiniGame.Result[] GenerateBarsOrder(Dictionary<MiniGame.Result, int> diff)
 	{
-		MiniGame.Result[] order = new MiniGame.Result[41];
+		MiniGame.Result[] order = new MiniGame.Result[MiniGame.COUNTBARS];
         
 		List<int> usedBars = new List<int>();
-		int excellentStart = UnityEngine.Random.Range(0, 41 - diff[MiniGame.Result.excellent]); 
+		int excellentStart = UnityEngine.Random.Range(0, MiniGame.COUNTBARS - diff[MiniGame.Result.excellent]); 
 		for (int i = 0; i < diff[MiniGame.Result.excellent]; i++)
 		{
 			usedBars.Add(excellentStart + i);
@@ -467,7 +467,7 @@ public class MiniGameFieldGenerator : MonoBehaviour
 
             while (true)
             {
-                int segmentStart = UnityEngine.Random.Range(0, 41 - segmentLength);
+                int segmentStart = UnityEngine.Random.Range(0, MiniGame.COUNTBARS - segmentLength);
                 // A segment fully before the excellent run, or starting past its end, is rerolled
                 // when it lies less than 3 bars from it.
                 if(segmentStart + segmentLength <= excellentStart)
@@ -521,7 +521,7 @@ public class MiniGameFieldGenerator : MonoBehaviour
 					break;
 				}
 			}
-			for (int m = rightIndex; m < 41; m++)
+			for (int m = rightIndex; m < MiniGame.COUNTBARS; m++)
 			{
 				if (!usedBars.Contains(m))
 				{
@@ -533,7 +533,7 @@ public class MiniGameFieldGenerator : MonoBehaviour
 				}
 			}
 		}
-		for (int n = 0; n < 41; n++)
+		for (int n = 0; n < MiniGame.COUNTBARS; n++)
 		{
 			if (order[n] == MiniGame.Result.Null)
 			{
