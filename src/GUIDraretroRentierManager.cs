@@ -75,7 +75,7 @@ public class GUIDraretroRentierManager : BaseGUIManager {
     /// more entries than this, because SetTicket indexes this array by that length.
     /// </summary>
     public TicketField[] mainTicketField = new TicketField[3];
-    public TicketField[] ticketFields = new TicketField[15];
+    public TicketField[] ticketFields = new TicketField[SIZE];
 
     public override void CloseGUI() {
         GUIManager.CloseGUIDraretroRentier();

@@ -425,7 +425,7 @@ public class Hideout : MonoBehaviour
       foreach (KeyValuePair<uint, HideoutInterior> bi in builtInteriors)
       {
          bw.WriteBits(10, bi.Key);
-         bw.WriteBits(HIDEOUTLAYER, bi.Value.id);
+         bw.WriteBits(BaseItem.BITCOUNT_FORID, bi.Value.id);
          bw.WriteHideoutBasedPosition(ref bi.Value.GetModel().myFinalPosition);
          bw.WriteHideoutRotationY(bi.Value.GetModel().myFinalRotationY);
          bw.WriteBits(10, bi.Value.GetModel().myFinalParentCodeID);
@@ -475,7 +475,7 @@ public class Hideout : MonoBehaviour
       {
          uint codeId = br.ReadBits(10);
 
-         uint id = br.ReadBits(HIDEOUTLAYER);
+         uint id = br.ReadBits(BaseItem.BITCOUNT_FORID);
          Vector3 position = Vector3.zero;
          br.ReadHideoutBasedPosition(ref position);
          float rotationYY = br.ReadHideoutRotationY();

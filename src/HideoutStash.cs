@@ -248,7 +248,7 @@ public class HideoutStash
 		this.ActualizeCapacityWeight();
 		if (!item.isStockable)
 		{
-			return this.actualWeight + item.weight * (float)stockCount <= this.capacityWeight;
+			return this.actualWeight + item.weight * stockCount <= this.capacityWeight;
 		}
 		return this.GetItemIndexFromStashById(item.id) != -1 || this.actualWeight + item.weight <= this.capacityWeight;
 	}
