@@ -421,22 +421,22 @@ public class Hideout : MonoBehaviour
       }
 
       // builtInteriors
-      bw.WriteBits(8, (uint)builtInteriors.Count);
+      bw.WriteBits(NetSyncManagerHideout.BITCOUNT_FORINTERIOR_COUNT, (uint)builtInteriors.Count);
       foreach (KeyValuePair<uint, HideoutInterior> bi in builtInteriors)
       {
-         bw.WriteBits(10, bi.Key);
+         bw.WriteBits(NetSyncManagerHideout.BITCOUNT_FORCODEINTERIOR, bi.Key);
          bw.WriteBits(BaseItem.BITCOUNT_FORID, bi.Value.id);
          bw.WriteHideoutBasedPosition(ref bi.Value.GetModel().myFinalPosition);
          bw.WriteHideoutRotationY(bi.Value.GetModel().myFinalRotationY);
-         bw.WriteBits(10, bi.Value.GetModel().myFinalParentCodeID);
-         bw.WriteBits(3, (uint)bi.Value.actualStage); // je nezbytne, protoze po zbourani vlastnost Stages vraci 0 pro nasledujici WallI
+         bw.WriteBits(NetSyncManagerHideout.BITCOUNT_FORCODEINTERIOR, bi.Value.GetModel().myFinalParentCodeID);
+         bw.WriteBits(HideoutInterior.BITCOUNT_FORSTAGE, (uint)bi.Value.actualStage); // je nezbytne, protoze po zbourani vlastnost Stages vraci 0 pro nasledujici WallI
       }
 
       // interactos
-      bw.WriteBits(8, (uint)interactos.Count);
+      bw.WriteBits(NetSyncManagerHideout.BITCOUNT_FORINTERACTIVE_COUNT, (uint)interactos.Count);
       for (int i = 0; i < interactos.Count; i++)
       {
-         bw.WriteBits(3, (int)interactos[i].GetCategorynteracto());
+         bw.WriteBits(NetSyncManagerHideout.BITCOUNT_FORINTERACTIVE_TYPE, (int)interactos[i].GetCategorynteracto());
          switch (interactos[i].GetCategorynteracto())
          {
             case BaseInteracto.CategoryInteracto.RestplaceNormal:
@@ -446,10 +446,10 @@ public class Hideout : MonoBehaviour
       }
 
       // behaviours
-      bw.WriteBits(3, (uint)hideoutBehaviours.Count);
+      bw.WriteBits(NetSyncManagerHideout.BITCOUNT_FORBEHAVIOUR_COUNT, (uint)hideoutBehaviours.Count);
       for (int i = 0; i < hideoutBehaviours.Count; i++)
       {
-         bw.WriteBits(3, NetSyncManagerHideout.Instance.EncodeBehaviorId(hideoutBehaviours[i]));
+         bw.WriteBits(NetSyncManagerHideout.BITCOUNT_FORBEHAVIOUR_TYPE, NetSyncManagerHideout.Instance.EncodeBehaviorId(hideoutBehaviours[i]));
       }
    }
 
@@ -469,18 +469,18 @@ public class Hideout : MonoBehaviour
       // builtInteriors
       interactos = new List<BaseInteracto>();
       builtInteriors = new Dictionary<uint, HideoutInterior>();
-      int iBuiltInteriors = (int)br.ReadBits(8);
+      int iBuiltInteriors = (int)br.ReadBits(NetSyncManagerHideout.BITCOUNT_FORINTERIOR_COUNT);
 
       for (int i = 0; i < iBuiltInteriors; i++)
       {
-         uint codeId = br.ReadBits(10);
+         uint codeId = br.ReadBits(NetSyncManagerHideout.BITCOUNT_FORCODEINTERIOR);
 
          uint id = br.ReadBits(BaseItem.BITCOUNT_FORID);
          Vector3 position = Vector3.zero;
          br.ReadHideoutBasedPosition(ref position);
          float rotationYY = br.ReadHideoutRotationY();
-         int parentCodeId = br.ReadInt(10); // 10BITS pokryva 1024 hodnoty, je to 0, pokud je to interior nejkrajnejsi v rodinnem strome
-         int actualStage = (int)br.ReadBits(3);
+         int parentCodeId = br.ReadInt(NetSyncManagerHideout.BITCOUNT_FORCODEINTERIOR); // 10BITS pokryva 1024 hodnoty, je to 0, pokud je to interior nejkrajnejsi v rodinnem strome
+         int actualStage = (int)br.ReadBits(HideoutInterior.BITCOUNT_FORSTAGE);
 
 
          HideoutInterior bi = (HideoutInterior)ItemDatabase.GetItem(id, 1);
@@ -530,11 +530,11 @@ public class Hideout : MonoBehaviour
 
       // nacteni Interactos
       interactos = new List<BaseInteracto>();
-      int iInteractos = (int)br.ReadBits(8);
+      int iInteractos = (int)br.ReadBits(NetSyncManagerHideout.BITCOUNT_FORINTERACTIVE_COUNT);
       RestplaceNormal restplaceNormal = new RestplaceNormal(); // abych mohl volat a nepotreboval instanci
       for (int i = 0; i < iInteractos; i++)
       {
-         BaseInteracto.CategoryInteracto m_Type = (BaseInteracto.CategoryInteracto)br.ReadInt(3);
+         BaseInteracto.CategoryInteracto m_Type = (BaseInteracto.CategoryInteracto)br.ReadInt(NetSyncManagerHideout.BITCOUNT_FORINTERACTIVE_TYPE);
          switch (m_Type)
          {
             case BaseInteracto.CategoryInteracto.RestplaceNormal:
@@ -546,10 +546,10 @@ public class Hideout : MonoBehaviour
 
       // behaviours
       hideoutBehaviours = new List<uint>();
-      int bhCount = (int)br.ReadBits(3);
+      int bhCount = (int)br.ReadBits(NetSyncManagerHideout.BITCOUNT_FORBEHAVIOUR_COUNT);
       for (int i = 0; i < bhCount; i++)
       {
-         hideoutBehaviours.Add(NetSyncManagerHideout.Instance.DecodeBehaviorId(br.ReadBits(3)));
+         hideoutBehaviours.Add(NetSyncManagerHideout.Instance.DecodeBehaviorId(br.ReadBits(NetSyncManagerHideout.BITCOUNT_FORBEHAVIOUR_TYPE)));
       }
 
       ActualizeLoadout();

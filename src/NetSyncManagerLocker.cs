@@ -1093,7 +1093,7 @@ public class NetSyncManagerLocker : MonoBehaviour
         BitReader br = SteamP2PManager.activeManager.AsyncBr;
         br.ReadNetworkWriter(msg.reader);
 
-        uint msgIndex = br.ReadBits(5);
+        uint msgIndex = br.ReadBits(BITCOUNT_FORHEAD);
         switch (msgIndex)
         {
             case LockerMsgType.ToClientGenerateLocker:
@@ -1423,13 +1423,13 @@ public class NetSyncManagerLocker : MonoBehaviour
 
     public void OnClientAddInAreaPlayer(BitReader br)
     {
-        uint lockerID = br.ReadBits(10);
+        uint lockerID = br.ReadBits(BITCOUNT_FORID);
         BaseLocker locker = Get(lockerID);
         if (locker == null)
             return;
         lock (locker.threadLock)
         {
-            locker.myLock.actualStatus = (Lock.LockStatus) br.ReadBits(2);
+            locker.myLock.actualStatus = (Lock.LockStatus) br.ReadBits(NetSyncManagerLock.BITCOUNT_FORSTATUS);
         }
 
         lock (SteamP2PManager.activeManager.SyncOperationsQueue)
@@ -1447,7 +1447,7 @@ public class NetSyncManagerLocker : MonoBehaviour
         BitReader br = SteamP2PManager.activeManager.AsyncBr;
         br.ReadNetworkWriter(msg.reader);
 
-        uint msgIndex = br.ReadBits(5);
+        uint msgIndex = br.ReadBits(BITCOUNT_FORHEAD);
         switch (msgIndex)
         {
             case LockerMsgType.ToServerWantOpenLocker:
@@ -1874,7 +1874,7 @@ public class NetSyncManagerLocker : MonoBehaviour
 
     public void OnServerAddInAreaPlayer(CSteamID sender, BitReader br, BitWriter bw, ref int answersCount)
     {
-        uint lockerID = br.ReadBits(10);
+        uint lockerID = br.ReadBits(BITCOUNT_FORID);
 
         BaseLocker locker = Get(lockerID);
         if (locker == null)
@@ -1884,13 +1884,13 @@ public class NetSyncManagerLocker : MonoBehaviour
         {
             if (locker.myLock != null)
             {
-                bw.WriteBits(3, (uint)BaseInteracto.CategoryInteracto.Locker); // unsigned: the int overload puts a sign bit first
+                bw.WriteBits(NetSyncManagerArea.BITCOUNT_FORTYPE, (uint)BaseInteracto.CategoryInteracto.Locker); // unsigned: the int overload puts a sign bit first
                 bw.WriteBits(BITCOUNT_FORID, lockerID);
                 SteamP2PManager.activeManager.Peers[sender].data.myLockedLockers.Add(locker);
                 locker.AddPlayerInArea(SteamP2PManager.activeManager.Peers[sender]);
 
 
-                bw.WriteBits(2, (uint) locker.myLock.actualStatus);
+                bw.WriteBits(NetSyncManagerLock.BITCOUNT_FORSTATUS, (uint) locker.myLock.actualStatus);
 
                 answersCount++;
             }
@@ -1899,7 +1899,7 @@ public class NetSyncManagerLocker : MonoBehaviour
 
     public void OnServerDeleteInAreaPlayer(CSteamID sender, BitReader br)
     {
-        uint lockerID = br.ReadBits(10);
+        uint lockerID = br.ReadBits(BITCOUNT_FORID);
 
         BaseLocker locker = Get(lockerID);
         if (locker == null)

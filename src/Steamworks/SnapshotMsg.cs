@@ -164,7 +164,7 @@ namespace Steamworks
         public bool Deserialize(BitReader br)
         {
             netId = br.ReadNetId();
-            lockerIndex = br.ReadBits(7);
+            lockerIndex = br.ReadBits(NetSyncManagerLocker.BITCOUNT_FORINDEX);
             warning = br.ReadBool();
             return true;
         }
@@ -172,7 +172,7 @@ namespace Steamworks
         public bool Serialize(BitWriter bw)
         {
             bw.Write(netId);
-            bw.WriteBits(7, lockerIndex);
+            bw.WriteBits(NetSyncManagerLocker.BITCOUNT_FORINDEX, lockerIndex);
             bw.Write(warning);
             return true;
         }
