@@ -122,13 +122,7 @@ public class WindowsLightManager : MonoBehaviour
         actualTimeToTurnLights = timeToTurnLightsOnSeconds;
         nextOnTime = actualTimeToTurnLights;
         listOffWindows.Clear();
-        for (int k = windows.Count - 1; k > 0; k--)
-        {
-            int j = UnityEngine.Random.Range(0, k + 1);
-            SpecificWindow tmp = windows[k];
-            windows[k] = windows[j];
-            windows[j] = tmp;
-        }
+        Shuffle(windows);
         for (int i = 0; i < windows.Count * howMuchTurnOnInPercent; i++)//listOffWindows = okna co jeste nemaj svetlo
         {
             listOffWindows.Add(windows[i]);
@@ -140,14 +134,19 @@ public class WindowsLightManager : MonoBehaviour
         nightPhase = NightPhase.TurningOff;
         actualTimeToTurnLights = timeToTurnLightsOffSeconds;
         nextOnTime = actualTimeToTurnLights;
-        for (int k = listOnWindows.Count - 1; k > 0; k--)
+        Shuffle(listOnWindows);
+        timeForOneWindow = timeToTurnLightsOffSeconds / listOnWindows.Count; // vysledek je v sekundach
+    }
+    // A random order for the windows to switch in (Fisher-Yates, with the engine's Random).
+    internal static void Shuffle<T>(List<T> list)
+    {
+        for (int k = list.Count - 1; k > 0; k--)
         {
             int j = UnityEngine.Random.Range(0, k + 1);
-            SpecificWindow tmp = listOnWindows[k];
-            listOnWindows[k] = listOnWindows[j];
-            listOnWindows[j] = tmp;
+            T tmp = list[k];
+            list[k] = list[j];
+            list[j] = tmp;
         }
-        timeForOneWindow = timeToTurnLightsOffSeconds / listOnWindows.Count; // vysledek je v sekundach
     }
     private void GenerateNextOn(int zbytek)
     {

@@ -151,7 +151,7 @@ public class WindowsLightManager2 : MonoBehaviour
 
         listOffWindows.Clear();
         
-        for ( int j = windows.Count - 1; j > 0; j-- ) { int k = Random.Range(0, j + 1); SpecificWindow t = windows[j]; windows[j] = windows[k]; windows[k] = t; }
+        WindowsLightManager.Shuffle( windows );
 
         for ( int i = 0; i < windows.Count * howMuchTurnOnInPercent; i++ )
         {
