@@ -233,7 +233,10 @@ public class NPCClientSynchronizer
         {
             NPCNetworkIdentity.State state = GetNextNPCForProcessing(ref currentIndex, ref prevFrameDataIndex, ref msg);
 
-            if (state == NPCNetworkIdentity.State.desync || currentIndex >= npcs.Length)
+            // A known NPC without a spawn base needs the base packet's data for its delta; without it
+            // the walk stops as on a desync.
+            if (state == NPCNetworkIdentity.State.desync || currentIndex >= npcs.Length
+                || (state == NPCNetworkIdentity.State.known && npcs[currentIndex].startPosition == null && prevFrameData == null))
             {
                 if (LogFilter.logError)
                     Debug.LogError("ProcessSnapshotMessage failed - desynchronization of NPCs");
@@ -258,13 +261,6 @@ public class NPCClientSynchronizer
                 }
                 else
                 {
-                    // Deltas need the base packet's data; without it the walk stops as on a desync.
-                    if (prevFrameData == null)
-                    {
-                        if (LogFilter.logError)
-                            Debug.LogError("ProcessSnapshotMessage failed - desynchronization of NPCs");
-                        break;
-                    }
                     ProcessDelta(ref currentIndex, prevFrameData.positions[prevFrameDataIndex], prevFrameData.rotationsY[prevFrameDataIndex], msg.npc[i].position, msg.npc[i].rotY);
                     prevFrameDataIndex++;
                 }
