@@ -1632,10 +1632,10 @@ public class Character : MonoBehaviour {
           case BaseParameter.Type.Health:
             health.ChangeBaseValue(GameConfiguration.goldenConfig.character.buffHealingForInterval * (bonus.Value / 100f) * Time.deltaTime);
             break;
-          case BaseParameter.Type.Morale:
+          case BaseParameter.Type.Illness:
             illness.ChangeBaseValue(GameConfiguration.goldenConfig.character.buffCureForInterval * (bonus.Value / 100f) * Time.deltaTime);
             break;
-          case BaseParameter.Type.Illness:
+          case BaseParameter.Type.Morale:
             morale.ChangeBaseValue(GameConfiguration.goldenConfig.character.buffFaithForInterval * (bonus.Value / 100f) * Time.deltaTime);
             break;
           default:
