@@ -860,7 +860,7 @@ public class Character : MonoBehaviour {
       float endValue = Instance.permanentParameterChanges[type] + _val;
       if (endValue < -9) {
         Instance.permanentParameterChanges[type] = -9;
-        return endValue - Instance.permanentParameterChanges[type];
+        return _val + Instance.permanentParameterChanges[type] - endValue;
       } else {
         Instance.permanentParameterChanges[type] = endValue;
         return _val;
