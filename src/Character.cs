@@ -885,6 +885,9 @@ public class Character : MonoBehaviour {
           (int)bf.Deserialize(stream)
           );
       }
+    } else {
+      for (int i = 0; i < countSkill * 4; i++)
+        bf.Deserialize(stream);
     }
 
     int countParameter = (int)bf.Deserialize(stream);
