@@ -49,6 +49,8 @@ public class GUIRubBinManager : BaseGUIManager
 
 	public Color shrapnelCol_Smell;
 
+	public Color shrapnelCol_Durability;
+
 	public Color shrapnelCol_Health;
 
 	public string shrapnelsLeftstring;

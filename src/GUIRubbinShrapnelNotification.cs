@@ -10,9 +10,6 @@ public class GUIRubbinShrapnelNotification : MonoBehaviour
 
 	public int slotIndex;
 
-	/// <summary>
-	/// Durability sets no text or color, so the previous text shows.
-	/// </summary>
 	internal void Show(Vector3 _position, int actualIndex, RubbishBin.TypeShrapnel typeShrapnel, bool _isBig)
 	{
 		base.transform.position = _position;
@@ -24,6 +21,8 @@ public class GUIRubbinShrapnelNotification : MonoBehaviour
 			tmp_Text.text = ((!_isBig) ? "get smelled" : "get BIG smell");
 			break;
 		case RubbishBin.TypeShrapnel.Durability:
+			tmp_Text.color = GUIManager.GUIRubBin.shrapnelCol_Durability;
+			tmp_Text.text = ((!_isBig) ? "damaged" : "BIG damaged");
 			break;
 		case RubbishBin.TypeShrapnel.Health:
 			tmp_Text.color = GUIManager.GUIRubBin.shrapnelCol_Health;
