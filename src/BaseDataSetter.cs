@@ -5,6 +5,7 @@ public abstract class BaseDataSetter : MonoBehaviour
 {
     public abstract int GetSetterIndex();
     public abstract int FindNewSetterIndex();
+    public virtual void OnReset() { }
     public static void Editor_LoadData(GameObject obj, InteractoDataLocker _data)
     {
         BaseDataSetter setter = null;

@@ -69,7 +69,7 @@ public class FireDataSetter : BaseDataSetter
         return setterIndex;
     }
 
-    public void OnReset()
+    public override void OnReset()
     {
         setterIndex = FindNewSetterIndex();
     }

@@ -151,7 +151,7 @@ public abstract class BaseInteracto
                 break;
         }
 
-        BaseInteracto inter = obj.GetComponent<BaseInteracto>();
+        BaseDataSetter inter = obj.GetComponent<BaseDataSetter>();
         inter.OnReset();
     }
 

@@ -15,7 +15,7 @@ public class RubbishbinDataSetter : BaseDataSetter
     {
         OnReset();
     }
-    public void OnReset()
+    public override void OnReset()
     {
         setterIndex = FindNewSetterIndex();
         height = GetComponentInChildren<MeshRenderer>().bounds.size.y;
