@@ -267,22 +267,22 @@ public class NetSyncManagerFireplace : MonoBehaviour
 								NetSyncManagerFireplace.myFireplace.DeleteItem(num2);
 								NetSyncManagerFireplace.myFireplace.lockedSlots.Clear();
 								NetSyncManagerFireplace.myFireplace.ActualizeSlots(true);
-							}
-							lock (SteamP2PManager.activeManager.AsyncOperationsQueue)
-							{
-								SteamP2PManager.activeManager.AsyncOperationsQueue.Enqueue(delegate
+								lock (SteamP2PManager.activeManager.AsyncOperationsQueue)
 								{
-									SteamNetworkWriter netWriter = SteamP2PManager.activeManager.NetWriter;
-									netWriter.StartMessage(MsgType.Fire);
-									BitWriter asyncBw = SteamP2PManager.activeManager.AsyncBw;
-									asyncBw.WriteBits(3, 4u);
-									asyncBw.WriteBits(8, NetSyncManagerFireplace.myFireplace.firePlaceID);
-									asyncBw.WriteBits(4, slotID);
-									asyncBw.WriteBits(11, baseItem2.id);
-									asyncBw.WriteToNetworkWriter(netWriter);
-									SteamP2PManager.activeManager.SendWriter(SteamP2PManager.serverID, netWriter, EP2PSend.k_EP2PSendReliable);
+									SteamP2PManager.activeManager.AsyncOperationsQueue.Enqueue(delegate
+									{
+										SteamNetworkWriter netWriter = SteamP2PManager.activeManager.NetWriter;
+										netWriter.StartMessage(MsgType.Fire);
+										BitWriter asyncBw = SteamP2PManager.activeManager.AsyncBw;
+										asyncBw.WriteBits(3, 4u);
+										asyncBw.WriteBits(8, NetSyncManagerFireplace.myFireplace.firePlaceID);
+										asyncBw.WriteBits(4, slotID);
+										asyncBw.WriteBits(11, baseItem2.id);
+										asyncBw.WriteToNetworkWriter(netWriter);
+										SteamP2PManager.activeManager.SendWriter(SteamP2PManager.serverID, netWriter, EP2PSend.k_EP2PSendReliable);
+									}
+									);
 								}
-								);
 							}
 						}
 					}
