@@ -234,7 +234,7 @@ public class NetSyncManagerLocker : MonoBehaviour
                 locker.SetType();
             }
             
-            if (lockType != Lock.LockType.nan)
+            if (lockType != Lock.LockType.nan && locker.myLock != null)
             {
                 locker.myLock.myLockType = lockType;
             }
