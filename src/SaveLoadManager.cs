@@ -3,7 +3,6 @@ using System.IO;
 using System.Linq;
 using System.Security.Cryptography;
 using System.Text;
-using System.Threading;
 using System.Runtime.Serialization.Formatters.Binary;
 using Steamworks;
 using UnityEngine;
@@ -59,7 +58,7 @@ public static class SaveLoadManager
     {
         SaveLoadManager.saveMap = saveMap;
 
-        ThreadPool.QueueUserWorkItem(InternalAutoSave);
+        InternalAutoSave(null);
     }
 
     private static void InternalAutoSave(object stateInfo)
