@@ -1,5 +1,9 @@
+using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Runtime.Serialization.Formatters.Binary;
+using System.Security.Cryptography;
 using Steamworks;
 using UnityEngine;
 using Xunit;
@@ -61,5 +65,27 @@ public class WorldSaveTests : SceneTest
         File.AppendAllText(Directory.GetFiles(chars).Single(f => !Path.GetFileName(f).Contains('.') && !f.Contains("_b#")), "x");
         Do("click ButtonStartGame", "click ButtonHost", "wait 5", "click Creategame", "wait 30");
         Assert.InRange(Vector3.Distance(at, SteamP2PManager.activeManager.LocalPlayer.transform.position), 0f, 0.1f);
+    }
+
+    // The character save rewritten as a version with one skill fewer writes it (its .md5 matching): resuming passes over the
+    // skill records and loads all after them, the inventory too, not a fresh character.
+    [Fact]
+    public void ResumingACharacterSavedWithOneSkillFewerLoadsTheRest()
+    {
+        int items = Character.Inventory.Sum(i => i.actualStockCount);
+        Do("key Escape", "click QuitToMenu", "wait 3");
+        string save = Directory.GetFiles(SaveLoadManager.charactersPath).Single(f => !Path.GetFileName(f).Contains('.') && !f.Contains("_b#"));
+#pragma warning disable SYSLIB0011
+        var bf = new BinaryFormatter();
+        var objects = new List<object>();
+        using (var stream = File.OpenRead(save)) while (stream.Position < stream.Length) objects.Add(bf.Deserialize(stream));
+        int skills = (int)objects[3]; // after the version, the position and the rotation
+        objects[3] = skills - 1;
+        objects.RemoveRange(4 + 4 * (skills - 1), 4);
+        using (var stream = File.Create(save)) foreach (object o in objects) bf.Serialize(stream, o);
+#pragma warning restore SYSLIB0011
+        File.WriteAllText(save + ".md5", Convert.ToBase64String(MD5.HashData(File.ReadAllBytes(save))) + "\n");
+        Do("click ButtonStartGame", "click ButtonHost", "wait 5", "click Creategame", "wait 30");
+        Assert.Equal(items, Character.Inventory.Sum(i => i.actualStockCount));
     }
 }
