@@ -1,3 +1,4 @@
+using System.IO;
 using System.Linq;
 using Xunit;
 
@@ -127,5 +128,20 @@ public class LockerTests : SceneTest
         Assert.True(GUIManager.isGUIRubBinActive);
         Assert.Equal(4u, NetSyncManagerLocker.myRubbin.lockerID);
         Assert.Equal(1, Character.GetCountPins());
+    }
+
+    // The spawn table, read as the scene starts (so built again here), gives the closet 3, which has no lock, a lock
+    // type: it is skipped and the lockers after it keep their settings, the coffer 1 still stays shut without its key.
+    [Fact]
+    public void ALockTypeOnALocklessLockerLeavesTheLockersAfterItSet()
+    {
+        string config = Path.Combine(assets, "Resources", "Config", "spawntableConfig.txt");
+        File.WriteAllText(config, File.ReadAllText(config).Replace("3:TABLE=CLOSET", "3:TABLE=CLOSET,LOCKTYPE=M"));
+        Steamworks.SteamGameManager.Instance.Leave();
+        DestroyScene();
+        EnterCity(60);
+        WalkTo(160);
+        Do("press Interact", "wait 2");
+        Assert.False(GUIManager.isGUICofferActive);
     }
 }
