@@ -58,10 +58,10 @@ public static class SaveLoadManager
     {
         SaveLoadManager.saveMap = saveMap;
 
-        InternalAutoSave(null);
+        InternalAutoSave();
     }
 
-    private static void InternalAutoSave(object stateInfo)
+    private static void InternalAutoSave()
     {
         try
         {
